@@ -1,0 +1,181 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using GalbeRel.Internal;
+using GalbeRel.UnitTest;
+using vc.cppcli.attributes.ag;
+namespace GalbeRel.Osdm
+{
+	[ComVisible(true)]
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	[Guid("70CBB44D-CBFE-4b98-BFE2-B34AB7295BE1")]
+	[Description("")]
+	public partial class Attribute : GalbeRel.Osdm.UniqueBase, GalbeRel.Osdm.IAttribute
+	{
+		static Attribute()
+		{
+			// The factory is registered only inside the server process.
+			if (RunningInServer())
+			{
+				init();
+			}
+		}
+
+		private static unsafe void init()
+		{
+			GalbeRel.Osdm.UniqueBase.virtual_ctor createdFuncPtr = create;
+			// Lets the server build Attribute wrappers around native attribute objects.
+			global::Module1.ams(OsdmMgr.getInstance().add_object_vctor(createdFuncPtr));
+		}
+
+		private static unsafe GalbeRel.Osdm.UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* A_0)
+		{
+			return new GalbeRel.Osdm.Attribute((GalbeRel.Internal.CAPI_ATTRIBUTE*)A_0);
+		}
+
+		private protected unsafe Attribute(GalbeRel.Internal.CAPI_ATTRIBUTE* partner)
+			: base((GalbeRel.Internal.CAPI_UNIQUE_BASE*)partner)
+		{
+		}
+
+		private protected unsafe GalbeRel.Internal.CAPI_ATTRIBUTE* getPartner()
+		{
+			return (GalbeRel.Internal.CAPI_ATTRIBUTE*)base.getPartner();
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IAttributeDefinition InqIDefinition()
+		{
+			return InqDefinition();
+		}
+
+		public GalbeRel.Osdm.AttributeDefinition InqDefinition()
+		{
+			// The definition name is kept in a reserved parameter; an attribute without it has no
+			// definition.
+			AttributeParameter attributeParameter = InqParameter("API_AttributeDefinition");
+			if (attributeParameter == null)
+			{
+				return null;
+			}
+			string stringValue = attributeParameter.GetStringValue();
+			if (stringValue == null)
+			{
+				global::Module1.aeq((CAPI_RESULT)1, "Cannot inquire string value of attribute definition");
+			}
+			// Only looks the name up and never creates a definition, so an unknown name yields
+			// null.
+			GalbeRel.Osdm.AttributeDefinition result = GalbeRel.Osdm.AttributeDefinition._getDefinitionHelper(stringValue, false);
+			System.GC.KeepAlive((object)this);
+			return result;
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IAttributeParameter InqIParameter(string key)
+		{
+			return InqParameter(key);
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IAttributeParameterArray InqIParameters()
+		{
+			return InqParameters();
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IAttributeParameter AddIParameter(string key)
+		{
+			return AddParameter(key);
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IEntity InqIOwner()
+		{
+			return InqOwner();
+		}
+
+		public virtual unsafe void Destroy()
+		{
+			// The owner's managed list is updated before the native delete, while the owner can
+			// still be found.
+			GalbeRel.Osdm.Entity entity = InqOwner();
+			if (entity != null)
+			{
+				entity._unregisterSwAttribute(this);
+			}
+			GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.amy(getPartner());
+			if (cAPI_RESULT != 0)
+			{
+				global::Module1.aeq(cAPI_RESULT, "Attribute could not be deleted.");
+			}
+			System.GC.KeepAlive((object)this);
+		}
+
+		public virtual unsafe GalbeRel.Osdm.MergeBehavior BehaviorOnMerge
+		{
+			set
+			{
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.ana(getPartner(), (GalbeRel.Internal.MergeBehavior)value);
+				if (cAPI_RESULT != 0)
+				{
+					global::Module1.aeq(cAPI_RESULT, "Attribute's merge behavior could not be set.");
+				}
+				System.GC.KeepAlive((object)this);
+			}
+		}
+
+		public virtual unsafe GalbeRel.Osdm.CopyBehavior BehaviorOnCopy
+		{
+			set
+			{
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.anb(getPartner(), (GalbeRel.Internal.CopyBehavior)value);
+				if (cAPI_RESULT != 0)
+				{
+					global::Module1.aeq(cAPI_RESULT, "Attribute's copy behavior could not be set.");
+				}
+				System.GC.KeepAlive((object)this);
+			}
+		}
+
+		public virtual unsafe GalbeRel.Osdm.SplitBehavior BehaviorOnSplit
+		{
+			set
+			{
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.amz(getPartner(), (GalbeRel.Internal.SplitBehavior)value);
+				if (cAPI_RESULT != 0)
+				{
+					global::Module1.aeq(cAPI_RESULT, "Attribute's split behavior could not be set.");
+				}
+				System.GC.KeepAlive((object)this);
+			}
+		}
+
+		public virtual unsafe GalbeRel.Osdm.TransformBehavior BehaviorOnTransform
+		{
+			set
+			{
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.anc(getPartner(), (GalbeRel.Internal.TransformBehavior)value);
+				if (cAPI_RESULT != 0)
+				{
+					global::Module1.aeq(cAPI_RESULT, "Attribute's transform behavior could not be set.");
+				}
+				System.GC.KeepAlive((object)this);
+			}
+		}
+
+		public virtual unsafe GalbeRel.Osdm.PersistenceBehavior Persistence
+		{
+			set
+			{
+				// The public persistence value is cast straight to the native filing enum, so both
+				// must keep the same numbering.
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.ane(getPartner(), (GalbeRel.Internal.FilingBehavior)value);
+				if (cAPI_RESULT != 0)
+				{
+					global::Module1.aeq(cAPI_RESULT, "Attribute's persistence behavior could not be set.");
+				}
+				System.GC.KeepAlive((object)this);
+			}
+		}
+	}
+}

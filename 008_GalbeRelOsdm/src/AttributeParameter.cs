@@ -1,0 +1,90 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using GalbeRel.Internal;
+using GalbeRel.UnitTest;
+using vc.cppcli.attributes.ag;
+namespace GalbeRel.Osdm
+{
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	[Guid("C02BF860-5D3B-4466-93C2-D0D4E6C4C244")]
+	[ComVisible(true)]
+	[Description("")]
+	public class AttributeParameter : GalbeRel.Osdm.Meta, GalbeRel.Osdm.IAttributeParameter
+	{
+		static AttributeParameter()
+		{
+			// As with Attribute, the factory is registered only inside the server.
+			if (RunningInServer())
+			{
+				init();
+			}
+		}
+
+		private static unsafe void init()
+		{
+			GalbeRel.Osdm.UniqueBase.virtual_ctor createdFuncPtr = create;
+			global::Module1.aju(OsdmMgr.getInstance().add_object_vctor(createdFuncPtr));
+		}
+
+		private static unsafe GalbeRel.Osdm.UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* A_0)
+		{
+			return new GalbeRel.Osdm.AttributeParameter((GalbeRel.Internal.CAPI_ATTRIBUTE_PARAMETER*)A_0);
+		}
+
+		private protected unsafe GalbeRel.Internal.CAPI_ATTRIBUTE_PARAMETER* getPartner()
+		{
+			return (GalbeRel.Internal.CAPI_ATTRIBUTE_PARAMETER*)base.getPartner();
+		}
+
+		internal unsafe AttributeParameter(GalbeRel.Internal.CAPI_ATTRIBUTE_PARAMETER* partner)
+			: base((GalbeRel.Internal.CAPI_META*)partner)
+		{
+		}
+
+		public virtual unsafe void SetStringValue(string value)
+		{
+			CAPI_ATTRIBUTE_PARAMETER* partner = getPartner();
+			// The value is copied into unmanaged memory and freed right after the native call,
+			// whatever the result.
+			IntPtr intPtr = Marshal.StringToHGlobalUni(value);
+			CAPI_RESULT cAPI_RESULT = global::Module1.ajv(partner, (char*)intPtr.ToPointer());
+			Marshal.FreeHGlobal(intPtr);
+			if (cAPI_RESULT != 0)
+			{
+				global::Module1.aeq(cAPI_RESULT, "String value could not be set.");
+			}
+			System.GC.KeepAlive((object)this);
+		}
+
+		public virtual unsafe void SetDoubleValue(double value)
+		{
+			CAPI_RESULT cAPI_RESULT = global::Module1.ajw(getPartner(), value);
+			if (cAPI_RESULT != 0)
+			{
+				global::Module1.aeq(cAPI_RESULT, "Double value could not be set.");
+			}
+			System.GC.KeepAlive((object)this);
+		}
+
+		public virtual unsafe void SetIntegerValue(int value)
+		{
+			CAPI_RESULT cAPI_RESULT = global::Module1.ajx(getPartner(), value);
+			if (cAPI_RESULT != 0)
+			{
+				global::Module1.aeq(cAPI_RESULT, "Integer value could not be set.");
+			}
+			System.GC.KeepAlive((object)this);
+		}
+
+		public virtual unsafe void SetVectorValue(double x_val, double y_val, double z_val)
+		{
+			CAPI_RESULT cAPI_RESULT = global::Module1.ajy(getPartner(), x_val, y_val, z_val);
+			if (cAPI_RESULT != 0)
+			{
+				global::Module1.aeq(cAPI_RESULT, "Vector value could not be set.");
+			}
+			System.GC.KeepAlive((object)this);
+		}
+	}
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using GalbeRel.Internal;
+using GalbeRel.UnitTest;
+using vc.cppcli.attributes.ag;
+namespace GalbeRel.Osdm
+{
+	[Guid("6821B340-6D56-4356-8F0A-6EA02366F973")]
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	[ClassInterface(ClassInterfaceType.None)]
+	[ComVisible(true)]
+	[Description("Internal usage only.")]
+	public partial class Base : System.MarshalByRefObject, GalbeRel.Osdm.IBase
+	{
+		/// <summary>
+		/// Native object behind this wrapper; it is null once nullifyPartner has run.
+		/// </summary>
+		private unsafe GalbeRel.Internal.CAPI_BASE* _partner;
+		internal static Hashtable baseProfilerHT;
+		private protected bool _bKernelLockAcquiredInDerivedClass;
+		internal unsafe GalbeRel.Internal.CAPI_BASE* getPartner()
+		{
+			GalbeRel.Internal.CAPI_BASE* result = _partner;
+			if (result != null)
+			{
+				return result;
+			}
+			// A missing partner is reported through the error path; null is returned only if that
+			// path does not throw.
+			global::Module1.aeq((CAPI_RESULT)5, "NULL partner for OsdmObject");
+			System.GC.KeepAlive((object)this);
+			return (GalbeRel.Internal.CAPI_BASE*)0L;
+		}
+		private protected unsafe void nullifyPartner()
+		{
+			_partner = (GalbeRel.Internal.CAPI_BASE*)0L;
+		}
+		private protected unsafe long getPartnerKey()
+		{
+			// The native address doubles as an identity key for the wrapper.
+			return (long)_partner;
+		}
+		public static int getBaseObjectCounter()
+		{
+			return GalbeRel.Osdm.Base.baseCnt;
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+		private protected static bool RunningInServer()
+		{
+			// The process-name check runs once and its result is cached for later calls.
+			if (!global::Module1.jj)
+			{
+				Process currentProcess = Process.GetCurrentProcess();
+				if (currentProcess != null)
+				{
+					// Only a process named exactly "SolidDesigner" keeps the flag true, and it
+					// never turns a false flag back to true.
+					global::Module1.jk = string.Compare(currentProcess.ProcessName, "SolidDesigner") == 0 && global::Module1.jk;
+				}
+				global::Module1.jj = true;
+			}
+			return global::Module1.jk;
+		}
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		{
+			// Cleanup runs only on the finalizer path; an explicit dispose with true does nothing
+			// here.
+			if (!A_0)
+			{
+				bak();
+			}
+		}
+		private static int baseCnt;
+		internal static bool profiling;
+	}
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Runtime.InteropServices;
+using System.ComponentModel;
+using GalbeRel.Internal;
+
+namespace GalbeRel.Osdm
+{
+	//
+	// This object describes a 3D volume.
+	//
+	[Description("")]
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	[Guid("abb974c1-fb7a-49e4-a064-3687eae26187")]
+	[ComVisible(true)]
+	public partial class Box3D : Base, IBox3D
+	{
+
+	  #region Constructors, Destructor
+
+		/// <summary>
+		/// Wraps a native box. Base holds the partner pointer.
+		/// </summary>
+		internal unsafe Box3D(CAPI_BOX3D *partner)
+			: base((CAPI_BASE*)partner)
+		{
+		}	
+		#endregion
+  
+
+
+		internal unsafe CAPI_BOX3D* getPartner()
+        {
+            return (CAPI_BOX3D*)(void*)base.getPartner();
+        }
+
+		
+		public virtual IBox3D IClone()
+		{
+			return Clone();
+		}
+
+
+	#region Methods
+		[Description("Scale the box by a given factor.")]
+		public virtual unsafe void ResizeByFactor(double factor)
+		{
+
+            // Any result other than CAPI_SUCCESS is passed to Module1.aeq together with a message
+            // naming the method.
+            CAPI_RESULT result = Module1.akf(getPartner(), factor);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in Box3D.ResizeByFactor");
+            }
+
+            // Keeps this wrapper, and so its native partner, alive until the native call has
+            // returned.
+            GC.KeepAlive(this);
+ 		}
+
+
+		[Description("Resize the box by a given absolute value.")]
+		public virtual unsafe void ResizeByValue(double value)
+		{
+
+            CAPI_RESULT result = Module1.akg(getPartner(), value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in Box3D.ResizeByValue");
+            }
+
+            GC.KeepAlive(this);
+ 		}
+
+
+		[Description("Unite another box to this box.")]
+		public virtual unsafe void Unite(IBox3D box)
+		{
+
+            // The cast yields null for any IBox3D that is not a Box3D, and getPartner then throws.
+            // Only Box3D instances work here.
+            CAPI_RESULT result = Module1.akh(getPartner(), (box as Box3D).getPartner());
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in Box3D.Unite");
+            }
+
+            GC.KeepAlive(this);
+ 		}
+
+
+		[Description("Intersect this box with another box.")]
+		public virtual unsafe void Intersect(IBox3D box)
+		{
+
+            CAPI_RESULT result = Module1.aki(getPartner(), (box as Box3D).getPartner());
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in Box3D.Intersect");
+            }
+
+            GC.KeepAlive(this);
+ 		}
+
+
+		[Description("Apply a transformation to the box.")]
+		public virtual unsafe void Transform(ITransform3D tm)
+		{
+
+            // Only Transform3D instances work here. Any other ITransform3D gives null from the
+            // cast.
+            CAPI_RESULT result = Module1.akp(getPartner(), (tm as Transform3D).getPartner());
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in Box3D.Transform");
+            }
+
+            GC.KeepAlive(this);
+ 		}
+	#endregion
+
+	}
+}

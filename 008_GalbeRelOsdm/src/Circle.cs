@@ -1,0 +1,55 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using GalbeRel.Internal;
+
+namespace GalbeRel.Osdm
+{
+	/// <summary>
+	/// Object for circle.
+	/// </summary>
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	[Guid("318230A6-A4F2-4e3b-B5E6-EA7D4D4EA8D4")]
+	[ComVisible(true)]
+	[Description("Object for circles.")]
+	public class Circle : Curve, ICircle
+	{
+		// constructor
+		static Circle()
+		{
+			// Registration runs once, and only in the server, when the type first initializes.
+			if (Base.RunningInServer())
+				init();
+		}
+		
+		// called from static constructor, registers the virtual constructor
+		private static unsafe void init()
+		{
+			// Registers create so native circle handles are wrapped as Circle objects.
+			UniqueBase.virtual_ctor e = new UniqueBase.virtual_ctor(create);
+			OsdmMgr.getInstance().add_object_vctor(e);
+		}
+		
+		// called by vector at UniqueBase creation, replaces reflection check for constructor
+		static unsafe UniqueBase create(CAPI_UNIQUE_BASE* handle)
+		{
+			// Assumes the handle is a circle.
+			return new Circle((CAPI_CIRCLE*)handle);
+		}
+		
+		// constructor called by managed runtime
+		private protected unsafe Circle(CAPI_CIRCLE* partner) : base((CAPI_CURVE*)partner)
+		{
+		}
+
+#pragma warning disable 0108
+		// return partner object
+		private protected unsafe CAPI_CIRCLE* getPartner()
+		{
+			// Calls Entity's getPartner explicitly, skipping the hiding member in Curve, and
+			// recasts the pointer to the circle type.
+			return (CAPI_CIRCLE*)((Entity)this).getPartner();
+		}
+#pragma warning restore 0108
+	}
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Runtime.InteropServices;
+using System.ComponentModel;
+
+namespace GalbeRel.Osdm
+{
+    /// <summary>
+    /// Base class for Curve2d entity classes
+    /// </summary>
+    [Guid("9B345D13-EA75-4433-B51B-0EC103114E82")]
+    [ClassInterface(ClassInterfaceType.AutoDispatch)]
+    [Description ("Base object for 2D curve types.")]
+    [ComVisible(true)]
+    public class Curve2D : Curve, ICurve2D
+    {
+        /// <summary>
+        /// A 2D curve is treated natively as a curve, so its partner is passed up the Curve chain
+        /// unchanged.
+        /// </summary>
+        private protected unsafe Curve2D (Internal.CAPI_CURVE_2D *partner) : base ((Internal.CAPI_CURVE *)partner)
+        {
+        }
+
+        private unsafe protected Internal.CAPI_CURVE_2D *getPartner()
+        {
+            return (Internal.CAPI_CURVE_2D *) base.getPartner();
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System.ComponentModel;
+
+namespace GalbeRel.Osdm {
+  [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDispatch)]
+  [System.Runtime.InteropServices.ComVisible(true)]
+  [System.Runtime.InteropServices.Guid("5FF7D8AD-1E97-4c4b-8953-052ADFB0DB2E")]
+  [System.ComponentModel.Description("")]
+  public partial class TrimmedSurface : Entity, ITrimmedSurface {
+    #region Constructors
+    /// <summary>
+    /// Registers the TrimmedSurface factory only inside the server process.
+    /// </summary>
+    static TrimmedSurface() {
+      if (Base.RunningInServer()) {
+        init();
+      }
+    }
+
+    private static unsafe void init() {
+      UniqueBase.virtual_ctor create = new UniqueBase.virtual_ctor(TrimmedSurface.create);
+      DesignModel.set_TrimmedSurface_constructor(OsdmMgr.getInstance().add_object_vctor(create));
+    }
+
+    /// <summary>
+    /// The cast to the trimmed-surface pointer is unchecked and relies on the registered slot.
+    /// </summary>
+    private static unsafe UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* partner) {
+      return (UniqueBase)new TrimmedSurface((GalbeRel.Internal.CAPI_TRIMMED_SURFACE*)partner);
+    }
+
+    private protected unsafe TrimmedSurface(GalbeRel.Internal.CAPI_TRIMMED_SURFACE* partner)
+      :base((GalbeRel.Internal.CAPI_ENTITY*)partner){
+    }
+
+    private protected unsafe new GalbeRel.Internal.CAPI_TRIMMED_SURFACE* getPartner() {
+      return (GalbeRel.Internal.CAPI_TRIMMED_SURFACE*)base.getPartner();
+    }
+    #endregion
+    #region Methods
+    /// <summary>
+    /// Interface-typed forwarder for COM clients; it returns what InqSurface yields.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    [Description("Returns the surface (geometry) referenced by this face.")]
+    public virtual ISurface InqISurface() { return InqSurface(); }
+    #endregion
+  }
+} // namespace GalbeRel.Osdm

@@ -1,0 +1,112 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using GalbeRel.Internal;
+
+namespace GalbeRel.Osdm
+{
+	[Guid("E96A31CC-3850-4005-974D-B11629B5A84A")]
+	[ComVisible(true)]
+	[Description("Base object for an edge.")]
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	public partial class Edge : Entity, IEdge, ISelectable
+	{
+		// constructor
+		static Edge()
+		{
+			// The static constructor registers the factory once, and only in the server.
+			if (Base.RunningInServer())
+				init();
+		}
+
+		// called from static constructor, registers the virtual constructor
+		private static unsafe void init()
+		{
+			// Registers create so that CoEdge.InqEdge and other lookups can wrap native edge
+			// handles as Edge.
+			UniqueBase.virtual_ctor e = new UniqueBase.virtual_ctor(create);
+			OsdmMgr.getInstance().add_object_vctor(e);
+		}
+
+		// called by vector at UniqueBase creation, replaces reflection check for constructor
+		static unsafe UniqueBase create(CAPI_UNIQUE_BASE* handle)
+		{
+			// Assumes an edge handle.
+			return new Edge((CAPI_EDGE*)handle);
+		}
+
+		// constructor called by managed runtime
+		private protected unsafe Edge(CAPI_EDGE* partner) : base((CAPI_ENTITY*)partner)
+		{
+		}
+
+#pragma warning disable 0108
+		// return partner object
+		internal unsafe CAPI_EDGE* getPartner()
+		{
+			// Internal, giving other classes in the assembly the edge pointer. Warning 0108 is
+			// silenced because the hiding is intended.
+			return (CAPI_EDGE*)base.getPartner();
+		}
+#pragma warning restore 0108
+
+		/// <summary>
+		/// Same vertex as InqStartVertex, typed for COM.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IVertex InqStartIVertex()
+		{
+			return InqStartVertex();
+		}
+
+		/// <summary>
+		/// Same vertex as InqEndVertex, typed for COM.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IVertex InqEndIVertex()
+		{
+			return InqEndVertex();
+		}
+
+		/// <summary>
+		/// The representation argument is passed unchanged to InqTrimmedCurve.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual ITrimmedCurve InqITrimmedCurve(CurveRepresentation representation)
+		{
+			return InqTrimmedCurve(representation);
+		}
+
+		/// <summary>
+		/// Interface view of BoundingBox, re-read on every access.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IBox3D IBoundingBox
+		{
+			get
+			{
+				return BoundingBox;
+			}
+		}
+
+		/// <summary>
+		/// Same object as InqCoEdge, upcast for COM.
+		/// </summary>
+		[Description("Interface pointer to the owning coedge of the edge")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual ICoEdge InqICoEdge()
+		{
+			return InqCoEdge();
+		}
+
+		/// <summary>
+		/// Same object as InqWire, upcast for COM.
+		/// </summary>
+		[Description("Interface pointer to the owning wire of the edge")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IWire InqIWire()
+		{
+			return InqWire();
+		}
+	}
+}

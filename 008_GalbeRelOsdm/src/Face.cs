@@ -1,0 +1,106 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using GalbeRel.Internal;
+
+namespace GalbeRel.Osdm
+{
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	[Description("Base object for face")]
+	[ComVisible(true)]
+	[Guid("92EE524F-45F8-4633-BD88-7C369E12D4B3")]
+	public partial class Face : Entity, IFace, ISelectable
+	{
+		// constructor
+		static Face()
+		{
+			// The factory is registered once, and only in the server, when the type first
+			// initializes.
+			if (Base.RunningInServer())
+				init();
+		}
+
+		// called from static constructor, registers the virtual constructor
+		private static unsafe void init()
+		{
+			// Registers create so native face handles are wrapped as Face objects.
+			UniqueBase.virtual_ctor e = new UniqueBase.virtual_ctor(create);
+			OsdmMgr.getInstance().add_object_vctor(e);
+		}
+
+		// called by vector at UniqueBase creation, replaces reflection check for constructor
+		static unsafe UniqueBase create(CAPI_UNIQUE_BASE* handle)
+		{
+			// Assumes the handle is a face.
+			return new Face((CAPI_FACE*)handle);
+		}
+
+		// constructor called by managed runtime
+		private protected unsafe Face(CAPI_FACE* partner) : base((CAPI_ENTITY*)partner)
+		{
+		}
+
+#pragma warning disable 0108
+		// return partner object
+		internal unsafe CAPI_FACE* getPartner()
+		{
+			// Internal rather than private protected, so other classes in the assembly can get the
+			// face pointer.
+			return (CAPI_FACE*)base.getPartner();
+		}
+#pragma warning restore 0108
+
+		/// <summary>
+		/// Interface-typed wrappers follow. Each forwards to its typed method so COM clients get an
+		/// interface, while editor browsing stays on the typed API.
+		/// </summary>
+		[Description("Array of loop interfaces")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual ILoopArray InqILoops()
+		{
+			return InqLoops();
+		}
+
+		/// <summary>
+		/// The representation argument is passed through unchanged to InqTrimmedSurface.
+		/// </summary>
+		[Description("Returns the surface (geometry) referenced by this face.")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual ITrimmedSurface InqITrimmedSurface(SurfaceRepresentation representation)
+		{
+			return InqTrimmedSurface(representation);
+		}
+
+		/// <summary>
+		/// Same result as InqTesselation, exposed as an interface.
+		/// </summary>
+		[Description("Returns an interface to the tesselation data of the face.")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual ITesselation InqITesselation()
+		{
+			return InqTesselation();
+		}
+
+		/// <summary>
+		/// Interface view of BoundingBox for COM. The getter reads BoundingBox on every call.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IBox3D IBoundingBox
+		{
+			get
+			{
+				return BoundingBox;
+			}
+		}
+
+		/// <summary>
+		/// Same object as InqShell, upcast for COM clients.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[Description("Interface pointer to the owning shell of the face")]
+		public virtual IShell InqIShell()
+		{
+			return InqShell();
+		}
+	}
+}

@@ -1,0 +1,82 @@
+namespace GalbeRel.Osdm
+{
+  using System;
+  using System.Runtime.InteropServices;
+  using System.ComponentModel;
+  
+  using GalbeRel.Internal;
+
+
+  /// <summary>
+  ///  Class to access the profile of a workplane.
+  /// </summary>
+  [Guid("9CA25F61-DF58-4f1f-A10C-162DFE276F17")]
+  [ComVisible(true)]
+  [ClassInterface(ClassInterfaceType.AutoDispatch)]
+  [Description("Class to access the profile of a workplane.")]
+  public partial class PlanarProfile : Entity, IPlanarProfile
+  {
+
+    /// <summary>
+    /// The static constructor registers the factory only when RunningInServer() is true; outside
+    /// the server no factory for this type is added to the type store.
+    /// </summary>
+    static PlanarProfile()
+    {
+      if (RunningInServer())
+        init();
+    }
+
+    /// <summary>
+    /// The delegate is created here and the handle returned by add_object_vctor is passed to the
+    /// native type store.
+    /// </summary>
+    private static unsafe void init()
+    {
+      UniqueBase.virtual_ctor ctor = new UniqueBase.virtual_ctor(create);
+      cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(ctor));
+    }
+
+    /// <summary>
+    /// Factory called with a native partner pointer; the cast assumes the pointer really is a
+    /// CAPI_PLANAR_PROFILE.
+    /// </summary>
+    private static unsafe UniqueBase create(CAPI_UNIQUE_BASE* partner)
+    { return new PlanarProfile((CAPI_PLANAR_PROFILE*)partner); }
+
+
+    #region FWD ctor
+    private protected unsafe PlanarProfile(CAPI_PLANAR_PROFILE* partner) : base((CAPI_ENTITY*)partner) { }
+
+    /// <summary>
+    /// Hides the base getPartner and returns the same pointer retyped as CAPI_PLANAR_PROFILE.
+    /// </summary>
+    private protected unsafe new CAPI_PLANAR_PROFILE* getPartner() { return (CAPI_PLANAR_PROFILE*)base.getPartner(); }
+
+    #endregion
+
+    #region Methods
+    /// <summary>
+    /// Array of 2D loops interfaces.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    [Description("Array of 2D loops interfaces.")]
+    public virtual ILoop2DArray InqILoops2D()
+    {
+      // Returns the typed Loop2DArray through its ILoop2DArray interface for COM clients.
+      return InqLoops2D();
+    }
+
+    /// <summary>
+    /// Array of 2D edges interfaces.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    [Description("Array of 2D edges interfaces.")]
+    public virtual IEdge2DArray InqIEdges2D(GeometryType geo_type)
+    {
+      // Passes geo_type through unchanged to InqEdges2D.
+      return InqEdges2D(geo_type);
+    }
+    #endregion
+  }
+}

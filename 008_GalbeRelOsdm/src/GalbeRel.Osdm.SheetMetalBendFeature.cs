@@ -1,0 +1,93 @@
+namespace GalbeRel.Osdm
+{
+  using System;
+  using System.Runtime.InteropServices;
+  using System.ComponentModel;
+  
+  using GalbeRel.Internal;
+
+
+  [Guid("75055622-d00f-42ad-ad85-4b241e32a403")]
+  [ComVisible(true)]
+  [ClassInterface(ClassInterfaceType.AutoDispatch)]
+  [Description("")]
+  public partial class SheetMetalBendFeature : SheetMetalFeature, ISheetMetalBendFeature
+  {
+
+    /// <summary>
+    /// The static constructor of this subclass registers its own factory, separate from the one in
+    /// SheetMetalFeature.
+    /// </summary>
+    static SheetMetalBendFeature()
+    {
+      if (RunningInServer())
+        init();
+    }
+
+    private static unsafe void init()
+    {
+      UniqueBase.virtual_ctor ctor = new UniqueBase.virtual_ctor(create);
+      cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(ctor));
+    }
+
+    /// <summary>
+    /// Native partner pointer is cast to CAPI_SHEET_METAL_BEND_FEATURE unchecked.
+    /// </summary>
+    private static unsafe UniqueBase create(CAPI_UNIQUE_BASE* partner)
+    { return new SheetMetalBendFeature((CAPI_SHEET_METAL_BEND_FEATURE*)partner); }
+
+
+    #region FWD ctor
+    /// <summary>
+    /// The partner is passed up as CAPI_SHEET_METAL_FEATURE, so the base getPartner calls see the
+    /// same pointer.
+    /// </summary>
+    private protected unsafe SheetMetalBendFeature(CAPI_SHEET_METAL_BEND_FEATURE* partner) : base((CAPI_SHEET_METAL_FEATURE*)partner) { }
+
+    private protected unsafe new CAPI_SHEET_METAL_BEND_FEATURE* getPartner() { return (CAPI_SHEET_METAL_BEND_FEATURE*)((Base)this).getPartner(); }
+
+    #endregion
+
+    #region Methods
+    /// <summary>
+    /// referenced inner faces in the Feature.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public virtual IFaceArray InqIInnerFaces()
+    {
+      // Interface-typed wrapper over InqInnerFaces.
+      return InqInnerFaces();
+    }
+
+    /// <summary>
+    /// referenced inner neighbour faces in the Feature.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public virtual IFaceArray InqIInnerFacesNeighbours()
+    {
+      // Interface-typed wrapper over InqInnerFacesNeighbours.
+      return InqInnerFacesNeighbours();
+    }
+
+    /// <summary>
+    /// referenced outer faces in the Feature.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public virtual IFaceArray InqIOuterFaces()
+    {
+      // Interface-typed wrapper over InqOuterFaces.
+      return InqOuterFaces();
+    }
+
+    /// <summary>
+    /// referenced outer neighbour faces in the Feature.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public virtual IFaceArray InqIOuterFacesNeighbours()
+    {
+      // Interface-typed wrapper over InqOuterFacesNeighbours.
+      return InqOuterFacesNeighbours();
+    }
+    #endregion
+  }
+}

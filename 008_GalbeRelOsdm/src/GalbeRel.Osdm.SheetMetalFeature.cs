@@ -1,0 +1,71 @@
+namespace GalbeRel.Osdm
+{
+  using System;
+  using System.Runtime.InteropServices;
+  using System.ComponentModel;
+  
+  using GalbeRel.Internal;
+
+
+  [Guid("6ef96ec3-accf-460c-ab80-dc3628b40916")]
+  [ComVisible(true)]
+  [ClassInterface(ClassInterfaceType.AutoDispatch)]
+  [Description("")]
+  public partial class SheetMetalFeature : Feature, ISheetMetalFeature, ISelectable
+  {
+
+    /// <summary>
+    /// Registers this factory only in the server; each subclass registers its own factory as well.
+    /// </summary>
+    static SheetMetalFeature()
+    {
+      if (RunningInServer())
+        init();
+    }
+
+    private static unsafe void init()
+    {
+      UniqueBase.virtual_ctor ctor = new UniqueBase.virtual_ctor(create);
+      cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(ctor));
+    }
+
+    /// <summary>
+    /// Factory for plain sheet metal features; subclasses supply their own factories.
+    /// </summary>
+    private static unsafe UniqueBase create(CAPI_UNIQUE_BASE* partner)
+    { return new SheetMetalFeature((CAPI_SHEET_METAL_FEATURE*)partner); }
+
+
+    #region FWD ctor
+    private protected unsafe SheetMetalFeature(CAPI_SHEET_METAL_FEATURE* partner) : base((CAPI_FEATURE*)partner) { }
+
+    /// <summary>
+    /// Calls getPartner through Base and retypes the pointer as CAPI_SHEET_METAL_FEATURE.
+    /// </summary>
+    private protected unsafe new CAPI_SHEET_METAL_FEATURE* getPartner() { return (CAPI_SHEET_METAL_FEATURE*)((Base)this).getPartner(); }
+
+    #endregion
+
+    #region Methods
+    /// <summary>
+    /// referenced faces in the Feature.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public virtual IFaceArray InqIReferencedFaces()
+    {
+      // Interface-typed wrapper over InqReferencedFaces.
+      return InqReferencedFaces();
+    }
+
+    /// <summary>
+    /// top face in the Feature.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public virtual IFace InqITopFace()
+    {
+      // Interface-typed wrapper over InqTopFace.
+      return InqTopFace();
+    }
+    #endregion
+  }
+}

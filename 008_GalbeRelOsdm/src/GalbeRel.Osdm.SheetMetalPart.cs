@@ -1,0 +1,65 @@
+namespace GalbeRel.Osdm
+{
+  using System;
+  using System.Runtime.InteropServices;
+  using System.ComponentModel;
+  
+  using GalbeRel.Internal;
+
+
+  /// <summary>
+  ///  class representing a Sheet Metal part.
+  /// </summary>
+  [Guid("fb29b3d6-1836-46c3-9458-1c954475efe0")]
+  [ComVisible(true)]
+  [ClassInterface(ClassInterfaceType.AutoDispatch)]
+  [Description("class representing a Sheet Metal part.")]
+  public partial class SheetMetalPart : Entity, ISheetMetalPart
+  {
+
+    /// <summary>
+    /// The factory is registered only when RunningInServer() holds.
+    /// </summary>
+    static SheetMetalPart()
+    {
+      if (RunningInServer())
+        init();
+    }
+
+    private static unsafe void init()
+    {
+      UniqueBase.virtual_ctor ctor = new UniqueBase.virtual_ctor(create);
+      cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(ctor));
+    }
+
+    /// <summary>
+    /// Native partner pointer is cast to CAPI_SHEET_METAL_PART without a type check.
+    /// </summary>
+    private static unsafe UniqueBase create(CAPI_UNIQUE_BASE* partner)
+    { return new SheetMetalPart((CAPI_SHEET_METAL_PART*)partner); }
+
+
+    #region FWD ctor
+    private protected unsafe SheetMetalPart(CAPI_SHEET_METAL_PART* partner) : base((CAPI_ENTITY*)partner) { }
+
+    /// <summary>
+    /// Calls getPartner through Base, which bypasses Entity's hiding member, then retypes the
+    /// pointer.
+    /// </summary>
+    private protected unsafe new CAPI_SHEET_METAL_PART* getPartner() { return (CAPI_SHEET_METAL_PART*)((Base)this).getPartner(); }
+
+    #endregion
+
+    #region Methods
+    /// <summary>
+    /// Array of all Side faces of the Sheet Metal part
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public virtual IFaceArray InqISideFaces(IFace fce, IBox3D box)
+    {
+      // fce and box are forwarded unchanged to InqSideFaces.
+      return InqSideFaces(fce, box);
+    }
+    #endregion
+  }
+}

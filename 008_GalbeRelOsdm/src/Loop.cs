@@ -1,0 +1,84 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using GalbeRel.Internal;
+
+namespace GalbeRel.Osdm
+{
+	[Description("Base object for a face loop.")]
+	[ComVisible(true)]
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	[Guid("9ADAE128-5260-4905-B13D-EABFA2B31817")]
+	public partial class Loop : Entity, ILoop
+	{
+		// constructor
+		static Loop()
+		{
+			// The static constructor registers the factory once, and only in the server.
+			if (Base.RunningInServer())
+				init();
+		}
+
+		// called from static constructor, registers the virtual constructor
+		private static unsafe void init()
+		{
+			// Registers create so native loop handles become Loop objects.
+			UniqueBase.virtual_ctor e = new UniqueBase.virtual_ctor(create);
+			OsdmMgr.getInstance().add_object_vctor(e);
+		}
+
+		// called by vector at UniqueBase creation, replaces reflection check for constructor
+		static unsafe UniqueBase create(CAPI_UNIQUE_BASE* handle)
+		{
+			// Assumes a loop handle.
+			return new Loop((CAPI_LOOP*)handle);
+		}
+
+		// constructor called by managed runtime
+		private protected unsafe Loop(CAPI_LOOP* partner) : base((CAPI_ENTITY*)partner)
+		{
+		}
+
+#pragma warning disable 0108
+		// return partner object
+		internal unsafe CAPI_LOOP* getPartner()
+		{
+			// Internal, so other classes in the assembly can reach the loop pointer. Warning 0108
+			// is silenced because the hiding is intended.
+			return (CAPI_LOOP*)base.getPartner();
+		}
+#pragma warning restore 0108
+
+		/// <summary>
+		/// Same array as InqCoEdges, typed as an interface for COM.
+		/// </summary>
+		[Description("Array of coedge interfaces")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual ICoEdgeArray InqICoEdges()
+		{
+			return InqCoEdges();
+		}
+
+		/// <summary>
+		/// Interface view of BoundingBox. The getter reads BoundingBox on every call.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IBox3D IBoundingBox
+		{
+			get
+			{
+				return BoundingBox;
+			}
+		}
+
+		/// <summary>
+		/// Same object as InqFace, upcast to IFace.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[Description("Interface pointer to the owning face of the loop")]
+		public virtual IFace InqIFace()
+		{
+			return InqFace();
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System.Runtime.Remoting;
+
+namespace GalbeRel.Osdm {
+  /// <summary>
+  /// Values are positional and must not be reordered.
+  /// </summary>
+  public enum PersistenceBehavior {
+    Transient,
+    Persistent
+  }
+}

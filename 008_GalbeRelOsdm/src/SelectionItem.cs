@@ -1,0 +1,64 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using GalbeRel.Internal;
+
+namespace GalbeRel.Osdm
+{
+	//
+	// Object holds a reference to a selected entity.
+	//
+	[Description("Object representing a reference to a selected Entity")]
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	[ComVisible(true)]
+	[Guid("1D8BC05D-9E8B-497f-AE3B-C5004E772678")]
+	public partial class SelectionItem : Data, ISelectionItem
+	{
+		#region Constructors, Destructor
+
+		internal unsafe SelectionItem(CAPI_SELECTION_ITEM *partner)
+			: base((CAPI_DATA*)partner)
+		{
+		}
+		#endregion
+
+		private protected unsafe CAPI_SELECTION_ITEM* getPartner()
+		{
+			return (CAPI_SELECTION_ITEM*)(void*)base.getPartner();
+		}
+
+
+		/// <summary>
+		/// I-prefixed members return the interface types for COM clients and forward to the typed
+		/// properties.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual ITransform3D IGlobalTransform
+		{
+			get
+			{
+				return GlobalTransform;
+			}
+		}
+
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IComponent IReferencedComponent
+		{
+			get
+			{
+				return ReferencedComponent;
+			}
+		}
+
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public virtual IEntity IReferencedEntity
+		{
+			get
+			{
+				return ReferencedEntity;
+			}
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Runtime.InteropServices;
+using System.ComponentModel;
+
+#pragma warning disable 1591
+
+namespace GalbeRel.Osdm
+{
+	[ComVisible(true)]
+	[Guid("F4DD0B53-A3C2-480f-AE01-277283C66258")]
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	[Description(@"Access to System Settings.")]
+	public partial class SystemSettings : Meta, ISystemSettings
+    {
+		/// <summary>
+		/// The factory is registered only when running inside a server process, so elsewhere no
+		/// native settings object is wrapped as SystemSettings.
+		/// </summary>
+		static SystemSettings()
+		{
+			// activate only for OsdmServer processes
+			if (Base.RunningInServer())
+			{
+				init ();
+			}
+		}
+
+		static unsafe void init()
+		{
+			GalbeRel.Osdm.UniqueBase.virtual_ctor cons = new GalbeRel.Osdm.UniqueBase.virtual_ctor(create);
+			Module1.ayp(OsdmMgr.getInstance().add_object_vctor(cons));
+		}
+
+		unsafe static UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* partner)
+		{
+			return new SystemSettings((GalbeRel.Internal.CAPI_SYSTEM_SETTINGS*)partner);
+		}
+
+		unsafe private protected SystemSettings(GalbeRel.Internal.CAPI_SYSTEM_SETTINGS * partner)
+			: base((GalbeRel.Internal.CAPI_META *)partner)
+		{ }
+
+		unsafe private protected new GalbeRel.Internal.CAPI_SYSTEM_SETTINGS* getPartner()
+		{
+			return (GalbeRel.Internal.CAPI_SYSTEM_SETTINGS *)(base.getPartner());
+		}
+	}
+}

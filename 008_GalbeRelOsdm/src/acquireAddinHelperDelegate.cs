@@ -1,0 +1,7 @@
+namespace GalbeRel.Osdm
+{
+  /// <summary>
+  /// The delegate takes the add-in name; its signature must match the native callback.
+  /// </summary>
+  delegate void acquireAddinHelperDelegate(string name);
+}

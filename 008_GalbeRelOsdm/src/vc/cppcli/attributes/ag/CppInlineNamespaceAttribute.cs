@@ -1,0 +1,13 @@
+namespace vc.cppcli.attributes.ag
+{
+	/// <summary>
+	/// AllowMultiple so the assembly can list several inline namespaces.
+	/// </summary>
+	[System.AttributeUsage(System.AttributeTargets.Assembly, AllowMultiple = true)]
+	internal class CppInlineNamespaceAttribute : System.Attribute
+	{
+		public CppInlineNamespaceAttribute(string A_0)
+		{
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using System.Xml.Schema;
+using System.Xml.Serialization;
+using GalbeRel.AutomationCore.Net;
+using GalbeRel.AutomationCore.Services;
+using GalbeRel.AutomationCore.Messaging;
+using GalbeRel.AutomationCore.Messaging.Server;
+using GalbeRel.JobServer.Events;
+using GalbeRel.JobServer.Messaging;
+using GalbeRel.JobServer.Proxies.Messaging;
+
+namespace GalbeRel.JobServer
+{
+    /// <summary>
+    /// Exposes two message servers, the main one and a UDP one.
+    /// </summary>
+    public interface IXmlMessageServerProvider
+    {
+        XmlMessageServer XmlMessageServer { get; }
+        XmlMessageServer UdpXmlMessageServer { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalbeRel.JobServer.Persistence
+{
+    /// <summary>
+    ///   Common interface for job file managers.
+    /// </summary>
+    public interface IJobFileManager : GalbeRel.AutomationCore.Persistence.IFileManager
+    {
+    }
+}
