@@ -13,7 +13,7 @@ namespace GalbeRel.AutomationCore.Utilities {
         /// <summary>
         /// Both sides are trimmed and compared ignoring case. Two nulls compare equal.
         /// </summary>
-        public static bool EqualsIgnoreCase(String s1, String s2) {
+        public static bool EqualsIgnoreCase(this String s1, String s2) {
             String ss1 = Trim(s1);
             String ss2 = Trim(s2);
             return ((String.Compare(ss1, ss2, true) == 0));

@@ -5,6 +5,7 @@ using GalbeRel.AutomationCore.Communication;
 using GalbeRel.AutomationCore.Logging;
 using GalbeRel.AutomationCore.Messaging;
 using GalbeRel.AutomationCore.Messaging.Client;
+using GalbeRel.AutomationCore.Net;
 using GalbeRel.AutomationCore.Printing;
 
 namespace GalbeRel.AutomationCore.Messaging.Proxies {
