@@ -33,7 +33,7 @@ namespace GalbeRel.ConfigureJobServer
             SetLocalizedLabels( isJobSpooler );
             ReadCurrentSettings( configurator.Configuration );
 
-            bool advancedSettings = ( uiMode == UIMode.Advanced );
+            bool advancedSettings = ( uiMode == UIMode.TUI );
             fileTransferPortPanel.Visible = advancedSettings;
             dataDirectoryPanel.Visible = advancedSettings;
             smtpPanel.Visible = advancedSettings;

@@ -29,7 +29,7 @@ namespace GalbeRel.JobServer
   /// processor, status message queue, optional staging manager and the XML message servers.
   /// Subclasses supply the worker manager, the message handler and the job-type specific checks.
   /// </summary>
-  public abstract class AbstractJobServer<C> : AbstractAutomationServiceServer<C>, IJobServer
+  public abstract class AbstractJobServer<C> : AbstractAutomationServiceServer<C>, IJobServer, IXmlMessageServerProvider
       where C : JobServerConfiguration
   {
     private IJobFileManager fileManager;
@@ -122,7 +122,7 @@ namespace GalbeRel.JobServer
       fileManager = new JobFileManager(filesDirectory);
 
       DirectoryInfo database = FileUtilities.DirectoryInfo(dataDirectory, ServiceName + " MetaData");
-      jobDatabase = JobDatabase.CreateInstance(database, GetVersion(), fileManager, configuration.KeepJobData);
+      jobDatabase = Persistence.JobDatabase.CreateInstance(database, GetVersion(), fileManager, configuration.KeepJobData);
 
       fileTransferServerFactory = new FileTransferServerFactory(DisplayName + " File Transfer", configuration.Classes.ListenerFactory, 
           configuration.DefaultFileTransferPort, fileManager, configuration.OpenFirewall);
@@ -145,7 +145,7 @@ namespace GalbeRel.JobServer
       // every later use checks for that.
       if (configuration.JobStagingConfiguration != null)
       {
-        jobStagingManager = JobStagingManager.CreateInstance(configuration.JobStagingConfiguration, DisplayName + " Staging", this, false);
+        jobStagingManager = Staging.JobStagingManager.CreateInstance(configuration.JobStagingConfiguration, DisplayName + " Staging", this, false);
       }
 
       // Message Port may be undefined (Port = -1), e.g. for Aggregation (in a server farm)
@@ -542,8 +542,8 @@ namespace GalbeRel.JobServer
       lock (this)
       {
         status.MessageEndPoint = (xmlMessageServer != null) ? xmlMessageServer.EndPoint : null;
-        // Registering is reported when a message server exists, and Connected when none does.
-        status.ConnectionState = (xmlMessageServer != null) ? GalbeRel.AutomationCore.ConnectionState.Registering : GalbeRel.AutomationCore.ConnectionState.Connected;
+        // Available is reported when a message server exists, and Unknown when none does.
+        status.ConnectionState = (xmlMessageServer != null) ? ConnectionState.Available : ConnectionState.Unknown;
         status.Version = GetVersion();
 
         status.InstalledPrinters = GetInstalledPrinters();

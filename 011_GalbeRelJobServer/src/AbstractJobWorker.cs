@@ -8,10 +8,6 @@ using GalbeRel.AutomationCore.Logging;
 using GalbeRel.AutomationCore.Utilities;
 using GalbeRel.AutomationCore.Utilities.Zip;
 using GalbeRel.AutomationCore.Threading;
-using GalbeRel.JobServer.Configuration;
-using GalbeRel.JobServer.Exceptions;
-using GalbeRel.JobServer.Execution;
-using GalbeRel.JobServer.FileTransfer;
 using GalbeRel.JobServer.Persistence;
 using GalbeRel.JobServer.Types;
 

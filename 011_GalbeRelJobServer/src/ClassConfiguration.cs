@@ -5,7 +5,6 @@ using GalbeRel.AutomationCore.Mail;
 using GalbeRel.AutomationCore.Messaging.Client;
 using GalbeRel.AutomationCore.Printing;
 using GalbeRel.AutomationCore.Utilities;
-using GalbeRel.JobServer.Impersonation;
 using GalbeRel.JobServer.Proxies;
 using GalbeRel.JobServer.ServerManager;
 

@@ -6,7 +6,6 @@ using GalbeRel.AutomationCore.Win32;
 using GalbeRel.AutomationCore.Utilities;
 using GalbeRel.JobServer;
 using GalbeRel.JobServer.Localization;
-using GalbeRel.JobServer.Util;
 
 namespace GalbeRel.JobServer {
     /// <summary>

@@ -4,9 +4,7 @@ using GalbeRel.AutomationCore.Net;
 using GalbeRel.AutomationCore.Services;
 using GalbeRel.AutomationCore.Messaging;
 using GalbeRel.AutomationCore.Messaging.Server;
-using GalbeRel.JobServer.Events;
 using GalbeRel.JobServer.Messaging;
-using GalbeRel.JobServer.Proxies.Messaging;
 
 namespace GalbeRel.JobServer
 {

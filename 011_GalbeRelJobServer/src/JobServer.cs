@@ -10,9 +10,6 @@ using GalbeRel.AutomationCore.Printing;
 using GalbeRel.AutomationCore.Net;
 using GalbeRel.AutomationCore.Messaging;
 using GalbeRel.AutomationCore.Utilities;
-using GalbeRel.AutomationCore.Utilities.Management;
-using GalbeRel.AutomationCore.Utilities.Proxy.RemoteCommand;
-using GalbeRel.JobServer.Events;
 using GalbeRel.JobServer.Messaging;
 using GalbeRel.JobServer.Persistence;
 using GalbeRel.JobServer.Proxies;
@@ -107,7 +104,14 @@ namespace GalbeRel.JobServer
         HEAP_SIZE_OK = 0,
         HEAP_SIZE_TOO_SMALL = 1,
         HEAP_RECONFIGURED = 2,
-        HEAP_CHECK_FAILED = 3
+        HEAP_CHECK_FAILED = 3,
+        INTERNAL_ERROR = 4,
+
+        // Monitoring (Nagios) names of the codes above.
+        OK = HEAP_SIZE_OK,
+        HEAP_SIZE_RECOMMENDED = HEAP_SIZE_OK,
+        WARNING = HEAP_SIZE_TOO_SMALL,
+        UNKNOWN = HEAP_CHECK_FAILED
     }
 
     /// <summary>
@@ -287,6 +291,14 @@ namespace GalbeRel.JobServer
         NONE = 0,
         MINIMAL = 1,
         BASIC = 2,
-        ADVANCED = 3
+        ADVANCED = 3,
+        // The configurator's modes, parsed by name: each keeps a value of its own.
+        CONSOLE = 4,
+        GUI = 5,
+        TUI = 6,
+
+        // The desktop heap tool's modes.
+        QUIET = NONE,
+        INTERACTIVE = BASIC
     }
 }

@@ -2,7 +2,6 @@ using System;
 
 using GalbeRel.JobServer.Localization;
 
-using GalbeRel.AutomationCore.Localization;
 using GalbeRel.AutomationCore.Net;
 
 namespace GalbeRel.JobServer

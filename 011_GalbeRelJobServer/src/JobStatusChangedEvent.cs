@@ -23,13 +23,13 @@ namespace GalbeRel.JobServer
 		}
 
 		/// <summary>
-		/// A killed process is reported as Cancelled; every other error is reported as Failed. The
+		/// A killed process is reported as Killed; every other error is reported as Failed. The
 		/// message is localized for the job's locale.
 		/// </summary>
 		public JobStatusChangedEvent(Job job, JobServerError error)
 		{
 			this.jobGuid = job.Guid;
-			this.newStatus = (error.ErrorCode == ErrorCode.ProcessKilled) ? JobStatus.Cancelled : JobStatus.Failed;
+			this.newStatus = (error.ErrorCode == ErrorCode.ProcessKilled) ? JobStatus.Killed : JobStatus.Failed;
 			this.errorCode = error.ErrorCode;
 			this.message = error.GetLocalizedMessage(job.Locale);
 		}

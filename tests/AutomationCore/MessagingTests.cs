@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using GalbeRel.AutomationCore;
 using GalbeRel.AutomationCore.Communication;
 using GalbeRel.AutomationCore.FileTransfer.Client;
@@ -32,6 +33,7 @@ namespace GalbeRel.Tests.AutomationCore
 			Assert.True(server.Start(new BasicMessageHandler(this)));
 			try
 			{
+				Assert.True(SpinWait.SpinUntil(() => server.IsListening, 5000));
 				var sender = DefaultXmlMessageSender.CreateInstance(DefaultChannelFactory.GetInstance(), endPoint, null);
 				var info = sender.Send(new GetApplicationInfoRequest()) as GetApplicationInfoResponse;
 				Assert.Equal("Messaging test", info.ApplicationInfo.Name);

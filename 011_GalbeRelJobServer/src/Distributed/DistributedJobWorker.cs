@@ -3,7 +3,6 @@ namespace GalbeRel.JobServer.Distributed
   using System;
   using GalbeRel.AutomationCore.Logging;
   using GalbeRel.AutomationCore.Net;
-  using GalbeRel.AutomationCore.Transfer;
   using GalbeRel.JobServer.Messaging;
   using GalbeRel.JobServer.Proxies;
   using GalbeRel.JobServer.Types;

@@ -1,4 +1,3 @@
-using GalbeRel.AutomationCore.Exceptions;
 using GalbeRel.AutomationCore.Logging;
 using GalbeRel.AutomationCore.Messaging;
 using GalbeRel.AutomationCore.Utilities;

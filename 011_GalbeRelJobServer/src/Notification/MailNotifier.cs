@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading;
 using GalbeRel.JobServer.Persistence;
 using GalbeRel.AutomationCore.Logging;
-using GalbeRel.AutomationCore.Localization;
 using GalbeRel.AutomationCore.Mail;
 using GalbeRel.AutomationCore.Threading;
 using System.IO;

@@ -10,7 +10,7 @@ namespace GalbeRel.JobServer.Persistence
     /// Maps a job id to its directory and files, and to the matching file identifiers used by
     /// upload and download.
     /// </summary>
-    public interface IJobFileManager : IFileManager
+    public partial interface IJobFileManager : IFileManager
     {
         DirectoryInfo GetDirectory(Guid jobId);
         FileInfo GetInputFile(Guid jobId);

@@ -3,7 +3,7 @@ namespace GalbeRel.JobServer.Persistence
     /// <summary>
     ///   Common interface for job file managers.
     /// </summary>
-    public interface IJobFileManager : GalbeRel.AutomationCore.Persistence.IFileManager
+    public partial interface IJobFileManager : GalbeRel.AutomationCore.Persistence.IFileManager
     {
     }
 }

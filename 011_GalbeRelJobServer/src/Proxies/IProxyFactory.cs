@@ -4,8 +4,6 @@ using GalbeRel.AutomationCore;
 using GalbeRel.AutomationCore.Net;
 using GalbeRel.AutomationCore.Messaging.Client;
 using GalbeRel.AutomationCore.Logging;
-using GalbeRel.JobServer.Events;
-using GalbeRel.JobServer.Proxies.Messaging;
 
 namespace GalbeRel.JobServer.Proxies
 {

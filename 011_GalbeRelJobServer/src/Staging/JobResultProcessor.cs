@@ -8,8 +8,6 @@ using GalbeRel.AutomationCore.Messaging;
 using GalbeRel.AutomationCore.Net;
 using GalbeRel.AutomationCore.Utilities;
 using GalbeRel.AutomationCore.Utilities.Zip;
-using GalbeRel.JobServer.Client;
-using GalbeRel.JobServer.Exceptions;
 using GalbeRel.JobServer.Types;
 
 namespace GalbeRel.JobServer.Staging {

@@ -1,14 +1,12 @@
 using System;
 using System.IO;
 using GalbeRel.AutomationCore.Net;
-using GalbeRel.AutomationCore.Net.Rest;
 using GalbeRel.AutomationCore.FileShare;
 using GalbeRel.AutomationCore.Logging;
 using GalbeRel.AutomationCore.Services;
 using GalbeRel.AutomationCore.Threading;
 using GalbeRel.AutomationCore.Utilities;
 
-using GalbeRel.JobServer.Client;
 
 namespace GalbeRel.JobServer.Staging
 {
@@ -109,7 +107,7 @@ namespace GalbeRel.JobServer.Staging
             // The submitter receives the same ID as IsOwner uses, which is what links submitted
             // jobs back to this area.
             this.jobSubmitter = new JobSubmitter(stagingAreaID, jobServer, configuration, callbackAddress, jobSubmittedCallback);
-            this.fileShare = FileShare.CreateInstance(fileShareConfiguration);
+            this.fileShare = GalbeRel.AutomationCore.FileShare.FileShare.CreateInstance(fileShareConfiguration);
             // The watcher hands new files and directories to the submitter and is created last,
             // after everything it calls into exists.
             this.fileShareWatcher = FileShareWatcher.CreateInstance(fileShare, jobSubmitter, pollingIntervalInSeconds);

@@ -9,8 +9,6 @@ using GalbeRel.AutomationCore.Services;
 using GalbeRel.AutomationCore.Threading;
 using GalbeRel.AutomationCore.Utilities;
 using GalbeRel.JobServer;
-using GalbeRel.JobServer.Client;
-using GalbeRel.JobServer.Configuration;
 using GalbeRel.JobServer.Proxies;
 using GalbeRel.JobServer.Types;
 

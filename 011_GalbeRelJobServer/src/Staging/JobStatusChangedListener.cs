@@ -6,7 +6,6 @@ using GalbeRel.AutomationCore.Net;
 using GalbeRel.AutomationCore.Logging;
 using GalbeRel.AutomationCore.Messaging;
 using GalbeRel.AutomationCore.Messaging.Server;
-using GalbeRel.JobServer.Configuration;
 using GalbeRel.JobServer.Messaging;
 using GalbeRel.JobServer.Types;
 

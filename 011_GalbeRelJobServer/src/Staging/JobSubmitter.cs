@@ -5,10 +5,7 @@ using System.IO;
 using GalbeRel.AutomationCore.FileShare;
 using GalbeRel.AutomationCore.FileTransfer.Client;
 using GalbeRel.AutomationCore.Logging;
-using GalbeRel.AutomationCore.Net.Rest;
-using GalbeRel.AutomationCore.Net.Rest.Core;
 using GalbeRel.AutomationCore.Utilities;
-using GalbeRel.AutomationCore.Utilities.Xml;
 using GalbeRel.AutomationCore.Utilities.Zip;
 using GalbeRel.JobServer.Types;
 

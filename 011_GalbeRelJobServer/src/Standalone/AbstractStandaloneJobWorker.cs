@@ -8,7 +8,6 @@ using GalbeRel.AutomationCore.Threading;
 using GalbeRel.AutomationCore.Utilities;
 using GalbeRel.JobServer.Standalone.ApplicationManager;
 using GalbeRel.JobServer.Types;
-using GalbeRel.JobServer.Utilities;
 using System.IO;
 using System;
 using System.Xml; //xml

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 
 using GalbeRel.AutomationCore.Configuration;
+using GalbeRel.JobServer.Types;
 
 namespace GalbeRel.JobServer.Standalone
 {

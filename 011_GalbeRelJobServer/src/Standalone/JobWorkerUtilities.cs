@@ -5,7 +5,6 @@ using System.Security;
 using System.Threading;
 
 using GalbeRel.AutomationCore.Net;
-using GalbeRel.AutomationCore.Process;
 using GalbeRel.AutomationCore.Utilities;
 using GalbeRel.AutomationCore.Logging;
 using GalbeRel.AutomationCore.Printing;

@@ -4,12 +4,9 @@ using System.Management;
 
 using GalbeRel.AutomationCore.Collections;
 using GalbeRel.AutomationCore.Configuration;
-using GalbeRel.AutomationCore.Lifecycle;
 using GalbeRel.AutomationCore.Logging;
 using GalbeRel.AutomationCore.Messaging;
 using GalbeRel.AutomationCore.Net;
-using GalbeRel.AutomationCore.Net.Messages;
-using GalbeRel.AutomationCore.Process;
 using GalbeRel.AutomationCore.Threading;
 using GalbeRel.AutomationCore.Utilities;
 using GalbeRel.AutomationCore.Printing;
@@ -18,7 +15,6 @@ using GalbeRel.AutomationCore.Win32;
 using GalbeRel.JobServer.Messaging;
 using GalbeRel.JobServer.Persistence;
 using GalbeRel.JobServer.States;
-using GalbeRel.JobServer.PublicTypes;
 using GalbeRel.JobServer.Types;
 
 namespace GalbeRel.JobServer.Standalone

@@ -4,7 +4,6 @@ using GalbeRel.AutomationCore.Net;
 using GalbeRel.AutomationCore.Services;
 using GalbeRel.AutomationCore.Factory;
 using GalbeRel.JobServer.Persistence;
-using GalbeRel.JobServer.Properties;
 using GalbeRel.JobServer.Proxies;
 using GalbeRel.JobServer.Standalone;
 using GalbeRel.JobServer.Standalone.ApplicationManager;

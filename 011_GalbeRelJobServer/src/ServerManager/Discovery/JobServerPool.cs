@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GalbeRel.AutomationCore;
 using GalbeRel.JobServer.Proxies;
 using GalbeRel.AutomationCore.Messaging;
 using GalbeRel.JobServer.Messaging;
