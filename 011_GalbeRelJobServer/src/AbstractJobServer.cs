@@ -572,19 +572,13 @@ namespace GalbeRel.JobServer
         }
       }
 
-      // Only the first character of the data path is used as a drive letter. The WMI query
-      // therefore expects a local drive path such as C:\, and a UNC path would not yield a valid
-      // device id.
+      // Only the first character of the data path is used as the drive: a drive letter such as
+      // C on Windows, the root / elsewhere. A UNC path would not yield a valid drive.
       string driveLetter = jobDatabase.FileManager.BaseDirectory.FullName.Substring(0, 1);
 
-      System.Management.ManagementObject disk = new System.Management.ManagementObject(String.Format("win32_logicaldisk.deviceid=\"{0}:\"", 
-        driveLetter));
-      disk.Get();
-
-      // WMI returns FreeSpace and Size as unsigned 64-bit values, so casting them straight to
-      // ulong works.
-      status.FreeDiskSpace = (ulong)disk["FreeSpace"];
-      status.TotalDiskSpace = (ulong)disk["Size"];
+      System.IO.DriveInfo disk = new System.IO.DriveInfo(driveLetter);
+      status.FreeDiskSpace = (ulong)disk.TotalFreeSpace;
+      status.TotalDiskSpace = (ulong)disk.TotalSize;
 
       return status;
     }

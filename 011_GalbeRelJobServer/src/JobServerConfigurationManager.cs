@@ -20,7 +20,7 @@ public class JobServerConfigurationManager : Singleton <JobServerConfigurationMa
     // | Constructors                                                   |
     // +----------------------------------------------------------------+
 
-    public JobServerConfigurationManager () : this (new DirectoryInfo (Application.StartupPath))
+    public JobServerConfigurationManager () : this (new FileInfo (typeof (JobServerConfigurationManager).Assembly.Location).Directory)
     {
     }
 

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using GalbeRel.AutomationCore.Communication;
+using GalbeRel.AutomationCore.Messaging.Server;
+using GalbeRel.AutomationCore.Net;
+using GalbeRel.AutomationCore.Utilities.Zip;
+using GalbeRel.JobServer;
+using GalbeRel.JobServer.Messaging;
+using GalbeRel.JobServer.Proxies;
+using GalbeRel.JobServer.Standalone;
+using GalbeRel.JobServer.Types;
+using Xunit;
+
+namespace GalbeRel.Tests.JobServer
+{
+	/// <summary>
+	/// A job server on loopback as 015 creates it, from a configuration file in a folder of the
+	/// test's own, with the client side a test needs: its proxy, a callback listener and job input.
+	/// </summary>
+	public sealed class JobServerFixture : IDisposable, IJobStatusChangedHandler
+	{
+		public readonly DirectoryInfo Directory;
+		public readonly JobServerConfigurationManager ConfigurationManager;
+		public readonly int Port;
+		public StandaloneJobServer Server;
+		public readonly List<JobStatusChangedEvent> Callbacks = new List<JobStatusChangedEvent>();
+		private XmlMessageServer callbackServer;
+
+		public JobServerFixture(Action<StandaloneJobServerConfiguration> configure = null)
+		{
+			Directory = TestSupport.NewDirectory("jobserver");
+			ConfigurationManager = new JobServerConfigurationManager(Directory);
+			var configuration = ConfigurationManager.GetStandaloneServerConfiguration();
+			Port = TestSupport.FreePort();
+			configuration.MessagePort = MessagePort.CreateSocketInstance(Port);
+			configuration.FileTransferPort = MessagePort.CreateSocketInstance(TestSupport.FreePort());
+			configuration.DiscoveryPort = MessagePort.CreateDatagramInstance(Port);
+			configuration.PreferredIPAddress = "127.0.0.1";
+			configuration.OpenFirewall = false;
+			configuration.JobQueuePollingIntervalInSeconds = 1;
+			configuration.DataDirectory = Path.Combine(Directory.FullName, "data");
+			configuration.UpdateGenericJobTypes(new List<string> { "generic" });
+			configure?.Invoke(configuration);
+			ConfigurationManager.Store(configuration);
+			Start();
+		}
+
+		public void Start()
+		{
+			Server = new StandaloneJobServer(ConfigurationManager.GetStandaloneServerConfiguration());
+			Assert.True(Server.Start());
+			Assert.True(SpinWait.SpinUntil(() => Server.XmlMessageServer.IsListening, 5000));
+		}
+
+		public IJobServer Client
+		{
+			get { return DefaultJobServerProxyFactory.GetInstance().CreateProxy(MessageEndPoint.CreateSocketInstance("127.0.0.1", Port)); }
+		}
+
+		public string CallbackUri
+		{
+			get
+			{
+				if (callbackServer == null)
+				{
+					int port = TestSupport.FreePort();
+					callbackServer = XmlMessageServer.CreateInstance(DefaultListenerFactory.GetInstance(), MessagePort.CreateSocketInstance(port));
+					callbackServer.Start(new JobStatusChangedMessageHandler(this));
+					Assert.True(SpinWait.SpinUntil(() => callbackServer.IsListening, 5000));
+				}
+				return "socket://127.0.0.1:" + callbackServer.EndPoint.Port;
+			}
+		}
+
+		public bool JobStatusChanged(JobStatusChangedEvent jobStatusChangedEvent)
+		{
+			lock (Callbacks)
+			{
+				Callbacks.Add(jobStatusChangedEvent);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Writes jobin.zip: index.xml naming JobScript.exe as the start script, the script, and the
+		/// given input files.
+		/// </summary>
+		public FileInfo JobInput(params string[] nameAndContent)
+		{
+			var dir = TestSupport.NewDirectory("jobin");
+			File.WriteAllText(Path.Combine(dir.FullName, "index.xml"), "<job type=\"generic\"><startscript>JobScript.exe</startscript></job>");
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JobScript.exe"), Path.Combine(dir.FullName, "JobScript.exe"));
+			for (int i = 0; i + 1 < nameAndContent.Length; i += 2)
+			{
+				File.WriteAllText(Path.Combine(dir.FullName, nameAndContent[i]), nameAndContent[i + 1]);
+			}
+			var zip = new FileInfo(Path.Combine(TestSupport.NewDirectory("zip").FullName, "jobin.zip"));
+			Assert.True(ZipUtilities.Zip(zip, dir, false));
+			return zip;
+		}
+
+		/// <summary>
+		/// Creates a generic job, uploads its input and executes it with the callback URI.
+		/// </summary>
+		public Job Submit(FileInfo input, string notification = null)
+		{
+			var descriptor = new JobDescriptor("generic", "job-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+			descriptor.Notification = notification;
+			var job = Client.CreateJob(descriptor, new List<JobParameter>(), "ref-" + descriptor.Name);
+			Assert.NotNull(job);
+			var proxy = (JobServerMessagingProxy)Client;
+			Assert.Null(proxy.UploadFile(input, job.InputData));
+			Assert.True(Client.ExecuteJob(job.Guid, CallbackUri));
+			return job;
+		}
+
+		public Job WaitForEnd(Guid jobGuid, int seconds = 60)
+		{
+			Job job = null;
+			Assert.True(SpinWait.SpinUntil(() => (job = Client.GetJob(jobGuid)) != null && job.HasEnded, seconds * 1000), "job did not end: " + job?.Status);
+			return job;
+		}
+
+		public void Dispose()
+		{
+			Server?.Dispose();
+			callbackServer?.Dispose();
+		}
+	}
+}

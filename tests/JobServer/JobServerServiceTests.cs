@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GalbeRel.AutomationCore.Utilities.Zip;
+using GalbeRel.JobServer;
+using GalbeRel.AutomationCore.Communication;
+using GalbeRel.AutomationCore.Logging;
+using GalbeRel.AutomationCore.Messaging;
+using GalbeRel.AutomationCore.Messaging.Client;
+using GalbeRel.AutomationCore.Net;
+using GalbeRel.JobServer.Messaging;
+using GalbeRel.JobServer.Proxies;
+using GalbeRel.JobServer.Types;
+using Xunit;
+
+namespace GalbeRel.Tests.JobServer
+{
+	public class JobServerServiceTests
+	{
+		[Fact]
+		public void GenericJobRunsAndItsResultDownloads()
+		{
+			using (var fixture = new JobServerFixture())
+			{
+				var job = fixture.Submit(fixture.JobInput("data.txt", "hello job"));
+				var ended = fixture.WaitForEnd(job.Guid);
+				Assert.Equal(JobStatus.Finished, ended.Status);
+
+				var proxy = (JobServerMessagingProxy)fixture.Client;
+				var outDir = TestSupport.NewDirectory("jobout");
+				var zip = new FileInfo(Path.Combine(outDir.FullName, "jobout.zip"));
+				Assert.Null(proxy.DownloadFile(ended.OutputData, zip));
+				Assert.True(ZipUtilities.Unzip(zip, outDir));
+				Assert.Equal("HELLO JOB", File.ReadAllText(Path.Combine(outDir.FullName, "result.txt")));
+				var log = new FileInfo(Path.Combine(outDir.FullName, "job.log"));
+				Assert.Null(proxy.DownloadFile(ended.LogFile, log));
+				Assert.Contains("script ran for " + job.Guid, File.ReadAllText(log.FullName));
+
+				Assert.True(SpinWait.SpinUntil(() => { lock (fixture.Callbacks) return fixture.Callbacks.Any(e => e.JobGuid == job.Guid && e.NewStatus == JobStatus.Finished); }, 10000));
+			}
+		}
+	
+		[Fact]
+		public void ScriptErrorFailsTheJobWithItsMessage()
+		{
+			using (var fixture = new JobServerFixture())
+			{
+				var job = fixture.Submit(fixture.JobInput("fail.txt", "Error message : no geometry"));
+				var ended = fixture.WaitForEnd(job.Guid);
+				Assert.Equal(JobStatus.Failed, ended.Status);
+				Assert.Equal(ErrorCode.ApplicationError, ended.ErrorCode);
+				Assert.Contains("Error message : no geometry", ended.Message);
+			}
+		}
+
+		[Fact]
+		public void QueriesReportJobsStatusAndJobTypes()
+		{
+			using (var fixture = new JobServerFixture())
+			{
+				var job = fixture.Submit(fixture.JobInput("data.txt", "x"));
+				fixture.WaitForEnd(job.Guid);
+				var client = fixture.Client;
+
+				Assert.Contains(client.GetJobList(), j => j.Guid == job.Guid);
+				Assert.Equal(job.Guid, Assert.Single(client.FindJobs("Status = 'Finished'")).Guid);
+				Assert.Empty(client.FindJobs("Status = 'Running'"));
+				var fileInfo = Assert.Single(client.GetJobFileInfo(new List<Guid> { job.Guid }));
+				Assert.Equal(job.Guid, fileInfo.JobGuid);
+
+				var status = client.GetJobServerStatus();
+				Assert.Equal(ConnectionState.Available, status.ConnectionState);
+				Assert.NotNull(status.GetJobTypeStatus("generic"));
+
+				var spooler = client.GetJobSpoolerStatus();
+				Assert.Contains("generic", spooler.SupportedJobTypes);
+				Assert.True(spooler.TotalDiskSpace >= spooler.FreeDiskSpace && spooler.FreeDiskSpace > 0);
+
+				Assert.True(client.CanHandleJob("generic", new List<JobParameter>()).CanHandle);
+				Assert.False(client.CanHandleJob("no.such.type", new List<JobParameter>()).CanHandle);
+
+				using (var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+				{
+					var request = new MemoryStream();
+					new GetJobServerStatusRequest().Serialize(request);
+					udp.Send(request.ToArray(), (int)request.Length, new IPEndPoint(IPAddress.Loopback, fixture.Port));
+					udp.Client.ReceiveTimeout = 10000;
+					IPEndPoint from = null;
+					var answer = XmlMessage.Deserialize(new MemoryStream(udp.Receive(ref from))) as GetJobServerStatusResponse;
+					Assert.NotNull(answer.Status.GetJobTypeStatus("generic"));
+				}
+			}
+		}
+
+		[Fact]
+		public void JobsAreKilledDeletedAndPurged()
+		{
+			using (var fixture = new JobServerFixture())
+			{
+				var client = fixture.Client;
+				var slow = fixture.Submit(fixture.JobInput("data.txt", "x", "wait.txt", "60"));
+				var data = Path.Combine(fixture.Directory.FullName, "data");
+				Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(data, "job.log", SearchOption.AllDirectories).Any(f => f.Contains(slow.Guid.ToString())), 30000));
+				Assert.True(client.KillJob(slow.Guid).Killed);
+				Assert.Equal(JobStatus.Killed, fixture.WaitForEnd(slow.Guid).Status);
+
+				Assert.True(client.DeleteJob(slow.Guid, false).Deleted);
+				Assert.Null(client.GetJob(slow.Guid));
+
+				var done = fixture.Submit(fixture.JobInput("data.txt", "x"));
+				fixture.WaitForEnd(done.Guid);
+				client.PurgeDatabase();
+				Assert.Empty(client.GetJobList());
+			}
+		}
+
+		[Fact]
+		public void AutomationMessagesAreAnswered()
+		{
+			using (var fixture = new JobServerFixture())
+			{
+				var sender = DefaultXmlMessageSender.CreateInstance(DefaultChannelFactory.GetInstance(), MessageEndPoint.CreateSocketInstance("127.0.0.1", fixture.Port), null);
+				Assert.IsType<GetEventLogResponse>(sender.Send(new GetEventLogRequest()));
+				Assert.IsType<ClearEventLogResponse>(sender.Send(new ClearEventLogRequest()));
+				Assert.Empty(((JobServerMessagingProxy)fixture.Client).GetInstalledPrinters());
+			}
+		}
+	}
+}
