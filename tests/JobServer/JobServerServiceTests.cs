@@ -2,18 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using GalbeRel.AutomationCore.Utilities.Zip;
 using GalbeRel.JobServer;
 using GalbeRel.AutomationCore.Communication;
+using GalbeRel.AutomationCore.FileShare;
 using GalbeRel.AutomationCore.Logging;
 using GalbeRel.AutomationCore.Messaging;
 using GalbeRel.AutomationCore.Messaging.Client;
 using GalbeRel.AutomationCore.Net;
 using GalbeRel.JobServer.Messaging;
 using GalbeRel.JobServer.Proxies;
+using GalbeRel.JobServer.Staging;
 using GalbeRel.JobServer.Types;
 using Xunit;
 
@@ -127,6 +131,51 @@ namespace GalbeRel.Tests.JobServer
 				Assert.IsType<GetEventLogResponse>(sender.Send(new GetEventLogRequest()));
 				Assert.IsType<ClearEventLogResponse>(sender.Send(new ClearEventLogRequest()));
 				Assert.Empty(((JobServerMessagingProxy)fixture.Client).GetInstalledPrinters());
+			}
+		}
+	
+		[Fact]
+		public async Task JobEndIsMailedToTheNotificationAddress()
+		{
+			var smtp = new SmtpListener();
+			using (var fixture = new JobServerFixture())
+			{
+				var job = fixture.Submit(fixture.JobInput("fail.txt", "broken part"), "mailto:ops@example.com?smtpserver=127.0.0.1:" + smtp.Port);
+				Assert.Equal(JobStatus.Failed, fixture.WaitForEnd(job.Guid).Status);
+				Assert.Same(smtp.Conversation, await Task.WhenAny(smtp.Conversation, Task.Delay(30000)));
+				string mail = smtp.Conversation.Result;
+				Assert.Contains("RCPT TO:<ops@example.com>", mail);
+				Assert.Contains("Subject: Job '" + job.Name + "' failed", mail);
+				string body = mail.Substring(mail.IndexOf("\r\n\r\n", mail.IndexOf("DATA")) + 4);
+				body = Encoding.UTF8.GetString(Convert.FromBase64String(body.Substring(0, body.IndexOf("\r\n.\r\n")).Replace("\r\n", "")));
+				Assert.Contains("Reason: The application returned an error: broken part", body);
+			}
+		}
+	
+		[Fact]
+		public void StagedJobFolderIsSubmittedBackedUpAndItsResultUnpacked()
+		{
+			var area = TestSupport.NewDirectory("staging");
+			string input = Path.Combine(area.FullName, "Input"), backup = Path.Combine(area.FullName, "InputBackup"), output = Path.Combine(area.FullName, "Output");
+			Directory.CreateDirectory(input);
+			using (var fixture = new JobServerFixture(configuration =>
+			{
+				var staging = new JobStagingAreaConfiguration();
+				staging.Input = new FileShareConfiguration("Input", new DirectoryInfo(input));
+				staging.InputBackup = new DirectoryConfiguration(new DirectoryInfo(backup));
+				staging.Output = new DirectoryConfiguration(new DirectoryInfo(output));
+				configuration.JobStagingConfiguration = new JobStagingConfiguration { PollingIntervalInSeconds = 1 };
+				configuration.JobStagingConfiguration.JobStagingAreaConfigurations.Add(staging);
+			}))
+			{
+				var drop = TestSupport.NewDirectory("drop");
+				fixture.JobInput("data.txt", "staged").CopyTo(Path.Combine(drop.FullName, "jobin.zip"));
+				Directory.Move(drop.FullName, Path.Combine(input, "order-17"));
+
+				Assert.True(SpinWait.SpinUntil(() => Directory.Exists(output) && Directory.GetFiles(output, "result.txt", SearchOption.AllDirectories).Length > 0, 60000));
+				Assert.Equal("STAGED", File.ReadAllText(Directory.GetFiles(output, "result.txt", SearchOption.AllDirectories)[0]));
+				Assert.True(Directory.Exists(Path.Combine(backup, "order-17")));
+				Assert.False(Directory.Exists(Path.Combine(input, "order-17")));
 			}
 		}
 	}

@@ -74,7 +74,9 @@ namespace GalbeRel.AutomationCore.Mail
             SmtpClient smtpClient = new SmtpClient(smtpHost, smtpPort);
 
             // Set up the credentials of the account that will be used to log into the SMTP server
-            smtpClient.UseDefaultCredentials = true;
+            // Mono has no default (Windows) credentials and refuses them; there the mail goes
+            // without credentials.
+            try { smtpClient.UseDefaultCredentials = true; } catch (System.NotImplementedException) { }
 
             // Sends the Email using the provided mail client.
             smtpClient.Send(message);

@@ -1,0 +1,100 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using GalbeRel.AutomationCore.Net;
+using GalbeRel.JobServer;
+using GalbeRel.JobServer.Proxies;
+using Xunit;
+
+namespace GalbeRel.Tests.JobServer
+{
+	public class ServiceProgramTests
+	{
+		/// <summary>
+		/// Copies the product's bin/ to a folder of the test's own, as an installation.
+		/// </summary>
+		public static DirectoryInfo Install(string name)
+		{
+			var source = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "bin"));
+			var target = TestSupport.NewDirectory(name);
+			foreach (var file in Directory.GetFiles(source))
+			{
+				File.Copy(file, Path.Combine(target.FullName, Path.GetFileName(file)));
+			}
+			return target;
+		}
+
+		/// <summary>
+		/// Runs a service program under mono-service; disposing the result stops it as the service
+		/// control manager would and waits for it to end.
+		/// </summary>
+		public sealed class RunningService : IDisposable
+		{
+			private readonly Process process;
+			private readonly string lockFile;
+
+			public RunningService(DirectoryInfo folder, string program)
+			{
+				lockFile = Path.Combine(folder.FullName, program + ".lock");
+				var info = new ProcessStartInfo("mono-service", "--no-daemon -l:\"" + lockFile + "\" -d:\"" + folder.FullName + "\" " + program);
+				info.UseShellExecute = false;
+				info.EnvironmentVariables["MONO_IOMAP"] = "all";
+				process = Process.Start(info);
+			}
+
+			public int Stop()
+			{
+				Process.Start("kill", File.ReadAllText(lockFile).Trim()).WaitForExit();
+				Assert.True(process.WaitForExit(30000), "service did not stop");
+				return process.ExitCode;
+			}
+
+			public void Dispose()
+			{
+				if (!process.HasExited)
+				{
+					process.Kill();
+				}
+			}
+		}
+
+		[Fact]
+		public void ServiceStartsFromItsConfigurationAndIsReconfigured()
+		{
+			var defaults = new JobServerConfigurationManager(TestSupport.NewDirectory("defaults"));
+			Assert.False(defaults.GetConfigurationFile(StandaloneJobServerConfigurationBasename).Exists);
+			Assert.Equal(8897, defaults.GetStandaloneServerConfiguration().DefaultMessagePort.Port);
+			Assert.True(defaults.GetConfigurationFile(StandaloneJobServerConfigurationBasename).Exists);
+
+			var folder = Install("jobserver-service");
+			var manager = new JobServerConfigurationManager(folder);
+			var configuration = manager.GetStandaloneServerConfiguration();
+			int port = TestSupport.FreePort();
+			configuration.MessagePort = MessagePort.CreateSocketInstance(port);
+			configuration.FileTransferPort = MessagePort.CreateSocketInstance(TestSupport.FreePort());
+			configuration.EnableDiscovery = false;
+			configuration.PreferredIPAddress = "127.0.0.1";
+			configuration.OpenFirewall = false;
+			configuration.DataDirectory = Path.Combine(folder.FullName, "data");
+			manager.Store(configuration);
+
+			using (var service = new RunningService(folder, "JobServerService.exe"))
+			{
+				var client = DefaultJobServerProxyFactory.GetInstance().CreateProxy(MessageEndPoint.CreateSocketInstance("127.0.0.1", port));
+				Assert.True(SpinWait.SpinUntil(() => client.GetApplicationInfo() != null, 30000));
+
+				var values = client.ConfigurationValues;
+				Assert.Equal(30, values.JobQueuePollingIntervalInSeconds);
+				values.JobQueuePollingIntervalInSeconds = 7;
+				Assert.True(client.Reconfigure(values));
+				Assert.Equal(7, new JobServerConfigurationManager(folder).GetStandaloneServerConfiguration().JobQueuePollingIntervalInSeconds);
+				Assert.True(SpinWait.SpinUntil(() => client.ConfigurationValues?.JobQueuePollingIntervalInSeconds == 7, 30000));
+
+				Assert.Equal(0, service.Stop());
+			}
+		}
+
+		private static readonly string StandaloneJobServerConfigurationBasename = GalbeRel.JobServer.Standalone.StandaloneJobServerConfiguration.CONFIG_FILE_BASENAME;
+	}
+}
