@@ -17,16 +17,15 @@ namespace GalbeRel.Tests.JobServer
 {
 	/// <summary>
 	/// A job server on loopback as 015 creates it, from a configuration file in a folder of the
-	/// test's own, with the client side a test needs: its proxy, a callback listener and job input.
+	/// test's own.
 	/// </summary>
-	public sealed class JobServerFixture : IDisposable, IJobStatusChangedHandler
+	public sealed class JobServerFixture : IDisposable
 	{
 		public readonly DirectoryInfo Directory;
 		public readonly JobServerConfigurationManager ConfigurationManager;
 		public readonly int Port;
 		public StandaloneJobServer Server;
-		public readonly List<JobStatusChangedEvent> Callbacks = new List<JobStatusChangedEvent>();
-		private XmlMessageServer callbackServer;
+		public readonly JobClient Jobs;
 
 		public JobServerFixture(Action<StandaloneJobServerConfiguration> configure = null)
 		{
@@ -45,6 +44,7 @@ namespace GalbeRel.Tests.JobServer
 			configure?.Invoke(configuration);
 			ConfigurationManager.Store(configuration);
 			Start();
+			Jobs = new JobClient(Port);
 		}
 
 		public void Start()
@@ -56,7 +56,33 @@ namespace GalbeRel.Tests.JobServer
 
 		public IJobServer Client
 		{
-			get { return DefaultJobServerProxyFactory.GetInstance().CreateProxy(MessageEndPoint.CreateSocketInstance("127.0.0.1", Port)); }
+			get { return Jobs.Client; }
+		}
+
+		public void Dispose()
+		{
+			Server?.Dispose();
+			Jobs.Dispose();
+		}
+	}
+
+	/// <summary>
+	/// The client side of a job server or spooler: its proxy, a callback listener and job input.
+	/// </summary>
+	public sealed class JobClient : IDisposable, IJobStatusChangedHandler
+	{
+		private readonly int port;
+		public readonly List<JobStatusChangedEvent> Callbacks = new List<JobStatusChangedEvent>();
+		private XmlMessageServer callbackServer;
+
+		public JobClient(int port)
+		{
+			this.port = port;
+		}
+
+		public IJobServer Client
+		{
+			get { return DefaultJobServerProxyFactory.GetInstance().CreateProxy(MessageEndPoint.CreateSocketInstance("127.0.0.1", port)); }
 		}
 
 		public string CallbackUri
@@ -125,7 +151,6 @@ namespace GalbeRel.Tests.JobServer
 
 		public void Dispose()
 		{
-			Server?.Dispose();
 			callbackServer?.Dispose();
 		}
 	}

@@ -30,8 +30,8 @@ namespace GalbeRel.Tests.JobServer
 		{
 			using (var fixture = new JobServerFixture())
 			{
-				var job = fixture.Submit(fixture.JobInput("data.txt", "hello job"));
-				var ended = fixture.WaitForEnd(job.Guid);
+				var job = fixture.Jobs.Submit(fixture.Jobs.JobInput("data.txt", "hello job"));
+				var ended = fixture.Jobs.WaitForEnd(job.Guid);
 				Assert.Equal(JobStatus.Finished, ended.Status);
 
 				var proxy = (JobServerMessagingProxy)fixture.Client;
@@ -44,7 +44,7 @@ namespace GalbeRel.Tests.JobServer
 				Assert.Null(proxy.DownloadFile(ended.LogFile, log));
 				Assert.Contains("script ran for " + job.Guid, File.ReadAllText(log.FullName));
 
-				Assert.True(SpinWait.SpinUntil(() => { lock (fixture.Callbacks) return fixture.Callbacks.Any(e => e.JobGuid == job.Guid && e.NewStatus == JobStatus.Finished); }, 10000));
+				Assert.True(SpinWait.SpinUntil(() => { lock (fixture.Jobs.Callbacks) return fixture.Jobs.Callbacks.Any(e => e.JobGuid == job.Guid && e.NewStatus == JobStatus.Finished); }, 10000));
 			}
 		}
 	
@@ -53,8 +53,8 @@ namespace GalbeRel.Tests.JobServer
 		{
 			using (var fixture = new JobServerFixture())
 			{
-				var job = fixture.Submit(fixture.JobInput("fail.txt", "Error message : no geometry"));
-				var ended = fixture.WaitForEnd(job.Guid);
+				var job = fixture.Jobs.Submit(fixture.Jobs.JobInput("fail.txt", "Error message : no geometry"));
+				var ended = fixture.Jobs.WaitForEnd(job.Guid);
 				Assert.Equal(JobStatus.Failed, ended.Status);
 				Assert.Equal(ErrorCode.ApplicationError, ended.ErrorCode);
 				Assert.Contains("Error message : no geometry", ended.Message);
@@ -66,8 +66,8 @@ namespace GalbeRel.Tests.JobServer
 		{
 			using (var fixture = new JobServerFixture())
 			{
-				var job = fixture.Submit(fixture.JobInput("data.txt", "x"));
-				fixture.WaitForEnd(job.Guid);
+				var job = fixture.Jobs.Submit(fixture.Jobs.JobInput("data.txt", "x"));
+				fixture.Jobs.WaitForEnd(job.Guid);
 				var client = fixture.Client;
 
 				Assert.Contains(client.GetJobList(), j => j.Guid == job.Guid);
@@ -106,17 +106,17 @@ namespace GalbeRel.Tests.JobServer
 			using (var fixture = new JobServerFixture())
 			{
 				var client = fixture.Client;
-				var slow = fixture.Submit(fixture.JobInput("data.txt", "x", "wait.txt", "60"));
+				var slow = fixture.Jobs.Submit(fixture.Jobs.JobInput("data.txt", "x", "wait.txt", "60"));
 				var data = Path.Combine(fixture.Directory.FullName, "data");
 				Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(data, "job.log", SearchOption.AllDirectories).Any(f => f.Contains(slow.Guid.ToString())), 30000));
 				Assert.True(client.KillJob(slow.Guid).Killed);
-				Assert.Equal(JobStatus.Killed, fixture.WaitForEnd(slow.Guid).Status);
+				Assert.Equal(JobStatus.Killed, fixture.Jobs.WaitForEnd(slow.Guid).Status);
 
 				Assert.True(client.DeleteJob(slow.Guid, false).Deleted);
 				Assert.Null(client.GetJob(slow.Guid));
 
-				var done = fixture.Submit(fixture.JobInput("data.txt", "x"));
-				fixture.WaitForEnd(done.Guid);
+				var done = fixture.Jobs.Submit(fixture.Jobs.JobInput("data.txt", "x"));
+				fixture.Jobs.WaitForEnd(done.Guid);
 				client.PurgeDatabase();
 				Assert.Empty(client.GetJobList());
 			}
@@ -140,8 +140,8 @@ namespace GalbeRel.Tests.JobServer
 			var smtp = new SmtpListener();
 			using (var fixture = new JobServerFixture())
 			{
-				var job = fixture.Submit(fixture.JobInput("fail.txt", "broken part"), "mailto:ops@example.com?smtpserver=127.0.0.1:" + smtp.Port);
-				Assert.Equal(JobStatus.Failed, fixture.WaitForEnd(job.Guid).Status);
+				var job = fixture.Jobs.Submit(fixture.Jobs.JobInput("fail.txt", "broken part"), "mailto:ops@example.com?smtpserver=127.0.0.1:" + smtp.Port);
+				Assert.Equal(JobStatus.Failed, fixture.Jobs.WaitForEnd(job.Guid).Status);
 				Assert.Same(smtp.Conversation, await Task.WhenAny(smtp.Conversation, Task.Delay(30000)));
 				string mail = smtp.Conversation.Result;
 				Assert.Contains("RCPT TO:<ops@example.com>", mail);
@@ -169,7 +169,7 @@ namespace GalbeRel.Tests.JobServer
 			}))
 			{
 				var drop = TestSupport.NewDirectory("drop");
-				fixture.JobInput("data.txt", "staged").CopyTo(Path.Combine(drop.FullName, "jobin.zip"));
+				fixture.Jobs.JobInput("data.txt", "staged").CopyTo(Path.Combine(drop.FullName, "jobin.zip"));
 				Directory.Move(drop.FullName, Path.Combine(input, "order-17"));
 
 				Assert.True(SpinWait.SpinUntil(() => Directory.Exists(output) && Directory.GetFiles(output, "result.txt", SearchOption.AllDirectories).Length > 0, 60000));

@@ -4,7 +4,9 @@ using System.IO;
 using System.Threading;
 using GalbeRel.AutomationCore.Net;
 using GalbeRel.JobServer;
+using GalbeRel.JobServer.Distributed;
 using GalbeRel.JobServer.Proxies;
+using GalbeRel.JobServer.Standalone;
 using Xunit;
 
 namespace GalbeRel.Tests.JobServer
@@ -59,17 +61,21 @@ namespace GalbeRel.Tests.JobServer
 			}
 		}
 
-		[Fact]
-		public void ServiceStartsFromItsConfigurationAndIsReconfigured()
+		[Theory]
+		[InlineData("JobServerService.exe", false)]
+		[InlineData("JobSpoolerService.exe", true)]
+		public void ServiceStartsFromItsConfigurationAndIsReconfigured(string program, bool spooler)
 		{
 			var defaults = new JobServerConfigurationManager(TestSupport.NewDirectory("defaults"));
-			Assert.False(defaults.GetConfigurationFile(StandaloneJobServerConfigurationBasename).Exists);
-			Assert.Equal(8897, defaults.GetStandaloneServerConfiguration().DefaultMessagePort.Port);
-			Assert.True(defaults.GetConfigurationFile(StandaloneJobServerConfigurationBasename).Exists);
+			string basename = spooler ? DistributedJobServerConfiguration.CONFIG_FILE_BASENAME : StandaloneJobServerConfiguration.CONFIG_FILE_BASENAME;
+			Assert.False(defaults.GetConfigurationFile(basename).Exists);
+			JobServerConfiguration created = spooler ? (JobServerConfiguration)defaults.GetDistributedServerConfiguration() : defaults.GetStandaloneServerConfiguration();
+			Assert.Equal(spooler ? 8899 : 8897, created.DefaultMessagePort.Port);
+			Assert.True(defaults.GetConfigurationFile(basename).Exists);
 
-			var folder = Install("jobserver-service");
+			var folder = Install(program + "-installed");
 			var manager = new JobServerConfigurationManager(folder);
-			var configuration = manager.GetStandaloneServerConfiguration();
+			JobServerConfiguration configuration = spooler ? (JobServerConfiguration)manager.GetDistributedServerConfiguration() : manager.GetStandaloneServerConfiguration();
 			int port = TestSupport.FreePort();
 			configuration.MessagePort = MessagePort.CreateSocketInstance(port);
 			configuration.FileTransferPort = MessagePort.CreateSocketInstance(TestSupport.FreePort());
@@ -79,7 +85,7 @@ namespace GalbeRel.Tests.JobServer
 			configuration.DataDirectory = Path.Combine(folder.FullName, "data");
 			manager.Store(configuration);
 
-			using (var service = new RunningService(folder, "JobServerService.exe"))
+			using (var service = new RunningService(folder, program))
 			{
 				var client = DefaultJobServerProxyFactory.GetInstance().CreateProxy(MessageEndPoint.CreateSocketInstance("127.0.0.1", port));
 				Assert.True(SpinWait.SpinUntil(() => client.GetApplicationInfo() != null, 30000));
@@ -88,13 +94,12 @@ namespace GalbeRel.Tests.JobServer
 				Assert.Equal(30, values.JobQueuePollingIntervalInSeconds);
 				values.JobQueuePollingIntervalInSeconds = 7;
 				Assert.True(client.Reconfigure(values));
-				Assert.Equal(7, new JobServerConfigurationManager(folder).GetStandaloneServerConfiguration().JobQueuePollingIntervalInSeconds);
+				var stored = new JobServerConfigurationManager(folder);
+				Assert.Equal(7, (spooler ? (JobServerConfiguration)stored.GetDistributedServerConfiguration() : stored.GetStandaloneServerConfiguration()).JobQueuePollingIntervalInSeconds);
 				Assert.True(SpinWait.SpinUntil(() => client.ConfigurationValues?.JobQueuePollingIntervalInSeconds == 7, 30000));
 
 				Assert.Equal(0, service.Stop());
 			}
 		}
-
-		private static readonly string StandaloneJobServerConfigurationBasename = GalbeRel.JobServer.Standalone.StandaloneJobServerConfiguration.CONFIG_FILE_BASENAME;
 	}
 }

@@ -70,7 +70,7 @@ namespace GalbeRel.JobServer.ServerManager
 				if (port > 0)
 				{
 					this.messageBroadcaster = 
-						new MessageBroadcaster(this.masterServer, configuration.DiscoveryBroadcastIntervalInSeconds, port);
+						new MessageBroadcaster(this.masterServer, configuration.DiscoveryBroadcastIntervalInSeconds, System.Net.IPAddress.Parse(configuration.DiscoveryBroadcastAddress), port);
 				}
 			}
 			

@@ -15,6 +15,7 @@ namespace GalbeRel.JobServer.ServerManager
 		{
 			this.registeredServerCheckIntervalInSeconds = 30;
 			this.discoveryBroadcastIntervalInSeconds = 600;
+			this.discoveryBroadcastAddress = System.Net.IPAddress.Broadcast.ToString();
 		}
 
 		/// <summary>
@@ -25,6 +26,7 @@ namespace GalbeRel.JobServer.ServerManager
 		{
 			this.workerDiscoveryPort = other.workerDiscoveryPort;
 			this.discoveryBroadcastIntervalInSeconds = other.discoveryBroadcastIntervalInSeconds;
+			this.discoveryBroadcastAddress = other.discoveryBroadcastAddress;
 			this.registeredServerCheckIntervalInSeconds = other.registeredServerCheckIntervalInSeconds;
 			this.allowMultipleJobServersOnSameMachine = other.allowMultipleJobServersOnSameMachine;
 		}
@@ -41,6 +43,16 @@ namespace GalbeRel.JobServer.ServerManager
 		{
 			get { return this.discoveryBroadcastIntervalInSeconds; }
 			set { this.discoveryBroadcastIntervalInSeconds = value; }
+		}
+
+		private string discoveryBroadcastAddress;
+		/// <summary>
+		/// The address the discovery request is sent to; the broadcast address by default.
+		/// </summary>
+		public string DiscoveryBroadcastAddress
+		{
+			get { return this.discoveryBroadcastAddress; }
+			set { this.discoveryBroadcastAddress = value; }
 		}
 
 		private int registeredServerCheckIntervalInSeconds;
@@ -124,6 +136,7 @@ namespace GalbeRel.JobServer.ServerManager
 			if (other.discoveryBroadcastIntervalInSeconds != this.discoveryBroadcastIntervalInSeconds) { return false; }
 
 			if (other.registeredServerCheckIntervalInSeconds != this.registeredServerCheckIntervalInSeconds) { return false; }
+			if (other.discoveryBroadcastAddress != this.discoveryBroadcastAddress) { return false; }
 
 			if (!EqualPort(other.workerDiscoveryPort, this.workerDiscoveryPort)) { return false; }
 

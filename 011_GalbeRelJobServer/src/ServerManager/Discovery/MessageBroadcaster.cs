@@ -19,6 +19,7 @@ namespace GalbeRel.JobServer.ServerManager.Discovery
 
       #region External references
 
+      private IPAddress broadcastAddress;
       private int broadcastPort;
       private IXmlMessageServerProvider messageServerProvider;
       #endregion
@@ -26,8 +27,14 @@ namespace GalbeRel.JobServer.ServerManager.Discovery
       #endregion
 
       public MessageBroadcaster(IXmlMessageServerProvider messageServerProvider, int sleepIntervalInSeconds, int broadcastPort)
+         : this(messageServerProvider, sleepIntervalInSeconds, IPAddress.Broadcast, broadcastPort)
+      {
+      }
+
+      public MessageBroadcaster(IXmlMessageServerProvider messageServerProvider, int sleepIntervalInSeconds, IPAddress broadcastAddress, int broadcastPort)
          : base(sleepIntervalInSeconds)
       {
+         this.broadcastAddress = broadcastAddress;
          this.messageServerProvider = messageServerProvider;
          this.broadcastPort = broadcastPort;
       }
@@ -58,7 +65,7 @@ namespace GalbeRel.JobServer.ServerManager.Discovery
             // Broadcast
             lock (udpMessageServer)
             {
-               IPEndPoint targetAddress = new IPEndPoint(IPAddress.Broadcast, broadcastPort);
+               IPEndPoint targetAddress = new IPEndPoint(broadcastAddress, broadcastPort);
                udpMessageServer.SendMessage(request, targetAddress);
 
                // Also send message to localhost for detecting servers that run on same machine
