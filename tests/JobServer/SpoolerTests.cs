@@ -77,6 +77,7 @@ namespace GalbeRel.Tests.JobServer
 		}
 	}
 
+	[Collection("program folder")]
 	public class SpoolerTests
 	{
 		private static Uri UriOf(JobServerFixture server)

@@ -13,8 +13,9 @@ namespace GalbeRel.AutomationCore.Logging
 	    public static void EnableConsoleLoggingForWindowsApplication()
 	    {
 		    // -1 attaches to the parent process's console, so a WinForms app started from a
-		    // command prompt can print there. The result is ignored.
-		    AttachConsole(-1); 
+		    // command prompt can print there. The result is ignored; where kernel32 lacks the
+		    // function (Mono off Windows) the process keeps the console it has.
+		    try { AttachConsole(-1); } catch (EntryPointNotFoundException) { } catch (DllNotFoundException) { }
 	    }
 	    
 	    public static void Information(string message)
