@@ -19,6 +19,14 @@ namespace GalbeRel.Tests
 			return port;
 		}
 
+		/// <summary>
+		/// A file of the product's bin/, where the build puts the programs and stand-ins.
+		/// </summary>
+		public static string ProductFile(string name)
+		{
+			return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "bin", name));
+		}
+
 		public static DirectoryInfo NewDirectory(string name)
 		{
 			var dir = new DirectoryInfo(Path.Combine(Path.GetTempPath(), "galberel-tests", name + "-" + Guid.NewGuid().ToString("N")));

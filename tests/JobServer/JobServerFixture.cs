@@ -115,9 +115,20 @@ namespace GalbeRel.Tests.JobServer
 		/// </summary>
 		public FileInfo JobInput(params string[] nameAndContent)
 		{
+			return JobArchive("<job type=\"generic\"><startscript>JobScript.exe</startscript></job>", nameAndContent);
+		}
+
+		/// <summary>
+		/// Writes jobin.zip: the given index.xml and input files.
+		/// </summary>
+		public static FileInfo JobArchive(string indexXml, params string[] nameAndContent)
+		{
 			var dir = TestSupport.NewDirectory("jobin");
-			File.WriteAllText(Path.Combine(dir.FullName, "index.xml"), "<job type=\"generic\"><startscript>JobScript.exe</startscript></job>");
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JobScript.exe"), Path.Combine(dir.FullName, "JobScript.exe"));
+			File.WriteAllText(Path.Combine(dir.FullName, "index.xml"), indexXml);
+			if (indexXml.Contains("JobScript.exe"))
+			{
+				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JobScript.exe"), Path.Combine(dir.FullName, "JobScript.exe"));
+			}
 			for (int i = 0; i + 1 < nameAndContent.Length; i += 2)
 			{
 				File.WriteAllText(Path.Combine(dir.FullName, nameAndContent[i]), nameAndContent[i + 1]);
@@ -130,9 +141,9 @@ namespace GalbeRel.Tests.JobServer
 		/// <summary>
 		/// Creates a generic job, uploads its input and executes it with the callback URI.
 		/// </summary>
-		public Job Submit(FileInfo input, string notification = null)
+		public Job Submit(FileInfo input, string notification = null, string type = "generic")
 		{
-			var descriptor = new JobDescriptor("generic", "job-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+			var descriptor = new JobDescriptor(type, "job-" + Guid.NewGuid().ToString("N").Substring(0, 6));
 			descriptor.Notification = notification;
 			var job = Client.CreateJob(descriptor, new List<JobParameter>(), "ref-" + descriptor.Name);
 			Assert.NotNull(job);

@@ -143,7 +143,7 @@ namespace GalbeRel.Tests.JobServer
 				var job = fixture.Jobs.Submit(fixture.Jobs.JobInput("fail.txt", "broken part"), "mailto:ops@example.com?smtpserver=127.0.0.1:" + smtp.Port);
 				Assert.Equal(JobStatus.Failed, fixture.Jobs.WaitForEnd(job.Guid).Status);
 				Assert.Same(smtp.Conversation, await Task.WhenAny(smtp.Conversation, Task.Delay(30000)));
-				string mail = smtp.Conversation.Result;
+				string mail = await smtp.Conversation;
 				Assert.Contains("RCPT TO:<ops@example.com>", mail);
 				Assert.Contains("Subject: Job '" + job.Name + "' failed", mail);
 				string body = mail.Substring(mail.IndexOf("\r\n\r\n", mail.IndexOf("DATA")) + 4);

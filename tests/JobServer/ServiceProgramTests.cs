@@ -18,7 +18,7 @@ namespace GalbeRel.Tests.JobServer
 		/// </summary>
 		public static DirectoryInfo Install(string name)
 		{
-			var source = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "bin"));
+			var source = TestSupport.ProductFile("");
 			var target = TestSupport.NewDirectory(name);
 			foreach (var file in Directory.GetFiles(source))
 			{
