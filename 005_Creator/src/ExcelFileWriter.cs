@@ -686,11 +686,15 @@ namespace Creator
             if (sheet != null && placeHolder != null)
             {
                 Microsoft.Office.Interop.Excel.Range found = null;
-                // The search text is "%key%" in lower case. Only a hit below minRow is accepted. A
+                Microsoft.Office.Interop.Excel.Range first = null;
+                // The search text is "%key%" in lower case. Only a hit below minRow is accepted; each
+                // search goes on after the previous hit, and ends once it wraps round to the first. A
                 // hit at or below rowLimit returns null when rowLimit is positive, which keeps the
                 // header search above the BOM.
-                while ((found = sheet.Cells.Find(What: "%" + placeHolder.ToLower() + "%", LookIn: Type.Missing, LookAt: Type.Missing, SearchDirection: XlSearchDirection.xlNext)) != null)
+                while ((found = sheet.Cells.Find(What: "%" + placeHolder.ToLower() + "%", After: (object)found ?? Type.Missing, LookIn: Type.Missing, LookAt: Type.Missing, SearchDirection: XlSearchDirection.xlNext)) != null)
                 {
+                    if (first == null) first = found;
+                    else if (found.Row == first.Row && found.Column == first.Column) return null;
                     if (found != null && (found.Row > minRow))
                     {
                         if (rowLimit > 0 && found.Row >= rowLimit) return null;

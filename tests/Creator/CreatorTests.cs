@@ -1,0 +1,149 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using GalbeRel.Tests.JobServer;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using Xunit;
+
+namespace GalbeRel.Tests.Creator
+{
+	public class CreatorTests
+	{
+		/// <summary>
+		/// A template as the creator expects it on sheet STK: the change notice row above its
+		/// header and the end marker, the header area, the BOM marker, the column headers and the
+		/// component row; page header and footer with placeholders.
+		/// </summary>
+		private static string Template(DirectoryInfo folder)
+		{
+			var book = new HSSFWorkbook();
+			var sheet = book.CreateSheet("STK");
+			string[][] rows =
+			{
+				new[] { "%change%", "%date%" },
+				new[] { "Change", "Date" },
+				new[] { "%endofchange%" },
+				new[] { "Title", "%title%", "%date%" },
+				new[] { "%model%" },
+				new[] { "Pos", "Name", "Qty", "Key" },
+				new[] { "%pos%", "%name%", "%qty%", "%key%" },
+				new[] { "end of list" },
+			};
+			for (int r = 0; r < rows.Length; r++)
+			{
+				var row = sheet.CreateRow(r);
+				for (int c = 0; c < rows[r].Length; c++)
+				{
+					row.CreateCell(c).SetCellValue(rows[r][c]);
+				}
+			}
+			sheet.Header.Left = "Rev.%rev%";
+			sheet.Footer.Right = "%title%";
+			string file = Path.Combine(folder.FullName, "template.xls");
+			using (var stream = File.Create(file))
+			{
+				book.Write(stream);
+			}
+			return file;
+		}
+
+		private static string Bom(DirectoryInfo folder)
+		{
+			string file = Path.Combine(folder.FullName, "bom.xml");
+			File.WriteAllText(file,
+				"<bom id_name=\"Gearbox\"><top>" +
+				"<parameter name=\"Title\" value=\"Gearbox assembly\"/><parameter name=\"rev\" value=\"C\"/><parameter name=\"date\" value=\"2026-12-01\"/>" +
+				"<component name=\"Shaft\" qty=\"1\" pos=\"10\"><parameter name=\"key\" value=\"S-1\"/></component>" +
+				"<component name=\"Gear\" qty=\"2\" pos=\"20\"><parameter name=\"key\" value=\"G-7\"/></component>" +
+				"<component name=\"Bolt\" qty=\"8\" pos=\"30\"><parameter name=\"key\" value=\"B-3\"/></component>" +
+				"<changenotice><parameter name=\"change\" value=\"ECN-42\"/><parameter name=\"date\" value=\"2026-11-30\"/></changenotice>" +
+				"</top></bom>");
+			return file;
+		}
+
+		private static int Run(DirectoryInfo folder, out string output, params string[] args)
+		{
+			var info = new ProcessStartInfo("mono", "Creator.exe " + string.Join(" ", args.Select(a => "\"" + a + "\"")));
+			info.WorkingDirectory = folder.FullName;
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_IOMAP"] = "all";
+			using (var process = Process.Start(info))
+			{
+				output = process.StandardOutput.ReadToEnd();
+				Assert.True(process.WaitForExit(120000), "Creator did not end");
+				return process.ExitCode;
+			}
+		}
+
+		private static string[] Row(ISheet sheet, int index)
+		{
+			var formatter = new DataFormatter();
+			return sheet.GetRow(index).Cells.Select(c => formatter.FormatCellValue(c)).ToArray();
+		}
+
+		[Fact]
+		public void BillOfMaterialIsFilledFromItsXml()
+		{
+			var program = ServiceProgramTests.Install("creator");
+			var work = TestSupport.NewDirectory("bom");
+			string template = Template(work), xml = Bom(work), target = Path.Combine(work.FullName, "out");
+			string output;
+			Run(program, out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:gearbox.xls", "-targetformat:xls", "-logdir:" + work.FullName);
+
+			ISheet sheet;
+			using (var stream = File.OpenRead(Path.Combine(target, "gearbox.xls")))
+			{
+				sheet = new HSSFWorkbook(stream).GetSheet("STK");
+			}
+			Assert.Equal(new[] { "ECN-42", "2026-11-30" }, Row(sheet, 0));
+			Assert.Equal(new[] { "Title", "Gearbox assembly", "2026-12-01" }, Row(sheet, 3));
+			Assert.Equal("Gearbox", Row(sheet, 4)[0]);
+			Assert.Equal(new[] { "10", "Shaft", "1", "S-1" }, Row(sheet, 6));
+			Assert.Equal(new[] { "20", "Gear", "2", "G-7" }, Row(sheet, 7));
+			Assert.Equal(new[] { "30", "Bolt", "8", "B-3" }, Row(sheet, 8));
+			Assert.Equal("Rev. C", sheet.Header.Left);
+			Assert.Equal("Gearbox assembly", sheet.Footer.Right);
+		}
+	
+		private static string PdfText(string file)
+		{
+			var document = PdfSharp.Pdf.IO.PdfReader.Open(file, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+			Assert.Equal(1, document.PageCount);
+			return System.Text.Encoding.ASCII.GetString(document.Pages[0].Contents.CreateSingleContent().Stream.UnfilteredValue);
+		}
+
+		[Fact]
+		public void ExportsConversionUsageAndErrors()
+		{
+			var program = ServiceProgramTests.Install("creator-exports");
+			var work = TestSupport.NewDirectory("bom-exports");
+			string template = Template(work), xml = Bom(work), target = Path.Combine(work.FullName, "out");
+			string output;
+
+			Run(program, out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:gearbox.htm", "-targetformat:htm", "-logdir:" + work.FullName);
+			string html = File.ReadAllText(Path.Combine(target, "gearbox.htm"));
+			Assert.Contains("Gearbox assembly", html);
+			Assert.Contains("G-7", html);
+			Assert.False(File.Exists(Path.Combine(target, "gearbox.xls")));
+
+			Run(program, out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:gearbox.pdf", "-targetformat:pdf", "-logdir:" + work.FullName);
+			string pdf = Path.Combine(target, "gearbox.pdf");
+			string text = PdfText(pdf);
+			Assert.Contains("Gearbox assembly", text);
+			Assert.Contains("30  Bolt  8  B-3", text);
+
+			Run(program, out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:kept.xls", "-targetformat:xls", "-logdir:" + work.FullName);
+			string converted = Path.Combine(target, "converted.htm");
+			Run(program, out output, "-xls:" + Path.Combine(target, "kept.xls"), "-targetfile:" + converted, "-targetformat:htm", "-logdir:" + work.FullName);
+			Assert.Contains("Bolt", File.ReadAllText(converted));
+
+			Run(program, out output, "-xml:" + xml);
+			Assert.Contains("usage:", output);
+
+			Run(program, out output, "-template:" + Path.Combine(work.FullName, "missing.xls"), "-xml:" + xml, "-targetdir:" + target, "-targetfile:x.xls", "-targetformat:xls", "-logdir:" + work.FullName);
+			Assert.Contains("missing.xls could not be resolved", File.ReadAllText(Path.Combine(work.FullName, "Creator.log")));
+		}
+	}
+}
