@@ -142,7 +142,7 @@ namespace GalbeRel.Osdm
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool OnConnection( IServiceContainer serviceContainer,  GalbeRel.Osdm.Contracts.ConnectMode connectMode,  global::System.AddIn.Hosting.AddInToken addinInstance,  ref object[] custom)
 		{
-			var result = _view.OnConnection(serviceContainer, connectMode, addinInstance, ref custom);
+			var result = _view.OnConnection(serviceContainer, (ConnectMode)connectMode, addinInstance, ref custom);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -150,7 +150,7 @@ namespace GalbeRel.Osdm
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool OnDisconnection( GalbeRel.Osdm.Contracts.RemoveMode removeMode, ref object[] custom)
 		{
-			var result = _view.OnDisconnection(removeMode, ref custom);
+			var result = _view.OnDisconnection((RemoveMode)removeMode, ref custom);
 			GC.KeepAlive(this);
 			return result;
 		}
