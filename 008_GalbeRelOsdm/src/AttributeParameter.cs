@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using GalbeRel.Internal;
-using GalbeRel.UnitTest;
 using vc.cppcli.attributes.ag;
 namespace GalbeRel.Osdm
 {

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using GalbeRel.Internal;
-using GalbeRel.UnitTest;
 using vc.cppcli.attributes.ag;
 namespace GalbeRel.Osdm
 {

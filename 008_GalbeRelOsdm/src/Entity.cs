@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using GalbeRel.Internal;
-using GalbeRel.UnitTest;
 using vc.cppcli.attributes.ag;
 namespace GalbeRel.Osdm
 {

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Collections;
 using System.ComponentModel;
 using GalbeRel.Osdm;
-using GalbeRel.Osdm.OsdmServer;
 
 namespace GalbeRel.Osdm
 {

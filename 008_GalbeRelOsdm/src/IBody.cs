@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 using GalbeRel.Osdm;
-using GalbeRel.Osdm.OsdmServer;
 
 namespace GalbeRel.Osdm
 {

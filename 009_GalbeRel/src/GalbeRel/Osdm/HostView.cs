@@ -1,5 +1,4 @@
 using System.AddIn.Hosting;
-using GalbeRel.OsdmServer;
 
 namespace GalbeRel.Osdm
 {
@@ -10,7 +9,7 @@ namespace GalbeRel.Osdm
     [System.Runtime.InteropServices.GuidAttribute("D953BCB4-77D2-491a-9E41-0873F1A74AD4"),
     System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDispatch),
     System.Runtime.InteropServices.ComVisible(true)]
-    public abstract class HostView : GalbeRel.OsdmServer.IOsdmAddin, GalbeRel.OsdmServer.IOsdmAddinTests
+    public abstract class HostView : GalbeRel.IOsdmAddin, GalbeRel.IOsdmAddinTests
     {
         /// <summary>
         /// A public parameterless constructor lets COM clients and the add-in pipeline create
