@@ -162,14 +162,6 @@ namespace GalbeRel.Osdm
 		Gradian
 	}
 
-	public enum Curve2DType
-	{
-		NoGeometry,
-		Line2D,
-		Circle2D,
-		BSpline2D
-	}
-
 	/// <summary>
 	/// Handlers only get the sender, so they have to query it to learn what changed.
 	/// </summary>
