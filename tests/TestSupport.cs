@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -25,6 +27,25 @@ namespace GalbeRel.Tests
 		public static string ProductFile(string name)
 		{
 			return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "bin", name));
+		}
+
+		/// <summary>
+		/// Runs a program of an installed copy under Mono, in that folder, and hands back its exit
+		/// code and what it printed.
+		/// </summary>
+		public static int RunProgram(DirectoryInfo folder, string program, out string output, params string[] args)
+		{
+			var info = new ProcessStartInfo("mono", program + " " + string.Join(" ", args.Select(a => "\"" + a + "\"")));
+			info.WorkingDirectory = folder.FullName;
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_IOMAP"] = "all";
+			using (var process = Process.Start(info))
+			{
+				output = process.StandardOutput.ReadToEnd();
+				Xunit.Assert.True(process.WaitForExit(120000), program + " did not end");
+				return process.ExitCode;
+			}
 		}
 
 		public static DirectoryInfo NewDirectory(string name)

@@ -47,21 +47,6 @@ namespace GalbeRel.Tests.Configurator
 			}
 		}
 
-		private static int Run(DirectoryInfo folder, string program, out string output, params string[] args)
-		{
-			var info = new ProcessStartInfo("mono", program + " " + string.Join(" ", args));
-			info.WorkingDirectory = folder.FullName;
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_IOMAP"] = "all";
-			using (var process = Process.Start(info))
-			{
-				output = process.StandardOutput.ReadToEnd();
-				Assert.True(process.WaitForExit(60000));
-				return process.ExitCode;
-			}
-		}
-
 		[Fact]
 		public void DesktopHeapConfiguratorChecksAndReconfigures()
 		{
@@ -69,18 +54,18 @@ namespace GalbeRel.Tests.Configurator
 			string output;
 
 			SeedHeap(512);
-			Assert.Equal((int)CheckResult.HEAP_SIZE_TOO_SMALL, Run(folder, "DesktopHeapConfigurator.exe", out output, "-c", "-s"));
+			Assert.Equal((int)CheckResult.HEAP_SIZE_TOO_SMALL, TestSupport.RunProgram(folder, "DesktopHeapConfigurator.exe", out output, "-c", "-s"));
 			Assert.Equal("Desktop Heap too small.", output.Trim());
 
-			Assert.Equal((int)CheckResult.HEAP_RECONFIGURED, Run(folder, "DesktopHeapConfigurator.exe", out output, "-s", "-h", "768"));
+			Assert.Equal((int)CheckResult.HEAP_RECONFIGURED, TestSupport.RunProgram(folder, "DesktopHeapConfigurator.exe", out output, "-s", "-h", "768"));
 			Assert.Contains("768", output);
 
-			Assert.Equal((int)CheckResult.HEAP_SIZE_RECOMMENDED, Run(folder, "DesktopHeapConfigurator.exe", out output, "-c", "-s", "-h", "768"));
+			Assert.Equal((int)CheckResult.HEAP_SIZE_RECOMMENDED, TestSupport.RunProgram(folder, "DesktopHeapConfigurator.exe", out output, "-c", "-s", "-h", "768"));
 			Assert.Equal("Desktop Heap satifies recommended size of 768 KB or more.", output.Trim());
 
 			SeedHeap(null);
-			Assert.Equal((int)CheckResult.HEAP_CHECK_FAILED, Run(folder, "DesktopHeapConfigurator.exe", out output, "-c", "-s"));
-			Assert.Equal((int)CheckResult.INTERNAL_ERROR, Run(folder, "DesktopHeapConfigurator.exe", out output, "-x"));
+			Assert.Equal((int)CheckResult.HEAP_CHECK_FAILED, TestSupport.RunProgram(folder, "DesktopHeapConfigurator.exe", out output, "-c", "-s"));
+			Assert.Equal((int)CheckResult.INTERNAL_ERROR, TestSupport.RunProgram(folder, "DesktopHeapConfigurator.exe", out output, "-x"));
 		}
 
 		[Fact]
@@ -89,20 +74,20 @@ namespace GalbeRel.Tests.Configurator
 			var folder = ServiceProgramTests.Install("configure");
 			var data = Path.Combine(folder.FullName, "work");
 			string output;
-			Assert.Equal(0, Run(folder, "ConfigureJobServer.exe", out output, "-XmlPort", "5001", "-WorkDir", data, "-generic", "a,b"));
+			Assert.Equal(0, TestSupport.RunProgram(folder, "ConfigureJobServer.exe", out output, "-XmlPort", "5001", "-WorkDir", data, "-generic", "a,b"));
 			var server = new JobServerConfigurationManager(folder).GetStandaloneServerConfiguration();
 			Assert.Equal(5001, server.MessagePort.Port);
 			Assert.Equal(data, server.DataDirectory);
 			Assert.Equal(new[] { "a", "b" }, server.GetGenericJobTypes().ToArray());
 
-			Assert.Equal(0, Run(folder, "ConfigureJobSpooler.exe", out output, "-XmlPort", "5002", "-jobserver"));
+			Assert.Equal(0, TestSupport.RunProgram(folder, "ConfigureJobSpooler.exe", out output, "-XmlPort", "5002", "-jobserver"));
 			var spooler = new JobServerConfigurationManager(folder).GetDistributedServerConfiguration();
 			Assert.Equal(5002, spooler.MessagePort.Port);
 			Assert.True(spooler.RunInternalJobServer);
 
 			SeedHeap(512);
-			Assert.Equal((int)CheckResult.HEAP_RECONFIGURED, Run(folder, "ConfigureJobServer.exe", out output, "-check"));
-			Assert.Equal((int)CheckResult.HEAP_SIZE_OK, Run(folder, "DesktopHeapConfigurator.exe", out output, "-c", "-s"));
+			Assert.Equal((int)CheckResult.HEAP_RECONFIGURED, TestSupport.RunProgram(folder, "ConfigureJobServer.exe", out output, "-check"));
+			Assert.Equal((int)CheckResult.HEAP_SIZE_OK, TestSupport.RunProgram(folder, "DesktopHeapConfigurator.exe", out output, "-c", "-s"));
 		}
 
 		[Fact]

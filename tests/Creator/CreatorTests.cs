@@ -62,21 +62,6 @@ namespace GalbeRel.Tests.Creator
 			return file;
 		}
 
-		private static int Run(DirectoryInfo folder, out string output, params string[] args)
-		{
-			var info = new ProcessStartInfo("mono", "Creator.exe " + string.Join(" ", args.Select(a => "\"" + a + "\"")));
-			info.WorkingDirectory = folder.FullName;
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_IOMAP"] = "all";
-			using (var process = Process.Start(info))
-			{
-				output = process.StandardOutput.ReadToEnd();
-				Assert.True(process.WaitForExit(120000), "Creator did not end");
-				return process.ExitCode;
-			}
-		}
-
 		private static string[] Row(ISheet sheet, int index)
 		{
 			var formatter = new DataFormatter();
@@ -90,7 +75,7 @@ namespace GalbeRel.Tests.Creator
 			var work = TestSupport.NewDirectory("bom");
 			string template = Template(work), xml = Bom(work), target = Path.Combine(work.FullName, "out");
 			string output;
-			Run(program, out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:gearbox.xls", "-targetformat:xls", "-logdir:" + work.FullName);
+			TestSupport.RunProgram(program, "Creator.exe", out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:gearbox.xls", "-targetformat:xls", "-logdir:" + work.FullName);
 
 			ISheet sheet;
 			using (var stream = File.OpenRead(Path.Combine(target, "gearbox.xls")))
@@ -122,27 +107,27 @@ namespace GalbeRel.Tests.Creator
 			string template = Template(work), xml = Bom(work), target = Path.Combine(work.FullName, "out");
 			string output;
 
-			Run(program, out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:gearbox.htm", "-targetformat:htm", "-logdir:" + work.FullName);
+			TestSupport.RunProgram(program, "Creator.exe", out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:gearbox.htm", "-targetformat:htm", "-logdir:" + work.FullName);
 			string html = File.ReadAllText(Path.Combine(target, "gearbox.htm"));
 			Assert.Contains("Gearbox assembly", html);
 			Assert.Contains("G-7", html);
 			Assert.False(File.Exists(Path.Combine(target, "gearbox.xls")));
 
-			Run(program, out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:gearbox.pdf", "-targetformat:pdf", "-logdir:" + work.FullName);
+			TestSupport.RunProgram(program, "Creator.exe", out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:gearbox.pdf", "-targetformat:pdf", "-logdir:" + work.FullName);
 			string pdf = Path.Combine(target, "gearbox.pdf");
 			string text = PdfText(pdf);
 			Assert.Contains("Gearbox assembly", text);
 			Assert.Contains("30  Bolt  8  B-3", text);
 
-			Run(program, out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:kept.xls", "-targetformat:xls", "-logdir:" + work.FullName);
+			TestSupport.RunProgram(program, "Creator.exe", out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:kept.xls", "-targetformat:xls", "-logdir:" + work.FullName);
 			string converted = Path.Combine(target, "converted.htm");
-			Run(program, out output, "-xls:" + Path.Combine(target, "kept.xls"), "-targetfile:" + converted, "-targetformat:htm", "-logdir:" + work.FullName);
+			TestSupport.RunProgram(program, "Creator.exe", out output, "-xls:" + Path.Combine(target, "kept.xls"), "-targetfile:" + converted, "-targetformat:htm", "-logdir:" + work.FullName);
 			Assert.Contains("Bolt", File.ReadAllText(converted));
 
-			Run(program, out output, "-xml:" + xml);
+			TestSupport.RunProgram(program, "Creator.exe", out output, "-xml:" + xml);
 			Assert.Contains("usage:", output);
 
-			Run(program, out output, "-template:" + Path.Combine(work.FullName, "missing.xls"), "-xml:" + xml, "-targetdir:" + target, "-targetfile:x.xls", "-targetformat:xls", "-logdir:" + work.FullName);
+			TestSupport.RunProgram(program, "Creator.exe", out output, "-template:" + Path.Combine(work.FullName, "missing.xls"), "-xml:" + xml, "-targetdir:" + target, "-targetfile:x.xls", "-targetformat:xls", "-logdir:" + work.FullName);
 			Assert.Contains("missing.xls could not be resolved", File.ReadAllText(Path.Combine(work.FullName, "Creator.log")));
 		}
 	}

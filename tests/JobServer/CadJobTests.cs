@@ -23,15 +23,6 @@ namespace GalbeRel.Tests.JobServer
 			});
 		}
 
-		private static DirectoryInfo Output(JobServerFixture fixture, Job job)
-		{
-			var outDir = TestSupport.NewDirectory("cad-out");
-			var zip = new FileInfo(Path.Combine(outDir.FullName, "jobout.zip"));
-			Assert.Null(((JobServerMessagingProxy)fixture.Client).DownloadFile(job.OutputData, zip));
-			Assert.True(ZipUtilities.Unzip(zip, outDir));
-			return outDir;
-		}
-
 		private static Job Run(JobServerFixture fixture, string type, string indexXml, params string[] files)
 		{
 			return fixture.Jobs.WaitForEnd(fixture.Jobs.Submit(JobClient.JobArchive(indexXml, files), null, type).Guid);
@@ -45,7 +36,7 @@ namespace GalbeRel.Tests.JobServer
 				const string index = "<job type=\"modeling\"><startscript>start.lsp</startscript></job>";
 				var done = Run(fixture, "modeling", index, "start.lsp", "(load \"part.pkg\")", "part.pkg", "solid");
 				Assert.Equal(JobStatus.Finished, done.Status);
-				Assert.Equal("loaded part.pkg", File.ReadAllText(Path.Combine(Output(fixture, done).FullName, "result.txt")).Trim());
+				Assert.Equal("loaded part.pkg", File.ReadAllText(Path.Combine(fixture.Jobs.Download(done).FullName, "result.txt")).Trim());
 
 				var failed = Run(fixture, "modeling", index, "start.lsp", "(error \"part.pkg is damaged\")");
 				Assert.Equal(JobStatus.Failed, failed.Status);
@@ -66,12 +57,12 @@ namespace GalbeRel.Tests.JobServer
 				const string drafting = "<job type=\"drafting\"><startscript>job.m</startscript></job>";
 				var done = Run(fixture, "drafting", drafting, "job.m", "LOAD 'plan.mi'", "plan.mi", "lines", "desc.csl", "description");
 				Assert.Equal(JobStatus.Finished, done.Status);
-				Assert.Equal("description", File.ReadAllText(Path.Combine(Output(fixture, done).FullName, "desc.csl")));
+				Assert.Equal("description", File.ReadAllText(Path.Combine(fixture.Jobs.Download(done).FullName, "desc.csl")));
 
 				const string conversion = "<job type=\"drafting.conversion\"><startscript>job.m</startscript></job>";
 				var converted = Run(fixture, "drafting.conversion", conversion, "job.m", "LOAD 'plan.mi'\nEXPORT 'plan.pdf' 'pdf' 'application/pdf'", "plan.mi", "lines", "part.csl", "part");
 				Assert.Equal(JobStatus.Finished, converted.Status);
-				var output = Output(fixture, converted);
+				var output = fixture.Jobs.Download(converted);
 				Assert.Equal("lines", File.ReadAllText(Path.Combine(output.FullName, "plan.pdf")));
 				Assert.Contains("plan.pdf", File.ReadAllText(Path.Combine(output.FullName, "param.csl")));
 				Assert.Equal("part", File.ReadAllText(Path.Combine(output.FullName, "part.csl")));

@@ -153,6 +153,23 @@ namespace GalbeRel.Tests.JobServer
 			return job;
 		}
 
+		/// <summary>
+		/// Downloads the job's jobout.zip, unzipped, and its job.log (when it has one) into a new folder.
+		/// </summary>
+		public DirectoryInfo Download(Job job)
+		{
+			var proxy = (JobServerMessagingProxy)Client;
+			var folder = TestSupport.NewDirectory("jobout");
+			var zip = new FileInfo(Path.Combine(folder.FullName, "jobout.zip"));
+			Assert.Null(proxy.DownloadFile(job.OutputData, zip));
+			Assert.True(ZipUtilities.Unzip(zip, folder));
+			if (job.LogFile != null)
+			{
+				Assert.Null(proxy.DownloadFile(job.LogFile, new FileInfo(Path.Combine(folder.FullName, "job.log"))));
+			}
+			return folder;
+		}
+
 		public Job WaitForEnd(Guid jobGuid, int seconds = 60)
 		{
 			Job job = null;

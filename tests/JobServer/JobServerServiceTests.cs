@@ -34,15 +34,9 @@ namespace GalbeRel.Tests.JobServer
 				var ended = fixture.Jobs.WaitForEnd(job.Guid);
 				Assert.Equal(JobStatus.Finished, ended.Status);
 
-				var proxy = (JobServerMessagingProxy)fixture.Client;
-				var outDir = TestSupport.NewDirectory("jobout");
-				var zip = new FileInfo(Path.Combine(outDir.FullName, "jobout.zip"));
-				Assert.Null(proxy.DownloadFile(ended.OutputData, zip));
-				Assert.True(ZipUtilities.Unzip(zip, outDir));
-				Assert.Equal("HELLO JOB", File.ReadAllText(Path.Combine(outDir.FullName, "result.txt")));
-				var log = new FileInfo(Path.Combine(outDir.FullName, "job.log"));
-				Assert.Null(proxy.DownloadFile(ended.LogFile, log));
-				Assert.Contains("script ran for " + job.Guid, File.ReadAllText(log.FullName));
+				var output = fixture.Jobs.Download(ended);
+				Assert.Equal("HELLO JOB", File.ReadAllText(Path.Combine(output.FullName, "result.txt")));
+				Assert.Contains("script ran for " + job.Guid, File.ReadAllText(Path.Combine(output.FullName, "job.log")));
 
 				Assert.True(SpinWait.SpinUntil(() => { lock (fixture.Jobs.Callbacks) return fixture.Jobs.Callbacks.Any(e => e.JobGuid == job.Guid && e.NewStatus == JobStatus.Finished); }, 10000));
 			}

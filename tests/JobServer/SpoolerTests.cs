@@ -140,15 +140,10 @@ namespace GalbeRel.Tests.JobServer
 				Assert.Equal(JobStatus.Finished, ended.Status);
 				Assert.Equal(server.Port, MessageEndPoint.CreateInstance(ended.Server).Port);
 
+				var output = jobs.Download(ended);
+				Assert.Equal("SPOOLED", File.ReadAllText(Path.Combine(output.FullName, "result.txt")));
+				Assert.Contains(job.Guid.ToString(), File.ReadAllText(Path.Combine(output.FullName, "job.log")));
 				var proxy = (JobServerMessagingProxy)jobs.Client;
-				var outDir = TestSupport.NewDirectory("spooled-out");
-				var zip = new FileInfo(Path.Combine(outDir.FullName, "jobout.zip"));
-				Assert.Null(proxy.DownloadFile(ended.OutputData, zip));
-				Assert.True(ZipUtilities.Unzip(zip, outDir));
-				Assert.Equal("SPOOLED", File.ReadAllText(Path.Combine(outDir.FullName, "result.txt")));
-				var log = new FileInfo(Path.Combine(outDir.FullName, "job.log"));
-				Assert.Null(proxy.DownloadFile(ended.LogFile, log));
-				Assert.Contains(job.Guid.ToString(), File.ReadAllText(log.FullName));
 
 				Assert.True(SpinWait.SpinUntil(() => server.Client.GetJob(job.Guid) == null, 10000));
 				Assert.True(SpinWait.SpinUntil(() => { lock (jobs.Callbacks) return jobs.Callbacks.Any(e => e.JobGuid == job.Guid && e.NewStatus == JobStatus.Finished); }, 10000));

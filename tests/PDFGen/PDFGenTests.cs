@@ -15,21 +15,6 @@ namespace GalbeRel.Tests.PDFGen
 {
 	public class PDFGenTests
 	{
-		private static int Run(DirectoryInfo program, string layout, string pdf)
-		{
-			var info = new ProcessStartInfo("mono", "PDFGen.exe \"" + layout + "\" \"" + pdf + "\"");
-			info.WorkingDirectory = program.FullName;
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_IOMAP"] = "all";
-			using (var process = Process.Start(info))
-			{
-				process.StandardOutput.ReadToEnd();
-				Assert.True(process.WaitForExit(120000));
-				return process.ExitCode;
-			}
-		}
-
 		private const string Camera = "<x x=\"1\" y=\"0\" z=\"0\"/><eyeDir x=\"0\" y=\"0\" z=\"-1\"/><eyePt x=\"0\" y=\"0\" z=\"50\"/><up x=\"0\" y=\"1\" z=\"0\"/>";
 
 		private static string Layout(DirectoryInfo work, string firstPaper)
@@ -99,7 +84,8 @@ namespace GalbeRel.Tests.PDFGen
 			var program = ServiceProgramTests.Install("pdfgen");
 			var work = TestSupport.NewDirectory("pdfgen-layout");
 			string pdf = Path.Combine(work.FullName, "out.pdf");
-			Assert.Equal(0, Run(program, Layout(work, "A4"), pdf));
+			string output;
+			Assert.Equal(0, TestSupport.RunProgram(program, "PDFGen.exe", out output, Layout(work, "A4"), pdf));
 
 			var document = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
 			Assert.Equal(2, document.PageCount);
@@ -135,7 +121,8 @@ namespace GalbeRel.Tests.PDFGen
 			var program = ServiceProgramTests.Install("pdfgen-bad");
 			var work = TestSupport.NewDirectory("pdfgen-bad");
 			string pdf = Path.Combine(work.FullName, "out.pdf");
-			Assert.Equal(1, Run(program, Layout(work, "Z9"), pdf));
+			string output;
+			Assert.Equal(1, TestSupport.RunProgram(program, "PDFGen.exe", out output, Layout(work, "Z9"), pdf));
 			Assert.False(File.Exists(pdf));
 		}
 	}
