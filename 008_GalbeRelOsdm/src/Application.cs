@@ -787,6 +787,25 @@ public partial class Application : Meta
 		_appservices.RemoveService(serviceType);
 		GC.KeepAlive(this);
 	}
+
+	[Description("Current language used by GalbeRel Modeling.")]
+	public virtual string CurrentLanguage
+	{
+		get
+		{
+			unsafe
+			{
+				string value;
+				CAPI_RESULT result = Module1.CAPI_InqApplicationCurrentLanguage(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Application.get_CurrentLanguage");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+	}
 }
 
 [ClassInterface(ClassInterfaceType.None)]

@@ -112,6 +112,20 @@ namespace GalbeRel.Osdm
 
 		public virtual unsafe GalbeRel.Osdm.MergeBehavior BehaviorOnMerge
 		{
+			get
+			{
+				unsafe
+				{
+					MergeBehavior value;
+					CAPI_RESULT result = Module1.CAPI_InqAttributeBehaviorOnMerge(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Attribute.get_BehaviorOnMerge");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
 			set
 			{
 				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.ana(getPartner(), (GalbeRel.Internal.MergeBehavior)value);
@@ -125,6 +139,20 @@ namespace GalbeRel.Osdm
 
 		public virtual unsafe GalbeRel.Osdm.CopyBehavior BehaviorOnCopy
 		{
+			get
+			{
+				unsafe
+				{
+					CopyBehavior value;
+					CAPI_RESULT result = Module1.CAPI_InqAttributeBehaviorOnCopy(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Attribute.get_BehaviorOnCopy");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
 			set
 			{
 				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.anb(getPartner(), (GalbeRel.Internal.CopyBehavior)value);
@@ -138,6 +166,20 @@ namespace GalbeRel.Osdm
 
 		public virtual unsafe GalbeRel.Osdm.SplitBehavior BehaviorOnSplit
 		{
+			get
+			{
+				unsafe
+				{
+					SplitBehavior value;
+					CAPI_RESULT result = Module1.CAPI_InqAttributeBehaviorOnSplit(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Attribute.get_BehaviorOnSplit");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
 			set
 			{
 				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.amz(getPartner(), (GalbeRel.Internal.SplitBehavior)value);
@@ -151,6 +193,20 @@ namespace GalbeRel.Osdm
 
 		public virtual unsafe GalbeRel.Osdm.TransformBehavior BehaviorOnTransform
 		{
+			get
+			{
+				unsafe
+				{
+					TransformBehavior value;
+					CAPI_RESULT result = Module1.CAPI_InqAttributeBehaviorOnTransform(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Attribute.get_BehaviorOnTransform");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
 			set
 			{
 				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.anc(getPartner(), (GalbeRel.Internal.TransformBehavior)value);
@@ -164,6 +220,20 @@ namespace GalbeRel.Osdm
 
 		public virtual unsafe GalbeRel.Osdm.PersistenceBehavior Persistence
 		{
+			get
+			{
+				unsafe
+				{
+					PersistenceBehavior value;
+					CAPI_RESULT result = Module1.CAPI_InqAttributePersistence(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Attribute.get_Persistence");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
 			set
 			{
 				// The public persistence value is cast straight to the native filing enum, so both
@@ -174,6 +244,25 @@ namespace GalbeRel.Osdm
 					global::Module1.aeq(cAPI_RESULT, "Attribute's persistence behavior could not be set.");
 				}
 				System.GC.KeepAlive((object)this);
+			}
+		}
+
+		[Description("Get the name of this attribute.")]
+		public virtual string Name
+		{
+			get
+			{
+				unsafe
+				{
+					string value;
+					CAPI_RESULT result = Module1.CAPI_InqAttributeName(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Attribute.get_Name");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
 			}
 		}
 	}

@@ -85,5 +85,88 @@ namespace GalbeRel.Osdm
 			}
 			System.GC.KeepAlive((object)this);
 		}
+
+		[Description("Read the value as a double-precision floating-point.")]
+		public virtual double GetDoubleValue()
+		{
+			unsafe
+			{
+				double value;
+				CAPI_RESULT result = Module1.CAPI_InqAttributeParameterGetDoubleValue(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in AttributeParameter.GetDoubleValue");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		[Description("Read the value as an integer.")]
+		public virtual int GetIntegerValue()
+		{
+			unsafe
+			{
+				int value;
+				CAPI_RESULT result = Module1.CAPI_InqAttributeParameterGetIntegerValue(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in AttributeParameter.GetIntegerValue");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		[Description("Read the value as a string.")]
+		public virtual string GetStringValue()
+		{
+			unsafe
+			{
+				string value;
+				CAPI_RESULT result = Module1.CAPI_InqAttributeParameterGetStringValue(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in AttributeParameter.GetStringValue");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		[Description("Read the value as a 3D vector of double-precision floating-points.")]
+		public virtual double[] GetVectorValue()
+		{
+			unsafe
+			{
+				double[] value;
+				CAPI_RESULT result = Module1.CAPI_InqAttributeParameterGetVectorValue(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in AttributeParameter.GetVectorValue");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		[Description("Key name of this key-value pair.")]
+		public virtual string KeyName
+		{
+			get
+			{
+				unsafe
+				{
+					string value;
+					CAPI_RESULT result = Module1.CAPI_InqAttributeParameterKeyName(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in AttributeParameter.get_KeyName");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

@@ -56,5 +56,173 @@ namespace GalbeRel.Osdm
 			return (CAPI_BSPLINE_CV_2D*)((Entity)this).getPartner();
 		}
 #pragma warning restore 0108
+
+		[Description("Control points of the 2D BSpline curve as double [] = {x1, y1, 0, ..., xn, yn, 0}.")]
+		public virtual double[] ControlPoints
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DControlPoints(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in BSplineCurve2D.get_ControlPoints");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Control points of the 2D BSpline curve as double [] = {x1, y1, ..., xn, yn}.")]
+		public virtual double[] ControlPoints2D
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DControlPoints2D(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in BSplineCurve2D.get_ControlPoints2D");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Returns the period of the curve when it is periodic, 0.0 otherwise.")]
+		public virtual double InqPeriod()
+		{
+			unsafe
+			{
+				double value;
+				CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DInqPeriod(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in BSplineCurve2D.InqPeriod");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		[Description("Knot vector of the 2D BSpline curve.")]
+		public virtual double[] Knots
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DKnots(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in BSplineCurve2D.get_Knots");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Number of control points of the 2D BSpline curve.")]
+		public virtual int NumControlPoints
+		{
+			get
+			{
+				unsafe
+				{
+					int value;
+					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DNumControlPoints(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in BSplineCurve2D.get_NumControlPoints");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Order of the 2D BSpline curve.")]
+		public virtual int Order
+		{
+			get
+			{
+				unsafe
+				{
+					int value;
+					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DOrder(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in BSplineCurve2D.get_Order");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Indicating whether or not the 2D BSpline curve is periodic.")]
+		public virtual bool Periodic
+		{
+			get
+			{
+				unsafe
+				{
+					bool value;
+					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DPeriodic(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in BSplineCurve2D.get_Periodic");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Indicates if the 2D BSpline curve is rational.")]
+		public virtual bool Rational
+		{
+			get
+			{
+				unsafe
+				{
+					bool value;
+					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DRational(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in BSplineCurve2D.get_Rational");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Weights of the rational 2D BSpline curve.")]
+		public virtual double[] Weights
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DWeights(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in BSplineCurve2D.get_Weights");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

@@ -94,5 +94,43 @@ namespace GalbeRel.Osdm
 				// COM-facing twin of InqWires. It only changes the static return type.
 				return InqWires();
 		}
+
+		[Description("Inquire the resolution of the body.")]
+		public virtual double Resolution
+		{
+			get
+			{
+				unsafe
+				{
+					double value;
+					CAPI_RESULT result = Module1.CAPI_InqBodyResolution(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Body.get_Resolution");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Gets the type of the body")]
+		public virtual BodyType Type
+		{
+			get
+			{
+				unsafe
+				{
+					BodyType value;
+					CAPI_RESULT result = Module1.CAPI_InqBodyType(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Body.get_Type");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

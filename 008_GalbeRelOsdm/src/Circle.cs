@@ -51,5 +51,81 @@ namespace GalbeRel.Osdm
 			return (CAPI_CIRCLE*)((Entity)this).getPartner();
 		}
 #pragma warning restore 0108
+
+		[Description("Circle axis as double[3] = {axis.x, axis.y, axis.z}")]
+		public virtual double[] Axis
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqCircleAxis(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle.get_Axis");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Circle Center as double[3] = {center.x, center.y, center.z}")]
+		public virtual double[] Center
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqCircleCenter(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle.get_Center");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Circle parameters as double[7] = {center.x, center.y, center.z, axis.x, axis.y, axis.z, radius}")]
+		public virtual double[] Params
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqCircleParams(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle.get_Params");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Radius of the circle")]
+		public virtual double Radius
+		{
+			get
+			{
+				unsafe
+				{
+					double value;
+					CAPI_RESULT result = Module1.CAPI_InqCircleRadius(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle.get_Radius");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

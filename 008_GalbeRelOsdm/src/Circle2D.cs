@@ -52,5 +52,138 @@ namespace GalbeRel.Osdm
 			return (CAPI_CIRCLE_2D*)((Entity)this).getPartner();
 		}
 #pragma warning restore 0108
+
+		[Description("Circle axis as double[3] = {axis.x, axis.y, axis.z}")]
+		public virtual double[] Axis
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqCircle2DAxis(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle2D.get_Axis");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Circle Center as double[3] = {center.x, center.y, center.z}")]
+		public virtual double[] Center
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqCircle2DCenter(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle2D.get_Center");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Circle Center as double[2] = {center.x, center.y}")]
+		public virtual double[] Center2D
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqCircle2DCenter2D(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle2D.get_Center2D");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Orientation of circle")]
+		public virtual bool Orientation
+		{
+			get
+			{
+				unsafe
+				{
+					bool value;
+					CAPI_RESULT result = Module1.CAPI_InqCircle2DOrientation(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle2D.get_Orientation");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Circle parameters as double[7] = {center.x, center.y, center.z, axis.x, axis.y, axis.z, radius}")]
+		public virtual double[] Params
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqCircle2DParams(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle2D.get_Params");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Circle parameters as double[4] = {center.x, center.y, radius, orientation}")]
+		public virtual double[] Params2D
+		{
+			get
+			{
+				unsafe
+				{
+					double[] value;
+					CAPI_RESULT result = Module1.CAPI_InqCircle2DParams2D(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle2D.get_Params2D");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Radius of the circle")]
+		public virtual double Radius
+		{
+			get
+			{
+				unsafe
+				{
+					double value;
+					CAPI_RESULT result = Module1.CAPI_InqCircle2DRadius(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Circle2D.get_Radius");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

@@ -141,5 +141,24 @@ namespace GalbeRel.Osdm
 			return InqPartnerCoEdge();
 		}
 
+
+		[Description("sense of a coedge with respect to the underlying edge")]
+		public virtual CoEdgeSense EdgeSense
+		{
+			get
+			{
+				unsafe
+				{
+					CoEdgeSense value;
+					CAPI_RESULT result = Module1.CAPI_InqCoEdgeEdgeSense(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in CoEdge.get_EdgeSense");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

@@ -188,5 +188,69 @@ namespace GalbeRel.Osdm
 				return BoundingBox;
 			}
 		}
+
+		public virtual LoadStatus InqLoadStatus()
+		{
+			unsafe
+			{
+				LoadStatus value;
+				CAPI_RESULT result = Module1.CAPI_InqComponentInqLoadStatus(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Component.InqLoadStatus");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		public virtual bool IsSelective()
+		{
+			unsafe
+			{
+				bool value;
+				CAPI_RESULT result = Module1.CAPI_InqComponentIsSelective(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Component.IsSelective");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		public virtual bool IsShared()
+		{
+			unsafe
+			{
+				bool value;
+				CAPI_RESULT result = Module1.CAPI_InqComponentIsShared(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Component.IsShared");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		[Description("Component name")]
+		public virtual string Name
+		{
+			get
+			{
+				unsafe
+				{
+					string value;
+					CAPI_RESULT result = Module1.CAPI_InqComponentName(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Component.get_Name");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

@@ -27,6 +27,41 @@ namespace GalbeRel.Osdm
         {
             return (CAPI_CURVE *) base.getPartner();            
         }
+
+        [Description("Returns the period of the curve when it is periodic, 0.0 otherwise.")]
+        public virtual double InqPeriod()
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqCurveInqPeriod(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Curve.InqPeriod");
+                }
+                GC.KeepAlive(this);
+                return value;
+            }
+        }
+
+        [Description("Gets the geometrical type of the curve")]
+        public virtual CurveType Type
+        {
+            get
+            {
+                unsafe
+                {
+                    CurveType value;
+                    CAPI_RESULT result = Module1.CAPI_InqCurveType(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in Curve.get_Type");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
+        }
     }
 
     [Guid("B5893835-F6C7-42cd-9972-427F0AC33D51")]
@@ -66,6 +101,155 @@ namespace GalbeRel.Osdm
         private protected unsafe CAPI_BSPLINE_CV *getPartner()
         {
             return (CAPI_BSPLINE_CV *) base.getPartner();
+        }
+
+        [Description("Control points of the BSpline curve as double [] = {x1, y1, z1, ..., xn, yn, zn}.")]
+        public virtual double[] ControlPoints
+        {
+            get
+            {
+                unsafe
+                {
+                    double[] value;
+                    CAPI_RESULT result = Module1.CAPI_InqBSplineCurveControlPoints(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in BSplineCurve.get_ControlPoints");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
+        }
+
+        [Description("Returns the period of the curve when it is periodic, 0.0 otherwise.")]
+        public virtual double InqPeriod()
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqBSplineCurveInqPeriod(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in BSplineCurve.InqPeriod");
+                }
+                GC.KeepAlive(this);
+                return value;
+            }
+        }
+
+        [Description("Knot vector of the BSpline curve.")]
+        public virtual double[] Knots
+        {
+            get
+            {
+                unsafe
+                {
+                    double[] value;
+                    CAPI_RESULT result = Module1.CAPI_InqBSplineCurveKnots(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in BSplineCurve.get_Knots");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
+        }
+
+        [Description("Number of control points of the BSpline curve.")]
+        public virtual int NumControlPoints
+        {
+            get
+            {
+                unsafe
+                {
+                    int value;
+                    CAPI_RESULT result = Module1.CAPI_InqBSplineCurveNumControlPoints(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in BSplineCurve.get_NumControlPoints");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
+        }
+
+        [Description("Order of the BSpline curve.")]
+        public virtual int Order
+        {
+            get
+            {
+                unsafe
+                {
+                    int value;
+                    CAPI_RESULT result = Module1.CAPI_InqBSplineCurveOrder(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in BSplineCurve.get_Order");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
+        }
+
+        [Description("Indicating whether or not the BSpline curve is periodic.")]
+        public virtual bool Periodic
+        {
+            get
+            {
+                unsafe
+                {
+                    bool value;
+                    CAPI_RESULT result = Module1.CAPI_InqBSplineCurvePeriodic(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in BSplineCurve.get_Periodic");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
+        }
+
+        [Description("Indicates if the BSpline curve is rational.")]
+        public virtual bool Rational
+        {
+            get
+            {
+                unsafe
+                {
+                    bool value;
+                    CAPI_RESULT result = Module1.CAPI_InqBSplineCurveRational(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in BSplineCurve.get_Rational");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
+        }
+
+        [Description("Weights of the (rational) BSpline curve.")]
+        public virtual double[] Weights
+        {
+            get
+            {
+                unsafe
+                {
+                    double[] value;
+                    CAPI_RESULT result = Module1.CAPI_InqBSplineCurveWeights(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in BSplineCurve.get_Weights");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
         }
     }
 }

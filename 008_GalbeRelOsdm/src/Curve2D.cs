@@ -25,5 +25,24 @@ namespace GalbeRel.Osdm
         {
             return (Internal.CAPI_CURVE_2D *) base.getPartner();
         }
+
+        [Description("Gets the geometrical type of the 2D curve")]
+        public virtual Curve2DType Type2D
+        {
+            get
+            {
+                unsafe
+                {
+                    Curve2DType value;
+                    CAPI_RESULT result = Module1.CAPI_InqCurve2DType2D(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in Curve2D.get_Type2D");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
+        }
     }
 }

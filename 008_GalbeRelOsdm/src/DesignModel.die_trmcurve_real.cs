@@ -44,5 +44,75 @@ namespace GalbeRel.Osdm {
     [Description("Interface pointer to the underlying curve")]
     public virtual ICurve InqICurve() { return InqCurve(); }
     #endregion
+
+    [Description("Curve parameters as double[8] = {start.x, start.y, start.z, end.x, end.y, end.z, u_low, u_high}")]
+    public virtual double[] InqParameterization()
+    {
+        unsafe
+        {
+            double[] value;
+            CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveInqParameterization(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedCurve.InqParameterization");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("Returns the period of the underlying curve when it is periodic, 0.0 otherwise.")]
+    public virtual double InqPeriod()
+    {
+        unsafe
+        {
+            double value;
+            CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveInqPeriod(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedCurve.InqPeriod");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("The length of the described curve segment")]
+    public virtual double Length
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveLength(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in TrimmedCurve.get_Length");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [Description("Gets the geometrical type of the underlying curve")]
+    public virtual CurveType Type
+    {
+        get
+        {
+            unsafe
+            {
+                CurveType value;
+                CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveType(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in TrimmedCurve.get_Type");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 } // namespace GalbeRel.Osdm

@@ -48,5 +48,24 @@ namespace GalbeRel.Osdm {
     public virtual void reserved1(string reserved) {
     }
     #endregion
+
+    [Description("Inquire the name assigned to a feature. Null if no name is assigned.")]
+    public virtual string Name
+    {
+        get
+        {
+            unsafe
+            {
+                string value;
+                CAPI_RESULT result = Module1.CAPI_InqFeatureName(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Feature.get_Name");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 } // namespace GalbeRel.Osdm

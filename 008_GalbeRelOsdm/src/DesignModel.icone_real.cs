@@ -38,5 +38,100 @@ namespace GalbeRel.Osdm {
       return (GalbeRel.Internal.CAPI_CONE*)((Entity)this).getPartner();
     }
     #endregion
+
+    [System.ComponentModel.Description("Axis as double[3] = {axis.x, axis.y, axis.z}")]
+    public virtual double[] Axis
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqConeAxis(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Cone.get_Axis");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Half angle")]
+    public virtual double HalfAngle
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqConeHalfAngle(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Cone.get_HalfAngle");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Origin as double[3] = {orig.x, orig.y, orig.z}")]
+    public virtual double[] Origin
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqConeOrigin(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Cone.get_Origin");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Parameters as double[8] = {orig.x, orig.y, orig.z, axis.x, axis.y, axis.z, rad, half_angle}")]
+    public virtual double[] Params
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqConeParams(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Cone.get_Params");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Radius")]
+    public virtual double Radius
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqConeRadius(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Cone.get_Radius");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 } // namespace GalbeRel.Osdm

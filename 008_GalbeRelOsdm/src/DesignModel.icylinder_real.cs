@@ -39,5 +39,81 @@ namespace GalbeRel.Osdm {
       return (GalbeRel.Internal.CAPI_CYLINDER*)((Entity)this).getPartner();
     }
     #endregion
+
+    [System.ComponentModel.Description("Axis as double[3] = {axis.x, axis.y, axis.z}")]
+    public virtual double[] Axis
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqCylinderAxis(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Cylinder.get_Axis");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Origin as double[3] = {orig.x, orig.y, orig.z}")]
+    public virtual double[] Origin
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqCylinderOrigin(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Cylinder.get_Origin");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Parameters as double[7] = {orig.x, orig.y, orig.z, axis.x, axis.y, axis.z, rad}")]
+    public virtual double[] Params
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqCylinderParams(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Cylinder.get_Params");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Radius")]
+    public virtual double Radius
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqCylinderRadius(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Cylinder.get_Radius");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 } // namespace GalbeRel.Osdm

@@ -38,5 +38,138 @@ namespace GalbeRel.Osdm {
       return (GalbeRel.Internal.CAPI_ELLIPSE*)((Entity)this).getPartner();
     }
     #endregion
+
+    [System.ComponentModel.Description("Ellipse Center as double[3] = {center.x, center.y, center.z}")]
+    public virtual double[] Center
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqEllipseCenter(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Ellipse.get_Center");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Major axis as double[3] = {majorAxis.x, majorAxis.y, majorAxis.z}")]
+    public virtual double[] MajorAxis
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqEllipseMajorAxis(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Ellipse.get_MajorAxis");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Major radius as double")]
+    public virtual double MajorRadius
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqEllipseMajorRadius(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Ellipse.get_MajorRadius");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Minor axis as double[3] = {minorAxis.x, minorAxis.y, minorAxis.z}")]
+    public virtual double[] MinorAxis
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqEllipseMinorAxis(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Ellipse.get_MinorAxis");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Minor radius as double")]
+    public virtual double MinorRadius
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqEllipseMinorRadius(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Ellipse.get_MinorRadius");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Normal as double[3] = {norm.x, norm.y, norm.z}")]
+    public virtual double[] Normal
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqEllipseNormal(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Ellipse.get_Normal");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Ellipse params as double[11] = {center.x, center.y, center.z, majorRad, majorAxis.x, majorAxis.y, majorAxis.z, minorRad, minorAxis.x, minorAxis.y, minorAxis.z }")]
+    public virtual double[] Params
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqEllipseParams(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Ellipse.get_Params");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 } // namespace GalbeRel.Osdm

@@ -37,5 +37,119 @@ namespace GalbeRel.Osdm {
       return (GalbeRel.Internal.CAPI_LINE_2D*)((Entity)this).getPartner();
     }
     #endregion
+
+    [System.ComponentModel.Description("Direction as double[3] = {dir.x, dir.y, dir.z}")]
+    public virtual double[] Direction
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqLine2DDirection(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Line2D.get_Direction");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Direction as double[2] = {dir.x, dir.y}")]
+    public virtual double[] Direction2D
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqLine2DDirection2D(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Line2D.get_Direction2D");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Origin as double[3] = {orig.x, orig.y, orig.z}")]
+    public virtual double[] Origin
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqLine2DOrigin(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Line2D.get_Origin");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Origin as double[2] = {orig.x, orig.y}")]
+    public virtual double[] Origin2D
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqLine2DOrigin2D(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Line2D.get_Origin2D");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Parameters as doubles[6] = {orig.x, orig.y, orig.z, dir.x, dir.y, dir.z}")]
+    public virtual double[] Params
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqLine2DParams(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Line2D.get_Params");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Parameters as doubles[4] = {orig.x, orig.y, dir.x, dir.y}")]
+    public virtual double[] Params2D
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqLine2DParams2D(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Line2D.get_Params2D");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 } // namespace GalbeRel.Osdm

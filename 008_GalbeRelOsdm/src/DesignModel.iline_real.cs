@@ -37,5 +37,62 @@ namespace GalbeRel.Osdm {
       return (GalbeRel.Internal.CAPI_LINE*)((Entity)this).getPartner();
     }
     #endregion
+
+    [System.ComponentModel.Description("Direction as double[3] = {dir.x, dir.y, dir.z}")]
+    public virtual double[] Direction
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqLineDirection(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Line.get_Direction");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Origin as double[3] = {orig.x, orig.y, orig.z}")]
+    public virtual double[] Origin
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqLineOrigin(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Line.get_Origin");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [System.ComponentModel.Description("Parameters as doubles[6] = {orig.x, orig.y, orig.z, dir.x, dir.y, dir.z}")]
+    public virtual double[] Params
+    {
+        get
+        {
+            unsafe
+            {
+                double[] value;
+                CAPI_RESULT result = Module1.CAPI_InqLineParams(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Line.get_Params");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 } // namespace GalbeRel.Osdm

@@ -44,5 +44,24 @@ namespace GalbeRel.Osdm {
     [Description("Interface pointer to the owning planar profile of the 2D loop")]
     public virtual IPlanarProfile InqIPlanarProfile() { return InqPlanarProfile(); }
     #endregion
+
+    [Description("Gets the type of 2D loop")]
+    public virtual Loop2DType Type2D
+    {
+        get
+        {
+            unsafe
+            {
+                Loop2DType value;
+                CAPI_RESULT result = Module1.CAPI_InqLoop2DType2D(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Loop2D.get_Type2D");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 } // namespace GalbeRel.Osdm

@@ -44,5 +44,72 @@ namespace GalbeRel.Osdm {
     [Description("Returns the surface (geometry) referenced by this face.")]
     public virtual ISurface InqISurface() { return InqSurface(); }
     #endregion
+
+    [Description("Returns the parameter box of this trimmed surface.")]
+    public virtual double[] InqParamDomain()
+    {
+        unsafe
+        {
+            double[] value;
+            CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqParamDomain(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedSurface.InqParamDomain");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("currently unsupported.")]
+    public virtual int[] InqParamProperties()
+    {
+        unsafe
+        {
+            int[] value;
+            CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqParamProperties(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedSurface.InqParamProperties");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("Returns the period in u and v as double[2] of the underlying surface if it is periodic, else 0.0.")]
+    public virtual double[] InqPeriod()
+    {
+        unsafe
+        {
+            double[] value;
+            CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqPeriod(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedSurface.InqPeriod");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("Gets the geometrical type of the surface")]
+    public virtual SurfaceType Type
+    {
+        get
+        {
+            unsafe
+            {
+                SurfaceType value;
+                CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceType(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in TrimmedSurface.get_Type");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 } // namespace GalbeRel.Osdm

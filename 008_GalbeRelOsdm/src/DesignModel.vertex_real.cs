@@ -76,5 +76,40 @@ namespace GalbeRel.Osdm {
     private double[] pointdata;
 
     #endregion
+
+    [Description("3 double values representing the (x,y,z) of the vertex")]
+    public virtual double[] InqPoint()
+    {
+        unsafe
+        {
+            double[] value;
+            CAPI_RESULT result = Module1.CAPI_InqVertexInqPoint(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in Vertex.InqPoint");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("Inquire the resolution of the vertex.")]
+    public virtual double Resolution
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqVertexResolution(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Vertex.get_Resolution");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 } // namespace           GalbeRel.Osdm

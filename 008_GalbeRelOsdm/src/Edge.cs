@@ -108,5 +108,74 @@ namespace GalbeRel.Osdm
 		{
 			return InqWire();
 		}
+
+		[Description("Gets the native type of the underlying curve")]
+		public virtual CurveType InqNativeCurveType()
+		{
+			unsafe
+			{
+				CurveType value;
+				CAPI_RESULT result = Module1.CAPI_InqEdgeInqNativeCurveType(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Edge.InqNativeCurveType");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		[Description("Returns true if the edge is owned by a wire, false otherwise.")]
+		public virtual bool IsWire()
+		{
+			unsafe
+			{
+				bool value;
+				CAPI_RESULT result = Module1.CAPI_InqEdgeIsWire(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Edge.IsWire");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		public virtual double Length
+		{
+			get
+			{
+				unsafe
+				{
+					double value;
+					CAPI_RESULT result = Module1.CAPI_InqEdgeLength(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Edge.get_Length");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Inquire the resolution of the edge.")]
+		public virtual double Resolution
+		{
+			get
+			{
+				unsafe
+				{
+					double value;
+					CAPI_RESULT result = Module1.CAPI_InqEdgeResolution(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Edge.get_Resolution");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

@@ -174,6 +174,20 @@ namespace GalbeRel.Osdm
 		[Description("Set(only true is valid) and inquire the modification state of the entity.")]
 		public virtual unsafe bool Modified
 		{
+			get
+			{
+				unsafe
+				{
+					bool value;
+					CAPI_RESULT result = Module1.CAPI_InqEntityModified(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Entity.get_Modified");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
 			{
@@ -185,6 +199,25 @@ namespace GalbeRel.Osdm
 					global::Module1.aeq(cAPI_RESULT, "Could not set entity's modified state to " + value);
 				}
 				System.GC.KeepAlive((object)this);
+			}
+		}
+
+		[Description("Is the entity modifiable or read-only?")]
+		public virtual bool Modifiable
+		{
+			get
+			{
+				unsafe
+				{
+					bool value;
+					CAPI_RESULT result = Module1.CAPI_InqEntityModifiable(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Entity.get_Modifiable");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
 			}
 		}
 	}

@@ -102,5 +102,75 @@ namespace GalbeRel.Osdm
 		{
 			return InqShell();
 		}
+
+		[Description("Gets the native type of the underlying surface")]
+		public virtual SurfaceType InqNativeSurfaceType()
+		{
+			unsafe
+			{
+				SurfaceType value;
+				CAPI_RESULT result = Module1.CAPI_InqFaceInqNativeSurfaceType(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Face.InqNativeSurfaceType");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		[Description("Type of the shell this face belongs to.")]
+		public virtual ShellType InqShellType()
+		{
+			unsafe
+			{
+				ShellType value;
+				CAPI_RESULT result = Module1.CAPI_InqFaceInqShellType(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Face.InqShellType");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		[Description("Inquire the resolution of the face.")]
+		public virtual double Resolution
+		{
+			get
+			{
+				unsafe
+				{
+					double value;
+					CAPI_RESULT result = Module1.CAPI_InqFaceResolution(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Face.get_Resolution");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Sense of the face compared to the surface sense")]
+		public virtual FaceSurfaceSense SurfaceSense
+		{
+			get
+			{
+				unsafe
+				{
+					FaceSurfaceSense value;
+					CAPI_RESULT result = Module1.CAPI_InqFaceSurfaceSense(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Face.get_SurfaceSense");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

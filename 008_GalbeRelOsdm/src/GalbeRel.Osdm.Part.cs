@@ -71,5 +71,43 @@ namespace GalbeRel.Osdm
       return InqSheetMetalPart();
     }
     #endregion
+
+    [Description("Part color as array of three values (rgb)")]
+    public virtual float[] Color
+    {
+        get
+        {
+            unsafe
+            {
+                float[] value;
+                CAPI_RESULT result = Module1.CAPI_InqPartColor(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Part.get_Color");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [Description("Density of the part")]
+    public virtual double Density
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqPartDensity(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Part.get_Density");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 }

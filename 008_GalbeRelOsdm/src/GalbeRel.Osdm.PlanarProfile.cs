@@ -78,5 +78,40 @@ namespace GalbeRel.Osdm
       return InqEdges2D(geo_type);
     }
     #endregion
+
+    [Description("Sorts 'unchecked' edges into loops and then validates the planar profile for 3D usability.")]
+    public virtual bool CheckProfile()
+    {
+        unsafe
+        {
+            bool value;
+            CAPI_RESULT result = Module1.CAPI_InqPlanarProfileCheckProfile(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in PlanarProfile.CheckProfile");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("Inquire the resolution of the planar profile.")]
+    public virtual double Resolution
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqPlanarProfileResolution(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in PlanarProfile.get_Resolution");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 }

@@ -89,5 +89,97 @@ namespace GalbeRel.Osdm
       return InqOuterFacesNeighbours();
     }
     #endregion
+
+    [Description("Angle the bend feature")]
+    public virtual double BendAngle
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureBendAngle(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in SheetMetalBendFeature.get_BendAngle");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [Description("Inner radius of the bend feature")]
+    public virtual double InnerRadius
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureInnerRadius(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in SheetMetalBendFeature.get_InnerRadius");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [Description("Returns if the bend feature is folded or unfolded")]
+    public virtual bool IsFolded()
+    {
+        unsafe
+        {
+            bool value;
+            CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureIsFolded(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in SheetMetalBendFeature.IsFolded");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("Outer radius of the bend feature")]
+    public virtual double OuterRadius
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureOuterRadius(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in SheetMetalBendFeature.get_OuterRadius");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [Description("Gets the bend process used to create the feature")]
+    public virtual BendProcessType ProcessType
+    {
+        get
+        {
+            unsafe
+            {
+                BendProcessType value;
+                CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureProcessType(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in SheetMetalBendFeature.get_ProcessType");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 }

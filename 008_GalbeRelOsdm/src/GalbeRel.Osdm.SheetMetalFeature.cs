@@ -67,5 +67,24 @@ namespace GalbeRel.Osdm
       return InqTopFace();
     }
     #endregion
+
+    [Description("A string representing a unique key for the tool creating this feature.")]
+    public virtual string ToolKey
+    {
+        get
+        {
+            unsafe
+            {
+                string value;
+                CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatureToolKey(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in SheetMetalFeature.get_ToolKey");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 }

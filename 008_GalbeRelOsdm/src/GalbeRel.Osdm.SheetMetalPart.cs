@@ -61,5 +61,43 @@ namespace GalbeRel.Osdm
       return InqSideFaces(fce, box);
     }
     #endregion
+
+    [Description("Inquire the material key of the sheet.")]
+    public virtual string MaterialKey
+    {
+        get
+        {
+            unsafe
+            {
+                string value;
+                CAPI_RESULT result = Module1.CAPI_InqSheetMetalPartMaterialKey(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in SheetMetalPart.get_MaterialKey");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
+
+    [Description("Inquire the thickness of the sheet part.")]
+    public virtual double Thickness
+    {
+        get
+        {
+            unsafe
+            {
+                double value;
+                CAPI_RESULT result = Module1.CAPI_InqSheetMetalPartThickness(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in SheetMetalPart.get_Thickness");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 }

@@ -46,5 +46,37 @@ namespace GalbeRel.Osdm
 
     #endregion
 
+
+    [Description("Inquire the reference angle of this sheet metal punch feature.")]
+    public virtual double InqReferenceAngle()
+    {
+        unsafe
+        {
+            double value;
+            CAPI_RESULT result = Module1.CAPI_InqSheetMetalPunchFeatureInqReferenceAngle(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in SheetMetalPunchFeature.InqReferenceAngle");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("Inquire the reference point of the sheet metal punch feature.")]
+    public virtual double[] InqReferencePoint()
+    {
+        unsafe
+        {
+            double[] value;
+            CAPI_RESULT result = Module1.CAPI_InqSheetMetalPunchFeatureInqReferencePoint(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in SheetMetalPunchFeature.InqReferencePoint");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
   }
 }

@@ -54,5 +54,40 @@ namespace GalbeRel.Osdm
       return InqReferencedEdges();
     }
     #endregion
+
+    [Description("returns true, if the feature part is partially folded or unfolded")]
+    public virtual bool IsNoRelief()
+    {
+        unsafe
+        {
+            bool value;
+            CAPI_RESULT result = Module1.CAPI_InqSheetMetalReliefFeatureIsNoRelief(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in SheetMetalReliefFeature.IsNoRelief");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("Gets the relief type of the feature")]
+    public virtual ReliefType Type
+    {
+        get
+        {
+            unsafe
+            {
+                ReliefType value;
+                CAPI_RESULT result = Module1.CAPI_InqSheetMetalReliefFeatureType(getPartner(), out value);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in SheetMetalReliefFeature.get_Type");
+                }
+                System.GC.KeepAlive(this);
+                return value;
+            }
+        }
+    }
   }
 }

@@ -46,5 +46,37 @@ namespace GalbeRel.Osdm
 
     #endregion
 
+
+    [Description("Inquire the reference angle of this sheet metal stamp feature.")]
+    public virtual double InqReferenceAngle()
+    {
+        unsafe
+        {
+            double value;
+            CAPI_RESULT result = Module1.CAPI_InqSheetMetalStampFeatureInqReferenceAngle(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in SheetMetalStampFeature.InqReferenceAngle");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
+
+    [Description("Inquire the reference point of the sheet metal stamp feature.")]
+    public virtual double[] InqReferencePoint()
+    {
+        unsafe
+        {
+            double[] value;
+            CAPI_RESULT result = Module1.CAPI_InqSheetMetalStampFeatureInqReferencePoint(getPartner(), out value);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in SheetMetalStampFeature.InqReferencePoint");
+            }
+            System.GC.KeepAlive(this);
+            return value;
+        }
+    }
   }
 }

@@ -80,5 +80,43 @@ namespace GalbeRel.Osdm
 		{
 			return InqFace();
 		}
+
+		[Description("Inquire the resolution of the loop.")]
+		public virtual double Resolution
+		{
+			get
+			{
+				unsafe
+				{
+					double value;
+					CAPI_RESULT result = Module1.CAPI_InqLoopResolution(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Loop.get_Resolution");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Gets the type of loop")]
+		public virtual LoopType Type
+		{
+			get
+			{
+				unsafe
+				{
+					LoopType value;
+					CAPI_RESULT result = Module1.CAPI_InqLoopType(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Loop.get_Type");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

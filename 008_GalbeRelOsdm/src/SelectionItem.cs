@@ -60,5 +60,24 @@ namespace GalbeRel.Osdm
 				return ReferencedEntity;
 			}
 		}
+
+		[Description("String representation of the component path.")]
+		public virtual string ObjectPath
+		{
+			get
+			{
+				unsafe
+				{
+					string value;
+					CAPI_RESULT result = Module1.CAPI_InqSelectionItemObjectPath(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in SelectionItem.get_ObjectPath");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

@@ -57,5 +57,40 @@ namespace GalbeRel.Osdm
 			return (CAPI_SURFACE*)base.getPartner();
 		}
 #pragma warning restore 0108
+
+		[Description("Returns the period in u and v as double[2] of the surface if it is periodic, else 0.0.")]
+		public virtual double[] InqPeriod()
+		{
+			unsafe
+			{
+				double[] value;
+				CAPI_RESULT result = Module1.CAPI_InqSurfaceInqPeriod(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Surface.InqPeriod");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+
+		[Description("Gets the geometrical type of the surface")]
+		public virtual SurfaceType Type
+		{
+			get
+			{
+				unsafe
+				{
+					SurfaceType value;
+					CAPI_RESULT result = Module1.CAPI_InqSurfaceType(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in Surface.get_Type");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

@@ -44,5 +44,119 @@ namespace GalbeRel.Osdm
 		{
 			return (GalbeRel.Internal.CAPI_SYSTEM_SETTINGS *)(base.getPartner());
 		}
+
+		[Description("Scaling factor for angles in the user interface.")]
+		public virtual double UserAngleFactor
+		{
+			get
+			{
+				unsafe
+				{
+					double value;
+					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserAngleFactor(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in SystemSettings.get_UserAngleFactor");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Unit for angles in the user interface.")]
+		public virtual AngleUnit UserAngleUnit
+		{
+			get
+			{
+				unsafe
+				{
+					AngleUnit value;
+					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserAngleUnit(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in SystemSettings.get_UserAngleUnit");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Scaling factor for length values in the user interface.")]
+		public virtual double UserLengthFactor
+		{
+			get
+			{
+				unsafe
+				{
+					double value;
+					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserLengthFactor(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in SystemSettings.get_UserLengthFactor");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Unit for length values in the user interface.")]
+		public virtual LengthUnit UserLengthUnit
+		{
+			get
+			{
+				unsafe
+				{
+					LengthUnit value;
+					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserLengthUnit(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in SystemSettings.get_UserLengthUnit");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Scaling factor for mass values in the user interface.")]
+		public virtual double UserMassFactor
+		{
+			get
+			{
+				unsafe
+				{
+					double value;
+					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserMassFactor(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in SystemSettings.get_UserMassFactor");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
+
+		[Description("Unit for mass values in the user interface.")]
+		public virtual MassUnit UserMassUnit
+		{
+			get
+			{
+				unsafe
+				{
+					MassUnit value;
+					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserMassUnit(getPartner(), out value);
+					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					{
+						Module1.aeq(result, "Error in SystemSettings.get_UserMassUnit");
+					}
+					GC.KeepAlive(this);
+					return value;
+				}
+			}
+		}
 	}
 }

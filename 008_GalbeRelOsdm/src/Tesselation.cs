@@ -99,5 +99,43 @@ namespace GalbeRel.Osdm
 
         private float[] coords;
         private float[] normals;
+
+        [Description("Array of float values representing triangle vertex normals.")]
+        public virtual float[] Normals
+        {
+            get
+            {
+                unsafe
+                {
+                    float[] value;
+                    CAPI_RESULT result = Module1.CAPI_InqTesselationNormals(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in Tesselation.get_Normals");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
+        }
+
+        [Description("Array of float values representing triangle vertex coordinates.")]
+        public virtual float[] Triangles
+        {
+            get
+            {
+                unsafe
+                {
+                    float[] value;
+                    CAPI_RESULT result = Module1.CAPI_InqTesselationTriangles(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in Tesselation.get_Triangles");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
+        }
     }
 }

@@ -70,6 +70,101 @@ CAPI_UNIQUE_BASE.add_object_vctor(OsdmMgr.getInstance().add_object_vctor(_vfunpt
 	}
 
 
+
+	[Description("Axis as double[3] = {axis.x, axis.y, axis.z}")]
+	public virtual double[] Axis
+	{
+		get
+		{
+			unsafe
+			{
+				double[] value;
+				CAPI_RESULT result = Module1.CAPI_InqTorusAxis(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Torus.get_Axis");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+	}
+
+	[Description("Center as double[3] = {cen.x, cen.y, cen.z}")]
+	public virtual double[] Center
+	{
+		get
+		{
+			unsafe
+			{
+				double[] value;
+				CAPI_RESULT result = Module1.CAPI_InqTorusCenter(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Torus.get_Center");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+	}
+
+	[Description("Major radius")]
+	public virtual double MajorRadius
+	{
+		get
+		{
+			unsafe
+			{
+				double value;
+				CAPI_RESULT result = Module1.CAPI_InqTorusMajorRadius(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Torus.get_MajorRadius");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+	}
+
+	[Description("Minor radius")]
+	public virtual double MinorRadius
+	{
+		get
+		{
+			unsafe
+			{
+				double value;
+				CAPI_RESULT result = Module1.CAPI_InqTorusMinorRadius(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Torus.get_MinorRadius");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+	}
+
+	[Description("Parameters as double[8] = {cen.x, cen.y, cen.z, axis.x, axis.y, axis.z, maj_rad, min_rad}")]
+	public virtual double[] Params
+	{
+		get
+		{
+			unsafe
+			{
+				double[] value;
+				CAPI_RESULT result = Module1.CAPI_InqTorusParams(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Torus.get_Params");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
+	}
 } 
 
 

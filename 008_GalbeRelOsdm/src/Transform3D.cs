@@ -219,5 +219,21 @@ namespace GalbeRel.Osdm
 		}
 
 
+
+		[Description("16 double values representing the transformation matrix")]
+		public virtual double[] InqArrayData()
+		{
+			unsafe
+			{
+				double[] value;
+				CAPI_RESULT result = Module1.CAPI_InqTransform3DInqArrayData(getPartner(), out value);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Transform3D.InqArrayData");
+				}
+				GC.KeepAlive(this);
+				return value;
+			}
+		}
 	}
 }

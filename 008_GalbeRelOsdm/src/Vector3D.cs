@@ -134,8 +134,20 @@ namespace GalbeRel.Osdm
         [Description("Read or modify the length of this 3D vector.")]
         public virtual double Length
         {
-            // This file holds only the setter; the getter is in another part of this partial
-            // class.
+            get
+            {
+                unsafe
+                {
+                    double value;
+                    CAPI_RESULT result = Module1.CAPI_InqVector3DLength(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in Vector3D.get_Length");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
             set
             {
                 unsafe
@@ -152,6 +164,20 @@ namespace GalbeRel.Osdm
         [Description("Access the X component of this 3D vector.")]
         public virtual double X
         {
+            get
+            {
+                unsafe
+                {
+                    double value;
+                    CAPI_RESULT result = Module1.CAPI_InqVector3DX(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in Vector3D.get_X");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
             set
             {
                 unsafe
@@ -168,6 +194,20 @@ namespace GalbeRel.Osdm
         [Description("Access the Y component of this 3D vector.")]
         public virtual double Y
         {
+            get
+            {
+                unsafe
+                {
+                    double value;
+                    CAPI_RESULT result = Module1.CAPI_InqVector3DY(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in Vector3D.get_Y");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
             set
             {
                 unsafe
@@ -184,6 +224,20 @@ namespace GalbeRel.Osdm
         [Description("Access the Z component of this 3D vector.")]
         public virtual double Z
         {
+            get
+            {
+                unsafe
+                {
+                    double value;
+                    CAPI_RESULT result = Module1.CAPI_InqVector3DZ(getPartner(), out value);
+                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    {
+                        Module1.aeq(result, "Error in Vector3D.get_Z");
+                    }
+                    GC.KeepAlive(this);
+                    return value;
+                }
+            }
             set
             {
                 unsafe

@@ -135,6 +135,26 @@ namespace GalbeRel.Internal
 			return Get(address) as T;
 		}
 
+		/// <summary>
+		/// The value kept under name on the object's record, or the type's default where none was
+		/// set; an object with no record is gone.
+		/// </summary>
+		internal static unsafe CAPI_RESULT Inq<T>(void* address, string name, out T value)
+		{
+			value = default(T);
+			NativeObject record = Get(address);
+			if (record == null)
+			{
+				return CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE;
+			}
+			object kept;
+			if (record.Values.TryGetValue(name, out kept))
+			{
+				value = (T)kept;
+			}
+			return CAPI_RESULT.CAPI_SUCCESS;
+		}
+
 		/// <summary>Drops one reference; the record goes with the last one.</summary>
 		internal static unsafe void Release(void* address)
 		{
