@@ -21,6 +21,33 @@ namespace GalbeRel.Osdm
 		private unsafe GalbeRel.Internal.CAPI_BASE* _partner;
 		internal static Hashtable baseProfilerHT;
 		private protected bool _bKernelLockAcquiredInDerivedClass;
+		internal unsafe Base(GalbeRel.Internal.CAPI_BASE* partner)
+		{
+			// Each wrapper holds one reference on its native partner and counts itself until bak
+			// lets both go.
+			_partner = partner;
+			System.Threading.Interlocked.Increment(ref baseCnt);
+		}
+
+		~Base()
+		{
+			Dispose(false);
+		}
+
+		/// <summary>
+		/// Releases the native partner once; a second call finds it gone and does nothing.
+		/// </summary>
+		private unsafe void bak()
+		{
+			GalbeRel.Internal.CAPI_BASE* partner = _partner;
+			if (partner != null)
+			{
+				_partner = (GalbeRel.Internal.CAPI_BASE*)0L;
+				GalbeRel.Internal.CAPI_BASE_REFCOUNT.release((GalbeRel.Internal.CAPI_BASE_REFCOUNT*)partner);
+				System.Threading.Interlocked.Decrement(ref baseCnt);
+			}
+		}
+
 		internal unsafe GalbeRel.Internal.CAPI_BASE* getPartner()
 		{
 			GalbeRel.Internal.CAPI_BASE* result = _partner;

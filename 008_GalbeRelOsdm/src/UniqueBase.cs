@@ -22,6 +22,79 @@ namespace GalbeRel.Osdm
 			// Always calls the overload with the flag set to true.
 			return createObject(src, true);
 		}
+		/// <summary>
+		/// The wrapper of each native object, by its address, while it lives: one native object
+		/// has one wrapper.
+		/// </summary>
+		private static readonly System.Collections.Generic.Dictionary<long, System.WeakReference> wrappers = new System.Collections.Generic.Dictionary<long, System.WeakReference>();
+
+		/// <summary>
+		/// The wrapper of src: the one that already stands for it, or a new one made by the factory
+		/// its class registered for src's native type. With addToTable false the new wrapper is not
+		/// kept for later searches.
+		/// </summary>
+		internal static unsafe GalbeRel.Osdm.UniqueBase createObject(GalbeRel.Internal.CAPI_UNIQUE_BASE* src, [MarshalAs(UnmanagedType.U1)] bool addToTable)
+		{
+			if (src == null)
+			{
+				return null;
+			}
+			lock (wrappers)
+			{
+				GalbeRel.Osdm.UniqueBase existing = searchObject(src);
+				if (existing != null)
+				{
+					// The native object already has its wrapper, which holds the reference.
+					GalbeRel.Internal.CAPI_BASE_REFCOUNT.release((GalbeRel.Internal.CAPI_BASE_REFCOUNT*)src);
+					return existing;
+				}
+				void* vctor = GalbeRel.Internal.CAPI_UNIQUE_BASE.inq_object_vctor(src);
+				if (vctor == null)
+				{
+					global::Module1.aeq(GalbeRel.Internal.CAPI_RESULT.CAPI_INTERNAL, "No wrapper class registered for this native object");
+				}
+				virtual_ctor ctor = (virtual_ctor)OsdmMgr.getInstance().get_object_vctor(vctor);
+				GalbeRel.Osdm.UniqueBase created = ctor(src);
+				if (addToTable)
+				{
+					wrappers[(long)src] = new System.WeakReference(created);
+				}
+				return created;
+			}
+		}
+
+		/// <summary>
+		/// The living wrapper of src, or null.
+		/// </summary>
+		internal static unsafe GalbeRel.Osdm.UniqueBase searchObject(GalbeRel.Internal.CAPI_UNIQUE_BASE* src)
+		{
+			lock (wrappers)
+			{
+				System.WeakReference reference;
+				if (src != null && wrappers.TryGetValue((long)src, out reference))
+				{
+					return reference.Target as GalbeRel.Osdm.UniqueBase;
+				}
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Forgets this wrapper, so the native object gets a new one when it is met again.
+		/// </summary>
+		private unsafe void bal()
+		{
+			long key = getPartnerKey();
+			lock (wrappers)
+			{
+				System.WeakReference reference;
+				if (wrappers.TryGetValue(key, out reference) && (reference.Target == null || reference.Target == this))
+				{
+					wrappers.Remove(key);
+				}
+			}
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
 		{

@@ -31,77 +31,77 @@ namespace GalbeRel.Internal
 	}
 
 	// The native object types: opaque, only ever used through pointers.
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_3DDOCUMENT { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_APPLICATION { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_ASSEMBLY { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_ATTRIBUTE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_ATTRIBUTE_PARAMETER { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_BASE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_BASE_REFCOUNT { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_BODY { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_BOX3D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_BSPLINE_CV { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_BSPLINE_CV_2D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_BSPLINE_SF { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_CAMERA { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_CIRCLE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_CIRCLE_2D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_COEDGE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_COEDGE_2D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_COMPONENT { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_COMPONENT_CONTENT { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_CONE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_CONTAINER { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_COORD_SYS { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_CURVE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_CURVE_2D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_CYLINDER { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_DATA { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_DOCUMENT { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_EDGE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_EDGE_2D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_ELLIPSE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_ENTITY { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_FACE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_FEATURE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_GEOMATHLIB { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_LINE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_LINE_2D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_LOOP { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_LOOP_2D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_META { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_MODELER { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_PART { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_PLANAR_PROFILE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_PLANE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_PROCEDURAL_CV { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SELECTION_ITEM { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SHEETADVISOR_UTILITIES { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SHEET_METAL_BEND_FEATURE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SHEET_METAL_FEATURE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SHEET_METAL_PART { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SHEET_METAL_PUNCH_FEATURE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SHEET_METAL_RELIEF_FEATURE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SHEET_METAL_STAMP_FEATURE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SHELL { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SPHERE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SPUN_BSPLINE_SF { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SURFACE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SWEPT_BSPLINE_SF { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_SYSTEM_SETTINGS { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_TESSELATION { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_TORUS { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_TRANSFORM3D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_TRIMMED_CURVE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_TRIMMED_SURFACE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_UNIQUE_BASE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_VECTOR3D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_VERTEX { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_VERTEX_2D { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_VIEWPORT { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_VIEWPORT_ARRAY { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_WIRE { private byte unused; }
-	[StructLayout(LayoutKind.Sequential)] public struct CAPI_WORKPLANE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_3DDOCUMENT { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_APPLICATION { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_ASSEMBLY { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_ATTRIBUTE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_ATTRIBUTE_PARAMETER { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_BASE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_BASE_REFCOUNT { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_BODY { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_BOX3D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_BSPLINE_CV { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_BSPLINE_CV_2D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_BSPLINE_SF { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_CAMERA { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_CIRCLE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_CIRCLE_2D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_COEDGE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_COEDGE_2D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_COMPONENT { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_COMPONENT_CONTENT { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_CONE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_CONTAINER { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_COORD_SYS { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_CURVE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_CURVE_2D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_CYLINDER { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_DATA { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_DOCUMENT { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_EDGE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_EDGE_2D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_ELLIPSE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_ENTITY { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_FACE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_FEATURE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_GEOMATHLIB { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_LINE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_LINE_2D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_LOOP { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_LOOP_2D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_META { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_MODELER { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_PART { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_PLANAR_PROFILE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_PLANE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_PROCEDURAL_CV { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SELECTION_ITEM { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SHEETADVISOR_UTILITIES { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SHEET_METAL_BEND_FEATURE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SHEET_METAL_FEATURE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SHEET_METAL_PART { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SHEET_METAL_PUNCH_FEATURE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SHEET_METAL_RELIEF_FEATURE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SHEET_METAL_STAMP_FEATURE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SHELL { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SPHERE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SPUN_BSPLINE_SF { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SURFACE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SWEPT_BSPLINE_SF { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_SYSTEM_SETTINGS { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_TESSELATION { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_TORUS { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_TRANSFORM3D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_TRIMMED_CURVE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_TRIMMED_SURFACE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_UNIQUE_BASE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_VECTOR3D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_VERTEX { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_VERTEX_2D { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_VIEWPORT { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_VIEWPORT_ARRAY { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_WIRE { private byte unused; }
+	[StructLayout(LayoutKind.Sequential)] public partial struct CAPI_WORKPLANE { private byte unused; }
 
 	/// <summary>
 	/// The native objects: a block of unmanaged memory a record, so each has an address of its own,
@@ -173,6 +173,8 @@ namespace GalbeRel.Internal
 	/// <summary>A native object's record: its kind, reference count and kept values.</summary>
 	internal class NativeObject
 	{
+		/// <summary>The native type, by which the API's wrapper class is found.</summary>
+		internal string Kind;
 		internal int References = 1;
 		internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 	}
@@ -273,6 +275,34 @@ namespace GalbeRel.Internal
 				v.Y = y;
 				v.Z = z;
 			});
+		}
+	}
+}
+
+namespace GalbeRel.Internal
+{
+	public unsafe partial struct CAPI_BASE_REFCOUNT
+	{
+		public static void release(CAPI_BASE_REFCOUNT* obj)
+		{
+			NativeHeap.Release(obj);
+		}
+	}
+
+	public unsafe partial struct CAPI_UNIQUE_BASE
+	{
+		/// <summary>Per native type, the handle of the factory its wrapper class registered.</summary>
+		internal static readonly Dictionary<string, IntPtr> TypeFactories = new Dictionary<string, IntPtr>();
+
+		/// <summary>The factory handle registered for the object's native type, or null.</summary>
+		public static void* inq_object_vctor(CAPI_UNIQUE_BASE* obj)
+		{
+			NativeObject record = NativeHeap.Get(obj);
+			IntPtr handle;
+			lock (TypeFactories)
+			{
+				return record != null && record.Kind != null && TypeFactories.TryGetValue(record.Kind, out handle) ? (void*)handle : null;
+			}
 		}
 	}
 }
