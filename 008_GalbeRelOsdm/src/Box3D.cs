@@ -119,5 +119,96 @@ namespace GalbeRel.Osdm
  		}
 	#endregion
 
+
+		[Description("Returns a copy of this box.")]
+		public virtual unsafe Box3D Clone()
+		{
+			CAPI_BOX3D* copy = Module1.CAPI_Box3DClone(getPartner());
+			if (copy == null)
+			{
+				Module1.RaiseLastOsdmError("Error in Box3D.Clone");
+			}
+			GC.KeepAlive(this);
+			return new Box3D(copy);
+		}
+
+		private unsafe void InqCorners(out double[] lower, out double[] upper)
+		{
+			CAPI_RESULT result = Module1.CAPI_Box3DInqCorners(getPartner(), out lower, out upper);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Box3D.InqCorners");
+			}
+			GC.KeepAlive(this);
+		}
+
+		[Description("Inquire the lower left corner of the box.")]
+		public virtual void InqLowerLeftCorner(ref double x, ref double y, ref double z)
+		{
+			double[] lower, upper;
+			InqCorners(out lower, out upper);
+			x = lower[0];
+			y = lower[1];
+			z = lower[2];
+		}
+
+		[Description("Inquire the upper right corner of the box.")]
+		public virtual void InqUpperRightCorner(ref double x, ref double y, ref double z)
+		{
+			double[] lower, upper;
+			InqCorners(out lower, out upper);
+			x = upper[0];
+			y = upper[1];
+			z = upper[2];
+		}
+
+		private unsafe void Compare(IBox3D box, out double minimal, out double maximal, out bool containedBy, out bool intersecting)
+		{
+			// The other box must be a Box3D from this library.
+			CAPI_RESULT result = Module1.CAPI_Box3DCompare(getPartner(), (box as Box3D).getPartner(), out minimal, out maximal, out containedBy, out intersecting);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Box3D.Compare");
+			}
+			GC.KeepAlive(this);
+		}
+
+		[Description("Calculate the minimal distance between this box and another one.")]
+		public virtual double CalcMinimalDistance(IBox3D box)
+		{
+			double minimal, maximal;
+			bool containedBy, intersecting;
+			Compare(box, out minimal, out maximal, out containedBy, out intersecting);
+			return minimal;
+		}
+
+		[Description("Calculate the maximal distance between this box and another one.")]
+		public virtual double CalcMaximalDistance(IBox3D box)
+		{
+			double minimal, maximal;
+			bool containedBy, intersecting;
+			Compare(box, out minimal, out maximal, out containedBy, out intersecting);
+			return maximal;
+		}
+
+		[Description("Check whether this box lies inside another one.")]
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool IsContainedBy(IBox3D box)
+		{
+			double minimal, maximal;
+			bool containedBy, intersecting;
+			Compare(box, out minimal, out maximal, out containedBy, out intersecting);
+			return containedBy;
+		}
+
+		[Description("Check whether this box and another one share points.")]
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool IsIntersecting(IBox3D box)
+		{
+			double minimal, maximal;
+			bool containedBy, intersecting;
+			Compare(box, out minimal, out maximal, out containedBy, out intersecting);
+			return intersecting;
+		}
 	}
 }

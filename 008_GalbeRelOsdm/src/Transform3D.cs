@@ -226,7 +226,7 @@ namespace GalbeRel.Osdm
 			unsafe
 			{
 				double[] value;
-				CAPI_RESULT result = Module1.CAPI_InqTransform3DInqArrayData(getPartner(), out value);
+				CAPI_RESULT result = Module1.CAPI_Transform3DInqArrayData(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
 					Module1.aeq(result, "Error in Transform3D.InqArrayData");
@@ -234,6 +234,54 @@ namespace GalbeRel.Osdm
 				GC.KeepAlive(this);
 				return value;
 			}
+		}
+
+		[Description("Multiplies this transformation with another one into a new transformation.")]
+		public virtual unsafe Transform3D Multiply(ITransform3D multiplier)
+		{
+			// The multiplier must be a Transform3D from this library.
+			CAPI_TRANSFORM3D* product = Module1.CAPI_Transform3DMultiply(getPartner(), (multiplier as Transform3D).getPartner());
+			if (product == null)
+			{
+				Module1.RaiseLastOsdmError("Error in Transform3D.Multiply");
+			}
+			GC.KeepAlive(this);
+			return new Transform3D(product);
+		}
+
+		[Description("Returns the inverse of this transformation as a new transformation.")]
+		public virtual unsafe Transform3D Inverse()
+		{
+			CAPI_TRANSFORM3D* inverse = Module1.CAPI_Transform3DInverse(getPartner());
+			if (inverse == null)
+			{
+				Module1.RaiseLastOsdmError("Error in Transform3D.Inverse");
+			}
+			GC.KeepAlive(this);
+			return new Transform3D(inverse);
+		}
+
+		[Description("Returns a copy of this transformation.")]
+		public virtual unsafe Transform3D Clone()
+		{
+			CAPI_TRANSFORM3D* copy = Module1.CAPI_Transform3DClone(getPartner());
+			if (copy == null)
+			{
+				Module1.RaiseLastOsdmError("Error in Transform3D.Clone");
+			}
+			GC.KeepAlive(this);
+			return new Transform3D(copy);
+		}
+
+		[Description("Applies this transformation to a point.")]
+		public virtual unsafe void ApplyToPoint(ref double x, ref double y, ref double z)
+		{
+			CAPI_RESULT result = Module1.CAPI_Transform3DApplyToPoint(getPartner(), ref x, ref y, ref z);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Transform3D.ApplyToPoint");
+			}
+			GC.KeepAlive(this);
 		}
 	}
 }

@@ -250,5 +250,77 @@ namespace GalbeRel.Osdm
                 }
             }
         }
+
+        [Description("Returns a copy of this 3D vector.")]
+        public virtual Vector3D Clone()
+        {
+            unsafe
+            {
+                CAPI_VECTOR3D* copy = Module1.CAPI_Vector3DClone(this.getPartner());
+                if (copy == null)
+                    Module1.RaiseLastOsdmError("Error in Vector3D.Clone");
+
+                GC.KeepAlive(this);
+                return new Vector3D(copy);
+            }
+        }
+
+        [Description("Calculates the cross product of this vector and another one.")]
+        public virtual Vector3D CalcCrossProduct(Vector3D vector)
+        {
+            unsafe
+            {
+                CAPI_VECTOR3D* product = Module1.CAPI_Vector3DCrossProduct(this.getPartner(), vector.getPartner());
+                if (product == null)
+                    Module1.RaiseLastOsdmError("Error in Vector3D.CalcCrossProduct");
+
+                GC.KeepAlive(this);
+                return new Vector3D(product);
+            }
+        }
+
+        [Description("Interpolates between this vector (factor 0) and another one (factor 1).")]
+        public virtual Vector3D Interpolate(Vector3D vector, double factor)
+        {
+            unsafe
+            {
+                CAPI_VECTOR3D* point = Module1.CAPI_Vector3DInterpolate(this.getPartner(), vector.getPartner(), factor);
+                if (point == null)
+                    Module1.RaiseLastOsdmError("Error in Vector3D.Interpolate");
+
+                GC.KeepAlive(this);
+                return new Vector3D(point);
+            }
+        }
+
+        [Description("Calculates the dot product of this vector and another one.")]
+        public virtual double CalcDotProduct(IVector3D vector)
+        {
+            unsafe
+            {
+                double product;
+                CAPI_RESULT ret = Module1.CAPI_Vector3DDotProduct(this.getPartner(), (vector as Vector3D).getPartner(), out product);
+                if (ret != 0)
+                    Module1.aeq(ret, "Error in Vector3D.CalcDotProduct");
+
+                GC.KeepAlive(this);
+                return product;
+            }
+        }
+
+        [Description("Calculates the angle in radians between this vector and another one.")]
+        public virtual double CalcAngle(IVector3D vector)
+        {
+            unsafe
+            {
+                double angle;
+                CAPI_RESULT ret = Module1.CAPI_Vector3DAngle(this.getPartner(), (vector as Vector3D).getPartner(), out angle);
+                if (ret != 0)
+                    Module1.aeq(ret, "Error in Vector3D.CalcAngle");
+
+                GC.KeepAlive(this);
+                return angle;
+            }
+        }
     }
 }

@@ -785,11 +785,6 @@ internal partial class Module1
 		return NativeHeap.Inq(entity, "Params", out value);
 	}
 
-	internal static unsafe CAPI_RESULT CAPI_InqTransform3DInqArrayData(CAPI_TRANSFORM3D* entity, out double[] value)
-	{
-		return NativeHeap.Inq(entity, "InqArrayData", out value);
-	}
-
 	internal static unsafe CAPI_RESULT CAPI_InqVector3DLength(CAPI_VECTOR3D* vector, out double value)
 	{
 		var v = NativeHeap.Get<NativeVector>(vector);
