@@ -27,6 +27,23 @@ namespace GalbeRel.Osdm
 			// lets both go.
 			_partner = partner;
 			System.Threading.Interlocked.Increment(ref baseCnt);
+			Profile(1);
+		}
+
+		/// <summary>
+		/// While profiling, counts the wrappers of each class that are created (+1) and released (-1).
+		/// </summary>
+		private void Profile(int change)
+		{
+			Hashtable table = baseProfilerHT;
+			if (profiling && table != null)
+			{
+				lock (table)
+				{
+					string key = GetType().FullName;
+					table[key] = (table.ContainsKey(key) ? (int)table[key] : 0) + change;
+				}
+			}
 		}
 
 		~Base()
@@ -45,6 +62,7 @@ namespace GalbeRel.Osdm
 				_partner = (GalbeRel.Internal.CAPI_BASE*)0L;
 				GalbeRel.Internal.CAPI_BASE_REFCOUNT.release((GalbeRel.Internal.CAPI_BASE_REFCOUNT*)partner);
 				System.Threading.Interlocked.Decrement(ref baseCnt);
+				Profile(-1);
 			}
 		}
 
@@ -103,5 +121,23 @@ namespace GalbeRel.Osdm
 		}
 		private static int baseCnt;
 		internal static bool profiling;
+
+		/// <summary>
+		/// Whether this object implements the interface of the given name, short (IEdge) or full
+		/// (GalbeRel.Osdm.IEdge).
+		/// </summary>
+		[Description("Check if the object implements the given interface")]
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool ImplementsInterface(string inf)
+		{
+			foreach (System.Type type in GetType().GetInterfaces())
+			{
+				if (type.Name == inf || type.FullName == inf)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
 	}
 }

@@ -282,5 +282,55 @@ namespace GalbeRel.Osdm
                 Cleanup();
             }
         }
+
+        [Description("Internal usage only.")]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public virtual double[] calcVectorCrossProduct(double[] vec1, double[] vec2)
+        {
+            double[] product = CAPI_Debug.CAPI_CalcVectorCrossProduct(vec1, vec2);
+            // The native side answers null for vectors that do not have three components each.
+            if (product == null)
+                Module1.RaiseOsdmError(CAPI_RESULT.CAPI_INVALID_PARAMETER, "Error in Debug.calcVectorCrossProduct");
+
+            GC.KeepAlive(this);
+            return product;
+        }
+
+        [Description("Internal usage only.")]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public virtual void inqSpecialDoubleValues(ref double max_pos, ref double max_neg, ref double min_pos, ref double min_neg, ref double pos_inf, ref double neg_inf, ref double nan)
+        {
+            CAPI_Debug.CAPI_InqSpecialDoubleValues(ref max_pos, ref max_neg, ref min_pos, ref min_neg, ref pos_inf, ref neg_inf, ref nan);
+            GC.KeepAlive(this);
+        }
+
+        [Description("Internal usage only.")]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public virtual void inqSpecialFloatValues(ref float pos_inf, ref float neg_inf, ref float nan)
+        {
+            CAPI_Debug.CAPI_InqSpecialFloatValues(ref pos_inf, ref neg_inf, ref nan);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// The wrappers created, less those released, per class since startEntityProfiling, one
+        /// "class: count" line each.
+        /// </summary>
+        public virtual string dumpEntityProfile()
+        {
+            System.Text.StringBuilder profile = new System.Text.StringBuilder();
+            if (Base.baseProfilerHT != null)
+            {
+                lock (Base.baseProfilerHT)
+                {
+                    foreach (System.Collections.DictionaryEntry entry in Base.baseProfilerHT)
+                    {
+                        profile.Append(entry.Key).Append(": ").Append(entry.Value).Append('\n');
+                    }
+                }
+            }
+            GC.KeepAlive(this);
+            return profile.ToString();
+        }
     }
 }

@@ -54,7 +54,7 @@ namespace GalbeRel.Osdm
                     // pointer must not be used after free.
                     char *name = CAPI_Viewport.CAPI_GetName (this.getPartner());
                     String ret = new String (name);                    
-                    free(name);
+                    Module1.free(name);
 
                     GC.KeepAlive(this);
                     return ret;
@@ -72,6 +72,22 @@ namespace GalbeRel.Osdm
         private static unsafe UniqueBase create(CAPI_UNIQUE_BASE* arg_ptr)
         {
             return new Viewport((CAPI_VIEWPORT*)arg_ptr);
+        }
+
+        [Description("Inquire if the component is visible in a viewport")]
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual bool isItemVisible(string path)
+        {
+            unsafe
+            {
+                bool visible;
+                CAPI_RESULT ret = CAPI_Viewport.CAPI_IsItemVisible(this.getPartner(), path, out visible);
+                if (ret != CAPI_RESULT.CAPI_SUCCESS)
+                    Module1.aeq(ret, "Error in Viewport.isItemVisible");
+
+                GC.KeepAlive(this);
+                return visible;
+            }
         }
     }
 }
