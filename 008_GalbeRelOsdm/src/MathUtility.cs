@@ -162,5 +162,213 @@ namespace GalbeRel.Osdm
         {
             return (GalbeRel.Internal.CAPI_GEOMATHLIB *)(base.getPartner());
         }
+
+		/// <summary>
+		/// The clearances of the pairs of the two sets (of one set with itself where the second is
+		/// null) within cap_distance, through the native side.
+		/// </summary>
+		private unsafe NativeClearance[] Clearances(System.Collections.IEnumerable first, ITransform3D firstTransform, System.Collections.IEnumerable second, ITransform3D secondTransform, double cap_distance, string what)
+		{
+			NativeClearance[] clearances;
+			CAPI_RESULT result = Module1.CAPI_CalcClearances(getPartner(), Partners(first), TransformPartner(firstTransform), second == null ? null : Partners(second), TransformPartner(secondTransform), cap_distance, out clearances);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in GeoMathLib." + what);
+			}
+			GC.KeepAlive(this);
+			return clearances;
+		}
+
+		private static unsafe IntPtr[] Partners(System.Collections.IEnumerable entities)
+		{
+			var partners = new System.Collections.Generic.List<IntPtr>();
+			foreach (object entity in entities)
+			{
+				// Every entity must be an object of this library.
+				partners.Add((IntPtr)((Base)entity).getPartner());
+			}
+			return partners.ToArray();
+		}
+
+		private static unsafe CAPI_TRANSFORM3D* TransformPartner(ITransform3D transform)
+		{
+			// No transform leaves the points where they are.
+			Transform3D tm = transform as Transform3D;
+			return tm != null ? tm.getPartner() : null;
+		}
+
+		/// <summary>The pair nearest to each other, or null when no pair lies within the cap.</summary>
+		private static NativeClearance Nearest(NativeClearance[] clearances)
+		{
+			NativeClearance nearest = null;
+			foreach (NativeClearance clearance in clearances)
+			{
+				if (nearest == null || clearance.Distance < nearest.Distance)
+				{
+					nearest = clearance;
+				}
+			}
+			return nearest;
+		}
+
+		private static EdgeEdgeClearance EdgeEdge(NativeClearance c, IEdge[] edges1, IEdge[] edges2)
+		{
+			var clearance = new EdgeEdgeClearance();
+			if (c == null) return clearance;
+			clearance.edge1 = edges1[c.First];
+			clearance.edge2 = edges2[c.Second];
+			clearance.min_dist = c.Distance;
+			clearance.edge1_xpos = c.FirstPoint[0]; clearance.edge1_ypos = c.FirstPoint[1]; clearance.edge1_zpos = c.FirstPoint[2];
+			clearance.edge2_xpos = c.SecondPoint[0]; clearance.edge2_ypos = c.SecondPoint[1]; clearance.edge2_zpos = c.SecondPoint[2];
+			return clearance;
+		}
+
+		private static EdgeFaceClearance EdgeFace(NativeClearance c, IEdge[] edges, IFace[] faces)
+		{
+			var clearance = new EdgeFaceClearance();
+			if (c == null) return clearance;
+			clearance.edge = edges[c.First];
+			clearance.face = faces[c.Second];
+			clearance.min_dist = c.Distance;
+			clearance.edge_xpos = c.FirstPoint[0]; clearance.edge_ypos = c.FirstPoint[1]; clearance.edge_zpos = c.FirstPoint[2];
+			clearance.face_xpos = c.SecondPoint[0]; clearance.face_ypos = c.SecondPoint[1]; clearance.face_zpos = c.SecondPoint[2];
+			return clearance;
+		}
+
+		private static FaceFaceClearance FaceFace(NativeClearance c, IFace[] faces1, IFace[] faces2)
+		{
+			var clearance = new FaceFaceClearance();
+			if (c == null) return clearance;
+			clearance.face1 = faces1[c.First];
+			clearance.face2 = faces2[c.Second];
+			clearance.min_dist = c.Distance;
+			clearance.face1_xpos = c.FirstPoint[0]; clearance.face1_ypos = c.FirstPoint[1]; clearance.face1_zpos = c.FirstPoint[2];
+			clearance.face2_xpos = c.SecondPoint[0]; clearance.face2_ypos = c.SecondPoint[1]; clearance.face2_zpos = c.SecondPoint[2];
+			return clearance;
+		}
+
+		private static CurveFaceClearance CurveFace(NativeClearance c, ICurve cv, IFace[] faces)
+		{
+			var clearance = new CurveFaceClearance();
+			if (c == null) return clearance;
+			clearance.cv = cv;
+			clearance.face = faces[c.Second];
+			clearance.min_dist = c.Distance;
+			clearance.curve_xpos = c.FirstPoint[0]; clearance.curve_ypos = c.FirstPoint[1]; clearance.curve_zpos = c.FirstPoint[2];
+			clearance.face_xpos = c.SecondPoint[0]; clearance.face_ypos = c.SecondPoint[1]; clearance.face_zpos = c.SecondPoint[2];
+			return clearance;
+		}
+
+		[Description("Calculate the minimal distance between a set of faces1 and a set of faces2.")]
+		public virtual FaceFaceClearance CalcFaceSetFaceSetClearance(IFace[] faces1, ITransform3D faces1_transform, IFace[] faces2, ITransform3D faces2_transform, double cap_distance)
+		{
+			return FaceFace(Nearest(Clearances(faces1, faces1_transform, faces2, faces2_transform, cap_distance, "CalcFaceSetFaceSetClearance")), faces1, faces2);
+		}
+
+		[Description("Calculate the clearance of each face-face pair between two set of faces.")]
+		public virtual FaceFaceClearance[] CalcFaceSetFaceSetClearanceSet(IFace[] faces1, ITransform3D faces1_transform, IFace[] faces2, ITransform3D faces2_transform, double cap_distance)
+		{
+			return System.Array.ConvertAll(Clearances(faces1, faces1_transform, faces2, faces2_transform, cap_distance, "CalcFaceSetFaceSetClearanceSet"), c => FaceFace(c, faces1, faces2));
+		}
+
+		[Description("Calculate the minimal distance between a set of edges and a set of faces.")]
+		public virtual EdgeFaceClearance CalcEdgeSetFaceSetClearance(IEdge[] edges, ITransform3D edges_transform, IFace[] faces, ITransform3D faces_transform, double cap_distance)
+		{
+			return EdgeFace(Nearest(Clearances(edges, edges_transform, faces, faces_transform, cap_distance, "CalcEdgeSetFaceSetClearance")), edges, faces);
+		}
+
+		[Description("Calculate the clearance of each edge-face pair from a set of edges and a set of faces.")]
+		public virtual EdgeFaceClearance[] CalcEdgeSetFaceSetClearanceSet(IEdge[] edges, ITransform3D edges_transform, IFace[] faces, ITransform3D faces_transform, double cap_distance)
+		{
+			return System.Array.ConvertAll(Clearances(edges, edges_transform, faces, faces_transform, cap_distance, "CalcEdgeSetFaceSetClearanceSet"), c => EdgeFace(c, edges, faces));
+		}
+
+		[Description("Calculate the minimal distance between a set of edges1 and a set of edges2.")]
+		public virtual EdgeEdgeClearance CalcEdgeSetEdgeSetClearance(IEdge[] edges1, ITransform3D edges1_transform, IEdge[] edges2, ITransform3D edges2_transform, double cap_distance)
+		{
+			return EdgeEdge(Nearest(Clearances(edges1, edges1_transform, edges2, edges2_transform, cap_distance, "CalcEdgeSetEdgeSetClearance")), edges1, edges2);
+		}
+
+		[Description("Calculate the clearance of each edge-edge pair between two set of edges.")]
+		public virtual EdgeEdgeClearance[] CalcEdgeSetEdgeSetClearanceSet(IEdge[] edges1, ITransform3D edges1_transform, IEdge[] edges2, ITransform3D edges2_transform, double cap_distance)
+		{
+			return System.Array.ConvertAll(Clearances(edges1, edges1_transform, edges2, edges2_transform, cap_distance, "CalcEdgeSetEdgeSetClearanceSet"), c => EdgeEdge(c, edges1, edges2));
+		}
+
+		[Description("Calculate the clearance of each loop-loop pair in a given set of 2D loops.")]
+		public virtual Loop2Loop2Clearance[] CalcLoop2DSetClearanceSet(ILoop2D[] loops, ITransform3D loops_transform, double cap_distance)
+		{
+			return System.Array.ConvertAll(Clearances(loops, loops_transform, null, null, cap_distance, "CalcLoop2DSetClearanceSet"), c =>
+			{
+				var clearance = new Loop2Loop2Clearance();
+				clearance.loop1 = loops[c.First];
+				clearance.loop2 = loops[c.Second];
+				clearance.min_dist = c.Distance;
+				clearance.loop1_xpos = c.FirstPoint[0]; clearance.loop1_ypos = c.FirstPoint[1]; clearance.loop1_zpos = c.FirstPoint[2];
+				clearance.loop2_xpos = c.SecondPoint[0]; clearance.loop2_ypos = c.SecondPoint[1]; clearance.loop2_zpos = c.SecondPoint[2];
+				return clearance;
+			});
+		}
+
+		[Description("Calculate the minimal distance between the edges of a set of loops and a set of features.")]
+		public virtual EdgeFaceClearance CalcLoopFeatureClearance(ILoop[] loops, ITransform3D loop_transform, System.Collections.IEnumerable features, ITransform3D feature_transform, double cap_distance)
+		{
+			NativeClearance nearest = Nearest(Clearances(loops, loop_transform, features, feature_transform, cap_distance, "CalcLoopFeatureClearance"));
+			var clearance = new EdgeFaceClearance();
+			if (nearest == null) return clearance;
+			clearance.min_dist = nearest.Distance;
+			clearance.edge_xpos = nearest.FirstPoint[0]; clearance.edge_ypos = nearest.FirstPoint[1]; clearance.edge_zpos = nearest.FirstPoint[2];
+			clearance.face_xpos = nearest.SecondPoint[0]; clearance.face_ypos = nearest.SecondPoint[1]; clearance.face_zpos = nearest.SecondPoint[2];
+			return clearance;
+		}
+
+		[Description("Calculate the minimal distance between a curve and a set of faces.")]
+		public virtual CurveFaceClearance CalcCurveFaceSetClearance(ICurve cv, ITransform3D cv_transform, IFace[] faces, ITransform3D faces_transform, double cap_distance)
+		{
+			return CurveFace(Nearest(Clearances(new[] { cv }, cv_transform, faces, faces_transform, cap_distance, "CalcCurveFaceSetClearance")), cv, faces);
+		}
+
+		[Description("Calculate the clearance of a curve to each face of a set of faces.")]
+		public virtual CurveFaceClearance[] CalcCurveFaceSetClearanceSet(ICurve cv, ITransform3D cv_transform, IFace[] faces, ITransform3D faces_transform, double cap_distance)
+		{
+			return System.Array.ConvertAll(Clearances(new[] { cv }, cv_transform, faces, faces_transform, cap_distance, "CalcCurveFaceSetClearanceSet"), c => CurveFace(c, cv, faces));
+		}
+
+		[Description("Calculate the minimal distance between two curves.")]
+		public virtual CurveCurveClearance CalcCurveCurveClearance(ICurve curve1, ITransform3D curve1_transform, IEdge curve1_edge, ICurve curve2, ITransform3D curve2_transform, IEdge curve2_edge, double cap_distance)
+		{
+			// The curves are measured; the edges that bound them are not needed for their points.
+			NativeClearance nearest = Nearest(Clearances(new[] { curve1 }, curve1_transform, new[] { curve2 }, curve2_transform, cap_distance, "CalcCurveCurveClearance"));
+			var clearance = new CurveCurveClearance();
+			if (nearest == null) return clearance;
+			clearance.min_dist = nearest.Distance;
+			clearance.curve1_xpos = nearest.FirstPoint[0]; clearance.curve1_ypos = nearest.FirstPoint[1]; clearance.curve1_zpos = nearest.FirstPoint[2];
+			clearance.curve2_xpos = nearest.SecondPoint[0]; clearance.curve2_ypos = nearest.SecondPoint[1]; clearance.curve2_zpos = nearest.SecondPoint[2];
+			return clearance;
+		}
+
+		[Description("Calculate the minimal distance between a curve and a surface.")]
+		public virtual CurveSurfaceClearance CalcCurveSurfaceClearance(ICurve cv, ITransform3D curve_transform, IEdge curve_edge, ISurface sf, ITransform3D surface_transform, IFace surface_face, double cap_distance)
+		{
+			NativeClearance nearest = Nearest(Clearances(new[] { cv }, curve_transform, new[] { sf }, surface_transform, cap_distance, "CalcCurveSurfaceClearance"));
+			var clearance = new CurveSurfaceClearance();
+			if (nearest == null) return clearance;
+			clearance.min_dist = nearest.Distance;
+			clearance.curve_xpos = nearest.FirstPoint[0]; clearance.curve_ypos = nearest.FirstPoint[1]; clearance.curve_zpos = nearest.FirstPoint[2];
+			clearance.surface_xpos = nearest.SecondPoint[0]; clearance.surface_ypos = nearest.SecondPoint[1]; clearance.surface_zpos = nearest.SecondPoint[2];
+			return clearance;
+		}
+
+		[Description("Calculate the minimal distance between two surfaces.")]
+		public virtual SurfaceSurfaceClearance CalcSurfaceSurfaceClearance(ISurface surface1, ITransform3D surface1_transform, IFace surface1_face, ISurface surface2, ITransform3D surface2_transform, IFace surface2_face, double cap_distance)
+		{
+			NativeClearance nearest = Nearest(Clearances(new[] { surface1 }, surface1_transform, new[] { surface2 }, surface2_transform, cap_distance, "CalcSurfaceSurfaceClearance"));
+			var clearance = new SurfaceSurfaceClearance();
+			if (nearest == null) return clearance;
+			clearance.min_dist = nearest.Distance;
+			clearance.surface1_xpos = nearest.FirstPoint[0]; clearance.surface1_ypos = nearest.FirstPoint[1]; clearance.surface1_zpos = nearest.FirstPoint[2];
+			clearance.surface2_xpos = nearest.SecondPoint[0]; clearance.surface2_ypos = nearest.SecondPoint[1]; clearance.surface2_zpos = nearest.SecondPoint[2];
+			return clearance;
+		}
 	}
 }
