@@ -62,6 +62,58 @@ namespace GalbeRel.Osdm
                 }
             }
         }
+
+        [Description("Determines the closest point on this curve for a given point.")]
+        public virtual double[] InqClosestPointOn(double x, double y, double z, out double u)
+        {
+            unsafe
+            {
+                double[] point;
+                bool on;
+                CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Curve.InqClosestPointOn");
+                }
+                GC.KeepAlive(this);
+                return point;
+            }
+        }
+
+        [Description("Determines whether or not the given point lies on this curve.")]
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual bool IsPointOn(double x, double y, double z, out double u)
+        {
+            unsafe
+            {
+                double[] point;
+                bool on;
+                CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Curve.IsPointOn");
+                }
+                GC.KeepAlive(this);
+                return on;
+            }
+        }
+
+        [Description("Length of the curve segment between StartParam and EndParam.")]
+        public virtual double InqLength(double StartParam, double EndParam)
+        {
+            unsafe
+            {
+                double length;
+                CAPI_RESULT result = Module1.CAPI_CurveLength(getPartner(), StartParam, EndParam, out length);
+                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    Module1.aeq(result, "Error in Curve.InqLength");
+                }
+                GC.KeepAlive(this);
+                return length;
+            }
+        }
+
     }
 
     [Guid("B5893835-F6C7-42cd-9972-427F0AC33D51")]

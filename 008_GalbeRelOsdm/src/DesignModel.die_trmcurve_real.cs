@@ -114,5 +114,68 @@ namespace GalbeRel.Osdm {
             }
         }
     }
+
+    [Description("Determines the closest point on this trimmed curve for a given point.")]
+    public virtual double[] InqClosestPointOn(double x, double y, double z, out double u)
+    {
+        unsafe
+        {
+            double[] point;
+            bool on;
+            CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedCurve.InqClosestPointOn");
+            }
+            System.GC.KeepAlive(this);
+            return point;
+        }
+    }
+
+    [Description("Determines whether or not the given point lies on this trimmed curve.")]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public virtual bool IsPointOn(double x, double y, double z, out double u)
+    {
+        unsafe
+        {
+            double[] point;
+            bool on;
+            CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedCurve.IsPointOn");
+            }
+            System.GC.KeepAlive(this);
+            return on;
+        }
+    }
+
+    /// <summary>
+    /// The point at the parameter, followed by the first derivative there.
+    /// </summary>
+    [Description("Evaluates the underlying curve at the specified parameter")]
+    public virtual double[] Evaluate(double param)
+    {
+        unsafe
+        {
+            double[] point, tangent;
+            CAPI_RESULT result = Module1.CAPI_CurveEvaluate(getPartner(), param, 0, out point);
+            if (result == CAPI_RESULT.CAPI_SUCCESS)
+            {
+                result = Module1.CAPI_CurveEvaluate(getPartner(), param, 1, out tangent);
+                if (result == CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    point = new double[] { point[0], point[1], point[2], tangent[0], tangent[1], tangent[2] };
+                }
+            }
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedCurve.Evaluate");
+            }
+            System.GC.KeepAlive(this);
+            return point;
+        }
+    }
+
   }
 } // namespace GalbeRel.Osdm

@@ -111,5 +111,69 @@ namespace GalbeRel.Osdm {
             }
         }
     }
+
+    [Description("Determines the closest point on this trimmed surface for a given point.")]
+    public virtual double[] InqClosestPointOn(double x, double y, double z, out double u, out double v)
+    {
+        unsafe
+        {
+            double[] point;
+            bool on;
+            CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedSurface.InqClosestPointOn");
+            }
+            System.GC.KeepAlive(this);
+            return point;
+        }
+    }
+
+    [Description("Determines whether or not the given point lies on this trimmed surface.")]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public virtual bool IsPointOn(double x, double y, double z, out double u, out double v)
+    {
+        unsafe
+        {
+            double[] point;
+            bool on;
+            CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedSurface.IsPointOn");
+            }
+            System.GC.KeepAlive(this);
+            return on;
+        }
+    }
+
+    /// <summary>
+    /// The point at (uparam, vparam), followed by its partial derivative numUDeriv times in u and
+    /// numVDeriv times in v.
+    /// </summary>
+    [Description("Evaluates the underlying surface at the specified parameters")]
+    public virtual double[] Evaluate(double uparam, double vparam, int numUDeriv, int numVDeriv)
+    {
+        unsafe
+        {
+            double[] point, derivative;
+            CAPI_RESULT result = Module1.CAPI_SurfaceEvaluate(getPartner(), uparam, vparam, 0, 0, out point);
+            if (result == CAPI_RESULT.CAPI_SUCCESS)
+            {
+                result = Module1.CAPI_SurfaceEvaluate(getPartner(), uparam, vparam, numUDeriv, numVDeriv, out derivative);
+                if (result == CAPI_RESULT.CAPI_SUCCESS)
+                {
+                    point = new double[] { point[0], point[1], point[2], derivative[0], derivative[1], derivative[2] };
+                }
+            }
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in TrimmedSurface.Evaluate");
+            }
+            System.GC.KeepAlive(this);
+            return point;
+        }
+    }
+
   }
 } // namespace GalbeRel.Osdm

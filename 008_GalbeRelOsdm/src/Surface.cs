@@ -92,5 +92,41 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		[Description("Determines the closest point on this surface for a given point.")]
+		public virtual double[] InqClosestPointOn(double x, double y, double z, out double u, out double v)
+		{
+			unsafe
+			{
+				double[] point;
+				bool on;
+				CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Surface.InqClosestPointOn");
+				}
+				GC.KeepAlive(this);
+				return point;
+			}
+		}
+
+		[Description("Determines whether or not the given point lies on this surface.")]
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool IsPointOn(double x, double y, double z, out double u, out double v)
+		{
+			unsafe
+			{
+				double[] point;
+				bool on;
+				CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Surface.IsPointOn");
+				}
+				GC.KeepAlive(this);
+				return on;
+			}
+		}
+
 	}
 }
