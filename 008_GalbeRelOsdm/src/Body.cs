@@ -132,5 +132,26 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		[Description("Mass Properties as double[12]= {CenterOfMassX, CenterOfMassY, CenterofMassZ, Volume, Area, Mass, MomXX, MomYY, MomZZ, MomXY, MomZX, MomYZ}")]
+		public virtual unsafe double[] InqMassProperties(double partDensity, double tol_percent)
+		{
+			double[] properties;
+			CAPI_RESULT result = Module1.CAPI_BodyMassProperties(getPartner(), partDensity, tol_percent, out properties);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Body.InqMassProperties");
+			}
+			GC.KeepAlive(this);
+			return properties;
+		}
+
+		[Description("Volume of the body calculated with a given tolerance (0-100)")]
+		public virtual double InqVolume(double tol_percent)
+		{
+			// The volume is index 3 of the mass properties, which do not depend on the density.
+			return InqMassProperties(1.0, tol_percent)[3];
+		}
+
 	}
 }

@@ -99,5 +99,36 @@ namespace GalbeRel.Osdm
             }
         }
     }
+
+    private unsafe SheetMetalFeatureArray InqFeatures(System.Guid featureType, CAPI_FACE* face, CAPI_BOX3D* box, string what)
+    {
+        System.IntPtr[] features;
+        CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatures(getPartner(), featureType, face, box, out features);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in SheetMetalPart." + what);
+        }
+        SheetMetalFeature[] wrapped = new SheetMetalFeature[features.Length];
+        for (int i = 0; i < features.Length; i++)
+        {
+            wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)features[i]) as SheetMetalFeature;
+        }
+        System.GC.KeepAlive(this);
+        return new SheetMetalFeatureArray(wrapped);
+    }
+
+    [Description("Find all sheet metal features contained in this sheet part")]
+    public virtual unsafe ISheetMetalFeatureArray InqISheetMetalFeatures(System.Guid featureType)
+    {
+        return InqFeatures(featureType, null, null, "InqISheetMetalFeatures");
+    }
+
+    [Description("Find all sheet metal features contained in this sheet part, within a box and connected to a face")]
+    public virtual unsafe ISheetMetalFeatureArray InqISheetMetalFeaturesByFaceAndBox(System.Guid featureType, IFace fce, IBox3D box)
+    {
+        // The face and the box must be objects of this library.
+        return InqFeatures(featureType, (fce as Face).getPartner(), (box as Box3D).getPartner(), "InqISheetMetalFeaturesByFaceAndBox");
+    }
+
   }
 }

@@ -118,5 +118,20 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		[Description("Determines whether or not the given point lies in/on the loop.")]
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual unsafe bool IsPointIn(double x, double y, double z)
+		{
+			bool inside;
+			CAPI_RESULT result = Module1.CAPI_LoopIsPointIn(getPartner(), x, y, z, out inside);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Loop.IsPointIn");
+			}
+			GC.KeepAlive(this);
+			return inside;
+		}
+
 	}
 }

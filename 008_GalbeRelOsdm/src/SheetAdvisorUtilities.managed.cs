@@ -31,5 +31,22 @@ namespace GalbeRel.Osdm
         }
         #endregion
 
+
+        [Description("Determine the intersection points between a (infinite) line described by 2 points and a planar face.")]
+        public virtual unsafe double[] FindLinePlanarFaceIntersectionPoints(IFace planarface, ITransform3D face_transform, double x1, double y1, double z1, double x2, double y2, double z2)
+        {
+            // The face and the transform must be objects of this library; no transform leaves the
+            // face where it is.
+            Transform3D transform = face_transform as Transform3D;
+            double[] points;
+            Internal.CAPI_RESULT result = Module1.CAPI_LinePlanarFaceIntersection(getPartner(), (planarface as Face).getPartner(), transform != null ? transform.getPartner() : null, x1, y1, z1, x2, y2, z2, out points);
+            if (result != Internal.CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in SheetAdvisorUtilities.FindLinePlanarFaceIntersectionPoints");
+            }
+            GC.KeepAlive(this);
+            return points;
+        }
+
     }
 }
