@@ -42,22 +42,22 @@ internal partial class Module1
 
 	internal static unsafe CAPI_RESULT CAPI_InqAttributeParameterGetDoubleValue(CAPI_ATTRIBUTE_PARAMETER* entity, out double value)
 	{
-		return NativeHeap.Inq(entity, "GetDoubleValue", out value);
+		return NativeHeap.Inq(entity, "DoubleValue", out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqAttributeParameterGetIntegerValue(CAPI_ATTRIBUTE_PARAMETER* entity, out int value)
 	{
-		return NativeHeap.Inq(entity, "GetIntegerValue", out value);
+		return NativeHeap.Inq(entity, "IntegerValue", out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqAttributeParameterGetStringValue(CAPI_ATTRIBUTE_PARAMETER* entity, out string value)
 	{
-		return NativeHeap.Inq(entity, "GetStringValue", out value);
+		return NativeHeap.Inq(entity, "StringValue", out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqAttributeParameterGetVectorValue(CAPI_ATTRIBUTE_PARAMETER* entity, out double[] value)
 	{
-		return NativeHeap.Inq(entity, "GetVectorValue", out value);
+		return NativeHeap.Inq(entity, "VectorValue", out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqAttributeParameterKeyName(CAPI_ATTRIBUTE_PARAMETER* entity, out string value)

@@ -1,0 +1,132 @@
+// Stand-in for the CAD system's native side: attributes and their parameters, the registration
+// of the wrapper factories of the native types with functions of their own, and the modeler's
+// changes to temporary geometry.
+using System;
+using GalbeRel.Internal;
+
+namespace GalbeRel.Internal
+{
+	// The native side's own names for the behaviours; their values are those of the API's enums.
+	public enum SplitBehavior { Detach, Maintain, Copy }
+	public enum MergeBehavior { Detach, Maintain }
+	public enum CopyBehavior { Detach = 0, Copy = 2 }
+	public enum TransformBehavior { Detach, Maintain }
+	public enum FilingBehavior { Transient, Persistent }
+	public enum ActionType { ExecuteCommand, LispForm }
+}
+
+internal partial class Module1
+{
+	/// <summary>The number of components the API has wrapped (the native module's counter).</summary>
+	internal static int my;
+
+	private static unsafe CAPI_RESULT Keep(void* entity, string name, object value)
+	{
+		NativeObject record = NativeHeap.Get(entity);
+		if (record == null) return Fail(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE);
+		record.Values[name] = value;
+		return CAPI_RESULT.CAPI_SUCCESS;
+	}
+
+	// ---------------- Factories of native types --------------------
+
+	internal static unsafe void aju(void* factory) { RegisterFactory("AttributeParameter", factory); }
+	internal static unsafe void ams(void* factory) { RegisterFactory("Attribute", factory); }
+	internal static unsafe void axx(void* factory) { RegisterFactory("Document3D", factory); }
+	internal static unsafe void aya(void* factory) { RegisterFactory("Modeler", factory); }
+
+	// ---------------- Attribute parameters --------------------
+
+	internal static unsafe CAPI_RESULT ajv(CAPI_ATTRIBUTE_PARAMETER* parameter, char* value) { return Keep(parameter, "StringValue", new string(value)); }
+	internal static unsafe CAPI_RESULT ajw(CAPI_ATTRIBUTE_PARAMETER* parameter, double value) { return Keep(parameter, "DoubleValue", value); }
+	internal static unsafe CAPI_RESULT ajx(CAPI_ATTRIBUTE_PARAMETER* parameter, int value) { return Keep(parameter, "IntegerValue", value); }
+	internal static unsafe CAPI_RESULT ajy(CAPI_ATTRIBUTE_PARAMETER* parameter, double x, double y, double z) { return Keep(parameter, "VectorValue", new[] { x, y, z }); }
+
+	// ---------------- Attributes --------------------
+
+	/// <summary>Deletes the attribute: its record goes, whatever references are left.</summary>
+	internal static unsafe CAPI_RESULT amy(CAPI_ATTRIBUTE* attribute)
+	{
+		NativeObject record = NativeHeap.Get(attribute);
+		if (record == null) return Fail(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE);
+		record.Values["Deleted"] = true;
+		return CAPI_RESULT.CAPI_SUCCESS;
+	}
+
+	internal static unsafe CAPI_RESULT amz(CAPI_ATTRIBUTE* attribute, SplitBehavior value) { return Keep(attribute, "BehaviorOnSplit", (GalbeRel.Osdm.SplitBehavior)value); }
+	internal static unsafe CAPI_RESULT ana(CAPI_ATTRIBUTE* attribute, MergeBehavior value) { return Keep(attribute, "BehaviorOnMerge", (GalbeRel.Osdm.MergeBehavior)value); }
+	internal static unsafe CAPI_RESULT anb(CAPI_ATTRIBUTE* attribute, CopyBehavior value) { return Keep(attribute, "BehaviorOnCopy", (GalbeRel.Osdm.CopyBehavior)value); }
+	internal static unsafe CAPI_RESULT anc(CAPI_ATTRIBUTE* attribute, TransformBehavior value) { return Keep(attribute, "BehaviorOnTransform", (GalbeRel.Osdm.TransformBehavior)value); }
+	internal static unsafe CAPI_RESULT ane(CAPI_ATTRIBUTE* attribute, FilingBehavior value) { return Keep(attribute, "Persistence", (GalbeRel.Osdm.PersistenceBehavior)value); }
+
+	// ---------------- The modeler's changes to temporary geometry --------------------
+
+	/// <summary>
+	/// Moves a record's geometry: the points of Params and Points are transformed, its directions
+	/// turned, and its radius (Params[6] of circles and cylinders) scaled.
+	/// </summary>
+	private static unsafe CAPI_RESULT TransformGeometry(void* entity, CAPI_TRANSFORM3D* transform)
+	{
+		NativeObject record = NativeHeap.Get(entity);
+		NativeTransform matrix = NativeHeap.Get<NativeTransform>(transform);
+		if (record == null) return Fail(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE);
+		if (matrix == null) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
+		object kept;
+		if (record.Values.TryGetValue("Points", out kept))
+		{
+			var points = (double[])((double[])kept).Clone();
+			for (int i = 0; i + 2 < points.Length; i += 3)
+			{
+				CAPI_Transform3DApplyToPoint(transform, ref points[i], ref points[i + 1], ref points[i + 2]);
+			}
+			record.Values["Points"] = points;
+		}
+		if (record.Values.TryGetValue("Params", out kept))
+		{
+			var p = (double[])((double[])kept).Clone();
+			CAPI_Transform3DApplyToPoint(transform, ref p[0], ref p[1], ref p[2]);
+			double[,] m = matrix.M;
+			double x = m[0, 0] * p[3] + m[0, 1] * p[4] + m[0, 2] * p[5];
+			double y = m[1, 0] * p[3] + m[1, 1] * p[4] + m[1, 2] * p[5];
+			double z = m[2, 0] * p[3] + m[2, 1] * p[4] + m[2, 2] * p[5];
+			p[3] = x; p[4] = y; p[5] = z;
+			if (p.Length > 6)
+			{
+				p[6] *= Math.Sqrt(m[0, 0] * m[0, 0] + m[1, 0] * m[1, 0] + m[2, 0] * m[2, 0]);
+			}
+			record.Values["Params"] = p;
+		}
+		return CAPI_RESULT.CAPI_SUCCESS;
+	}
+
+	internal static unsafe CAPI_RESULT ayk(CAPI_MODELER* modeler, CAPI_CURVE* curve, CAPI_TRANSFORM3D* transform) { return TransformGeometry(curve, transform); }
+	internal static unsafe CAPI_RESULT ayl(CAPI_MODELER* modeler, CAPI_SURFACE* surface, CAPI_TRANSFORM3D* transform) { return TransformGeometry(surface, transform); }
+	internal static unsafe CAPI_RESULT aym(CAPI_MODELER* modeler, CAPI_EDGE* edge, CAPI_TRANSFORM3D* transform) { return TransformGeometry(edge, transform); }
+	internal static unsafe CAPI_RESULT ayn(CAPI_MODELER* modeler, CAPI_FACE* face, CAPI_TRANSFORM3D* transform) { return TransformGeometry(face, transform); }
+
+	/// <summary>Offsets a planar face along its normal, a cylindrical one by its radius.</summary>
+	internal static unsafe CAPI_RESULT ayo(CAPI_MODELER* modeler, CAPI_FACE* face, double distance)
+	{
+		double[] p;
+		CAPI_RESULT result;
+		NativeObject record = Geometry(face, out p, out result);
+		if (record == null) return result;
+		p = (double[])p.Clone();
+		switch (record.Kind)
+		{
+			case "Plane":
+				double[] n = Unit(new[] { p[3], p[4], p[5] });
+				if (n == null) return Fail(CAPI_RESULT.CAPI_NO_GEOMETRY);
+				for (int i = 0; i < 3; i++) p[i] += distance * n[i];
+				break;
+			case "Cylinder":
+				if (p[6] + distance <= 0) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
+				p[6] += distance;
+				break;
+			default:
+				return Fail(CAPI_RESULT.CAPI_NOT_IMPLEMENTED);
+		}
+		record.Values["Params"] = p;
+		return CAPI_RESULT.CAPI_SUCCESS;
+	}
+}
