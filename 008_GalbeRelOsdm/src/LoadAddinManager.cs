@@ -53,7 +53,7 @@ namespace GalbeRel.Osdm
 		/// Only the simple name before the first comma is used, so version and culture in the
 		/// request are ignored and the first matching "&lt;name&gt;.dll" in knownPaths order wins.
 		/// </summary>
-		private static Assembly OnAssemblyResolve (object sender, ResolveEventArgs args)
+		private static System.Reflection.Assembly OnAssemblyResolve (object sender, ResolveEventArgs args)
 		{
 			string[] split = args.Name.Split (",".ToCharArray ());
 			string assemblyName = split[0];
@@ -63,7 +63,7 @@ namespace GalbeRel.Osdm
 				FileInfo test = new FileInfo (String.Format ("{0}\\{1}.dll", knownPaths[i], assemblyName));
 				if (test.Exists)
 				{
-					return Assembly.LoadFrom (test.FullName);
+					return System.Reflection.Assembly.LoadFrom (test.FullName);
 				}
 			}
 

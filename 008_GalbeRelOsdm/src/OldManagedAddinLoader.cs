@@ -46,7 +46,7 @@ namespace GalbeRel.Osdm
 					string typeName = new string(typeName_wchar_t);
 					Console.WriteLine(addinName);
 					
-					Assembly a = Assembly.LoadFrom(assemblyFileName);
+					System.Reflection.Assembly a = System.Reflection.Assembly.LoadFrom(assemblyFileName);
 
 					if (a != null)
 					{

@@ -48,7 +48,7 @@ namespace GalbeRel.Osdm
 			{
 				// Create an AddinCompiler in the current AppDomain
 				addinCompiler = appDomain.CreateInstanceAndUnwrap(
-					Assembly.GetExecutingAssembly().FullName,
+					System.Reflection.Assembly.GetExecutingAssembly().FullName,
 					typeof(AddinCompiler).FullName) as AddinCompiler;
 			}
 			catch (Exception e)

@@ -285,42 +285,42 @@ internal partial class Module1
 		return NativeHeap.Inq(entity, "Name", out value);
 	}
 
-	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveControlPoints(CAPI_CURVE* entity, out double[] value)
+	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveControlPoints(CAPI_BSPLINE_CV* entity, out double[] value)
 	{
 		return NativeHeap.Inq(entity, "ControlPoints", out value);
 	}
 
-	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveInqPeriod(CAPI_CURVE* entity, out double value)
+	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveInqPeriod(CAPI_BSPLINE_CV* entity, out double value)
 	{
 		return NativeHeap.Inq(entity, "InqPeriod", out value);
 	}
 
-	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveKnots(CAPI_CURVE* entity, out double[] value)
+	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveKnots(CAPI_BSPLINE_CV* entity, out double[] value)
 	{
 		return NativeHeap.Inq(entity, "Knots", out value);
 	}
 
-	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveNumControlPoints(CAPI_CURVE* entity, out int value)
+	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveNumControlPoints(CAPI_BSPLINE_CV* entity, out int value)
 	{
 		return NativeHeap.Inq(entity, "NumControlPoints", out value);
 	}
 
-	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveOrder(CAPI_CURVE* entity, out int value)
+	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveOrder(CAPI_BSPLINE_CV* entity, out int value)
 	{
 		return NativeHeap.Inq(entity, "Order", out value);
 	}
 
-	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurvePeriodic(CAPI_CURVE* entity, out bool value)
+	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurvePeriodic(CAPI_BSPLINE_CV* entity, out bool value)
 	{
 		return NativeHeap.Inq(entity, "Periodic", out value);
 	}
 
-	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveRational(CAPI_CURVE* entity, out bool value)
+	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveRational(CAPI_BSPLINE_CV* entity, out bool value)
 	{
 		return NativeHeap.Inq(entity, "Rational", out value);
 	}
 
-	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveWeights(CAPI_CURVE* entity, out double[] value)
+	internal static unsafe CAPI_RESULT CAPI_InqBSplineCurveWeights(CAPI_BSPLINE_CV* entity, out double[] value)
 	{
 		return NativeHeap.Inq(entity, "Weights", out value);
 	}
