@@ -265,5 +265,35 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		public virtual unsafe AttributeParameterArray InqParameters()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqAttributeParameters(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Attribute.InqParameters");
+			}
+			AttributeParameter[] wrapped = new AttributeParameter[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as AttributeParameter;
+			}
+			GC.KeepAlive(this);
+			return new AttributeParameterArray(wrapped);
+		}
+
+		public virtual unsafe Entity InqOwner()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqAttributeOwner(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Attribute.InqOwner");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Entity;
+		}
+
 	}
 }

@@ -153,5 +153,57 @@ namespace GalbeRel.Osdm
 			return InqMassProperties(1.0, tol_percent)[3];
 		}
 
+
+		public virtual unsafe FaceArray InqFaces()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqBodyFaces(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Body.InqFaces");
+			}
+			Face[] wrapped = new Face[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Face;
+			}
+			GC.KeepAlive(this);
+			return new FaceArray(wrapped);
+		}
+
+		public virtual unsafe ShellArray InqShells()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqBodyShells(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Body.InqShells");
+			}
+			Shell[] wrapped = new Shell[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Shell;
+			}
+			GC.KeepAlive(this);
+			return new ShellArray(wrapped);
+		}
+
+		public virtual unsafe WireArray InqWires()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqBodyWires(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Body.InqWires");
+			}
+			Wire[] wrapped = new Wire[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Wire;
+			}
+			GC.KeepAlive(this);
+			return new WireArray(wrapped);
+		}
+
 	}
 }

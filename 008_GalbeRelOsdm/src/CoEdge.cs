@@ -160,5 +160,54 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		public virtual unsafe CoEdge InqNextCoEdge()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqCoEdgeNextCoEdge(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in CoEdge.InqNextCoEdge");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as CoEdge;
+		}
+
+		public virtual unsafe CoEdge InqPreviousCoEdge()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqCoEdgePreviousCoEdge(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in CoEdge.InqPreviousCoEdge");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as CoEdge;
+		}
+
+		public virtual unsafe CoEdge InqPartnerCoEdge()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqCoEdgePartnerCoEdge(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in CoEdge.InqPartnerCoEdge");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as CoEdge;
+		}
+
+		public virtual unsafe Loop InqLoop()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqCoEdgeLoop(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in CoEdge.InqLoop");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Loop;
+		}
+
 	}
 }

@@ -252,5 +252,86 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		public virtual unsafe ComponentArray InqChildren()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqComponentChildren(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Component.InqChildren");
+			}
+			Component[] wrapped = new Component[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Component;
+			}
+			GC.KeepAlive(this);
+			return new ComponentArray(wrapped);
+		}
+
+		public virtual unsafe CoordinateSystemArray InqCoordinateSystems()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqComponentCoordinateSystems(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Component.InqCoordinateSystems");
+			}
+			CoordinateSystem[] wrapped = new CoordinateSystem[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as CoordinateSystem;
+			}
+			GC.KeepAlive(this);
+			return new CoordinateSystemArray(wrapped);
+		}
+
+		public virtual unsafe ComponentArray InqParents()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqComponentParents(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Component.InqParents");
+			}
+			Component[] wrapped = new Component[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Component;
+			}
+			GC.KeepAlive(this);
+			return new ComponentArray(wrapped);
+		}
+
+		public virtual unsafe ComponentArray InqInstances()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqComponentInstances(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Component.InqInstances");
+			}
+			Component[] wrapped = new Component[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Component;
+			}
+			GC.KeepAlive(this);
+			return new ComponentArray(wrapped);
+		}
+
+		public virtual unsafe ComponentContent InqContent()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqComponentContent(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Component.InqContent");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as ComponentContent;
+		}
+
 	}
 }

@@ -34,8 +34,8 @@ namespace GalbeRel.Osdm
                 unsafe
                 {
                     Curve2DType value;
-                    CAPI_RESULT result = Module1.CAPI_InqCurve2DType2D(getPartner(), out value);
-                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqCurve2DType2D(getPartner(), out value);
+                    if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                     {
                         Module1.aeq(result, "Error in Curve2D.get_Type2D");
                     }

@@ -51,8 +51,8 @@ namespace GalbeRel.Osdm {
         unsafe
         {
             double[] value;
-            CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveInqParameterization(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveInqParameterization(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedCurve.InqParameterization");
             }
@@ -67,8 +67,8 @@ namespace GalbeRel.Osdm {
         unsafe
         {
             double value;
-            CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveInqPeriod(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveInqPeriod(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedCurve.InqPeriod");
             }
@@ -85,8 +85,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveLength(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveLength(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in TrimmedCurve.get_Length");
                 }
@@ -104,8 +104,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 CurveType value;
-                CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveType(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveType(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in TrimmedCurve.get_Type");
                 }
@@ -122,8 +122,8 @@ namespace GalbeRel.Osdm {
         {
             double[] point;
             bool on;
-            CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedCurve.InqClosestPointOn");
             }
@@ -140,8 +140,8 @@ namespace GalbeRel.Osdm {
         {
             double[] point;
             bool on;
-            CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedCurve.IsPointOn");
             }
@@ -159,22 +159,35 @@ namespace GalbeRel.Osdm {
         unsafe
         {
             double[] point, tangent;
-            CAPI_RESULT result = Module1.CAPI_CurveEvaluate(getPartner(), param, 0, out point);
-            if (result == CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_CurveEvaluate(getPartner(), param, 0, out point);
+            if (result == GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 result = Module1.CAPI_CurveEvaluate(getPartner(), param, 1, out tangent);
-                if (result == CAPI_RESULT.CAPI_SUCCESS)
+                if (result == GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     point = new double[] { point[0], point[1], point[2], tangent[0], tangent[1], tangent[2] };
                 }
             }
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedCurve.Evaluate");
             }
             System.GC.KeepAlive(this);
             return point;
         }
+    }
+
+
+    public virtual unsafe Curve InqCurve()
+    {
+        System.IntPtr item;
+        GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveCurve(getPartner(), out item);
+        if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in TrimmedCurve.InqCurve");
+        }
+        System.GC.KeepAlive(this);
+        return UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Curve;
     }
 
   }

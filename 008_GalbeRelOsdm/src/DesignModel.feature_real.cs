@@ -57,8 +57,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 string value;
-                CAPI_RESULT result = Module1.CAPI_InqFeatureName(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqFeatureName(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Feature.get_Name");
                 }

@@ -47,8 +47,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqConeAxis(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqConeAxis(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Cone.get_Axis");
                 }
@@ -66,8 +66,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqConeHalfAngle(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqConeHalfAngle(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Cone.get_HalfAngle");
                 }
@@ -85,8 +85,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqConeOrigin(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqConeOrigin(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Cone.get_Origin");
                 }
@@ -104,8 +104,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqConeParams(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqConeParams(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Cone.get_Params");
                 }
@@ -123,8 +123,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqConeRadius(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqConeRadius(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Cone.get_Radius");
                 }

@@ -48,8 +48,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqCylinderAxis(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqCylinderAxis(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Cylinder.get_Axis");
                 }
@@ -67,8 +67,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqCylinderOrigin(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqCylinderOrigin(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Cylinder.get_Origin");
                 }
@@ -86,8 +86,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqCylinderParams(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqCylinderParams(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Cylinder.get_Params");
                 }
@@ -105,8 +105,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqCylinderRadius(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqCylinderRadius(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Cylinder.get_Radius");
                 }

@@ -47,8 +47,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqEllipseCenter(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseCenter(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Ellipse.get_Center");
                 }
@@ -66,8 +66,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqEllipseMajorAxis(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseMajorAxis(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Ellipse.get_MajorAxis");
                 }
@@ -85,8 +85,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqEllipseMajorRadius(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseMajorRadius(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Ellipse.get_MajorRadius");
                 }
@@ -104,8 +104,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqEllipseMinorAxis(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseMinorAxis(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Ellipse.get_MinorAxis");
                 }
@@ -123,8 +123,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqEllipseMinorRadius(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseMinorRadius(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Ellipse.get_MinorRadius");
                 }
@@ -142,8 +142,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqEllipseNormal(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseNormal(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Ellipse.get_Normal");
                 }
@@ -161,8 +161,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqEllipseParams(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseParams(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Ellipse.get_Params");
                 }

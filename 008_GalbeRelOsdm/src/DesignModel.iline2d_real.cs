@@ -46,8 +46,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqLine2DDirection(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DDirection(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Line2D.get_Direction");
                 }
@@ -65,8 +65,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqLine2DDirection2D(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DDirection2D(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Line2D.get_Direction2D");
                 }
@@ -84,8 +84,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqLine2DOrigin(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DOrigin(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Line2D.get_Origin");
                 }
@@ -103,8 +103,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqLine2DOrigin2D(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DOrigin2D(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Line2D.get_Origin2D");
                 }
@@ -122,8 +122,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqLine2DParams(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DParams(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Line2D.get_Params");
                 }
@@ -141,8 +141,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqLine2DParams2D(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DParams2D(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Line2D.get_Params2D");
                 }

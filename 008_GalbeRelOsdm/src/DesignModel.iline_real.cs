@@ -46,8 +46,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqLineDirection(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLineDirection(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Line.get_Direction");
                 }
@@ -65,8 +65,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqLineOrigin(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLineOrigin(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Line.get_Origin");
                 }
@@ -84,8 +84,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqLineParams(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLineParams(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Line.get_Params");
                 }

@@ -53,8 +53,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 Loop2DType value;
-                CAPI_RESULT result = Module1.CAPI_InqLoop2DType2D(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLoop2DType2D(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Loop2D.get_Type2D");
                 }
@@ -63,5 +63,18 @@ namespace GalbeRel.Osdm {
             }
         }
     }
+
+    public virtual unsafe PlanarProfile InqPlanarProfile()
+    {
+        System.IntPtr item;
+        GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLoop2DPlanarProfile(getPartner(), out item);
+        if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in Loop2D.InqPlanarProfile");
+        }
+        System.GC.KeepAlive(this);
+        return UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as PlanarProfile;
+    }
+
   }
 } // namespace GalbeRel.Osdm

@@ -51,8 +51,8 @@ namespace GalbeRel.Osdm {
         unsafe
         {
             double[] value;
-            CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqParamDomain(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqParamDomain(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedSurface.InqParamDomain");
             }
@@ -67,8 +67,8 @@ namespace GalbeRel.Osdm {
         unsafe
         {
             int[] value;
-            CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqParamProperties(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqParamProperties(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedSurface.InqParamProperties");
             }
@@ -83,8 +83,8 @@ namespace GalbeRel.Osdm {
         unsafe
         {
             double[] value;
-            CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqPeriod(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqPeriod(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedSurface.InqPeriod");
             }
@@ -101,8 +101,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 SurfaceType value;
-                CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceType(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceType(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in TrimmedSurface.get_Type");
                 }
@@ -119,8 +119,8 @@ namespace GalbeRel.Osdm {
         {
             double[] point;
             bool on;
-            CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedSurface.InqClosestPointOn");
             }
@@ -137,8 +137,8 @@ namespace GalbeRel.Osdm {
         {
             double[] point;
             bool on;
-            CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedSurface.IsPointOn");
             }
@@ -157,22 +157,35 @@ namespace GalbeRel.Osdm {
         unsafe
         {
             double[] point, derivative;
-            CAPI_RESULT result = Module1.CAPI_SurfaceEvaluate(getPartner(), uparam, vparam, 0, 0, out point);
-            if (result == CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_SurfaceEvaluate(getPartner(), uparam, vparam, 0, 0, out point);
+            if (result == GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 result = Module1.CAPI_SurfaceEvaluate(getPartner(), uparam, vparam, numUDeriv, numVDeriv, out derivative);
-                if (result == CAPI_RESULT.CAPI_SUCCESS)
+                if (result == GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     point = new double[] { point[0], point[1], point[2], derivative[0], derivative[1], derivative[2] };
                 }
             }
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in TrimmedSurface.Evaluate");
             }
             System.GC.KeepAlive(this);
             return point;
         }
+    }
+
+
+    public virtual unsafe Surface InqSurface()
+    {
+        System.IntPtr item;
+        GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceSurface(getPartner(), out item);
+        if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in TrimmedSurface.InqSurface");
+        }
+        System.GC.KeepAlive(this);
+        return UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Surface;
     }
 
   }

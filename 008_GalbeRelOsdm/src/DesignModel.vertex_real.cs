@@ -83,8 +83,8 @@ namespace GalbeRel.Osdm {
         unsafe
         {
             double[] value;
-            CAPI_RESULT result = Module1.CAPI_InqVertexInqPoint(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqVertexInqPoint(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in Vertex.InqPoint");
             }
@@ -101,8 +101,8 @@ namespace GalbeRel.Osdm {
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqVertexResolution(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqVertexResolution(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Vertex.get_Resolution");
                 }
@@ -111,5 +111,23 @@ namespace GalbeRel.Osdm {
             }
         }
     }
+
+    public virtual unsafe EdgeArray InqEdges()
+    {
+        System.IntPtr[] items;
+        GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqVertexEdges(getPartner(), out items);
+        if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in Vertex.InqEdges");
+        }
+        Edge[] wrapped = new Edge[items.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            wrapped[i] = UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)items[i]) as Edge;
+        }
+        System.GC.KeepAlive(this);
+        return new EdgeArray(wrapped);
+    }
+
   }
 } // namespace           GalbeRel.Osdm

@@ -170,5 +170,18 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		public virtual unsafe Component InqRootComponent()
+		{
+			IntPtr item;
+			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqDocument3DRootComponent(getPartner(), out item);
+			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Document3D.InqRootComponent");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Component;
+		}
+
 	}
 }

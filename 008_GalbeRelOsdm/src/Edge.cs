@@ -177,5 +177,54 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		public virtual unsafe Wire InqWire()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqEdgeWire(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Edge.InqWire");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Wire;
+		}
+
+		public virtual unsafe Vertex InqStartVertex()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqEdgeStartVertex(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Edge.InqStartVertex");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Vertex;
+		}
+
+		public virtual unsafe Vertex InqEndVertex()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqEdgeEndVertex(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Edge.InqEndVertex");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Vertex;
+		}
+
+		public virtual unsafe CoEdge InqCoEdge()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqEdgeCoEdge(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Edge.InqCoEdge");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as CoEdge;
+		}
+
 	}
 }

@@ -220,5 +220,23 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		public virtual unsafe AttributeArray InqAttributes()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqEntityAttributes(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Entity.InqAttributes");
+			}
+			Attribute[] wrapped = new Attribute[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Attribute;
+			}
+			GC.KeepAlive(this);
+			return new AttributeArray(wrapped);
+		}
+
 	}
 }

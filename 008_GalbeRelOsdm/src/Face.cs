@@ -172,5 +172,47 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		public virtual unsafe Shell InqShell()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqFaceShell(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Face.InqShell");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Shell;
+		}
+
+		public virtual unsafe LoopArray InqLoops()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqFaceLoops(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Face.InqLoops");
+			}
+			Loop[] wrapped = new Loop[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Loop;
+			}
+			GC.KeepAlive(this);
+			return new LoopArray(wrapped);
+		}
+
+		public virtual unsafe Tesselation InqTesselation()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqFaceTesselation(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Face.InqTesselation");
+			}
+			GC.KeepAlive(this);
+			return item == IntPtr.Zero ? null : new Tesselation((CAPI_TESSELATION*)item);
+		}
+
 	}
 }

@@ -80,8 +80,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 float[] value;
-                CAPI_RESULT result = Module1.CAPI_InqPartColor(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPartColor(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Part.get_Color");
                 }
@@ -99,8 +99,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqPartDensity(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPartDensity(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Part.get_Density");
                 }
@@ -109,5 +109,30 @@ namespace GalbeRel.Osdm
             }
         }
     }
+
+    public virtual unsafe Body InqBody()
+    {
+        IntPtr item;
+        CAPI_RESULT result = Module1.CAPI_InqPartBody(getPartner(), out item);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in Part.InqBody");
+        }
+        GC.KeepAlive(this);
+        return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Body;
+    }
+
+    public virtual unsafe SheetMetalPart InqSheetMetalPart()
+    {
+        IntPtr item;
+        CAPI_RESULT result = Module1.CAPI_InqPartSheetMetalPart(getPartner(), out item);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in Part.InqSheetMetalPart");
+        }
+        GC.KeepAlive(this);
+        return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as SheetMetalPart;
+    }
+
   }
 }

@@ -85,8 +85,8 @@ namespace GalbeRel.Osdm
         unsafe
         {
             bool value;
-            CAPI_RESULT result = Module1.CAPI_InqPlanarProfileCheckProfile(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlanarProfileCheckProfile(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in PlanarProfile.CheckProfile");
             }
@@ -103,8 +103,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqPlanarProfileResolution(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlanarProfileResolution(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in PlanarProfile.get_Resolution");
                 }
@@ -113,5 +113,23 @@ namespace GalbeRel.Osdm
             }
         }
     }
+
+    public virtual unsafe Loop2DArray InqLoops2D()
+    {
+        IntPtr[] items;
+        CAPI_RESULT result = Module1.CAPI_InqPlanarProfileLoops2D(getPartner(), out items);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in PlanarProfile.InqLoops2D");
+        }
+        Loop2D[] wrapped = new Loop2D[items.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Loop2D;
+        }
+        GC.KeepAlive(this);
+        return new Loop2DArray(wrapped);
+    }
+
   }
 }

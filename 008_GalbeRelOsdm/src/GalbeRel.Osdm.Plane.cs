@@ -58,8 +58,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqPlaneNormal(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlaneNormal(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Plane.get_Normal");
                 }
@@ -77,8 +77,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqPlaneOrigin(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlaneOrigin(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Plane.get_Origin");
                 }
@@ -96,8 +96,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqPlaneParams(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlaneParams(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Plane.get_Params");
                 }

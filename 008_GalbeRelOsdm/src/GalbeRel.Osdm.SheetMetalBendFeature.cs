@@ -98,8 +98,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureBendAngle(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureBendAngle(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in SheetMetalBendFeature.get_BendAngle");
                 }
@@ -117,8 +117,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureInnerRadius(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureInnerRadius(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in SheetMetalBendFeature.get_InnerRadius");
                 }
@@ -134,8 +134,8 @@ namespace GalbeRel.Osdm
         unsafe
         {
             bool value;
-            CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureIsFolded(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureIsFolded(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in SheetMetalBendFeature.IsFolded");
             }
@@ -152,8 +152,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureOuterRadius(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureOuterRadius(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in SheetMetalBendFeature.get_OuterRadius");
                 }
@@ -171,8 +171,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 BendProcessType value;
-                CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureProcessType(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureProcessType(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in SheetMetalBendFeature.get_ProcessType");
                 }
@@ -181,5 +181,74 @@ namespace GalbeRel.Osdm
             }
         }
     }
+
+    public virtual unsafe FaceArray InqInnerFaces()
+    {
+        IntPtr[] items;
+        CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureInnerFaces(getPartner(), out items);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in SheetMetalBendFeature.InqInnerFaces");
+        }
+        Face[] wrapped = new Face[items.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Face;
+        }
+        GC.KeepAlive(this);
+        return new FaceArray(wrapped);
+    }
+
+    public virtual unsafe FaceArray InqInnerFacesNeighbours()
+    {
+        IntPtr[] items;
+        CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureInnerFacesNeighbours(getPartner(), out items);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in SheetMetalBendFeature.InqInnerFacesNeighbours");
+        }
+        Face[] wrapped = new Face[items.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Face;
+        }
+        GC.KeepAlive(this);
+        return new FaceArray(wrapped);
+    }
+
+    public virtual unsafe FaceArray InqOuterFaces()
+    {
+        IntPtr[] items;
+        CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureOuterFaces(getPartner(), out items);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in SheetMetalBendFeature.InqOuterFaces");
+        }
+        Face[] wrapped = new Face[items.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Face;
+        }
+        GC.KeepAlive(this);
+        return new FaceArray(wrapped);
+    }
+
+    public virtual unsafe FaceArray InqOuterFacesNeighbours()
+    {
+        IntPtr[] items;
+        CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureOuterFacesNeighbours(getPartner(), out items);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in SheetMetalBendFeature.InqOuterFacesNeighbours");
+        }
+        Face[] wrapped = new Face[items.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Face;
+        }
+        GC.KeepAlive(this);
+        return new FaceArray(wrapped);
+    }
+
   }
 }

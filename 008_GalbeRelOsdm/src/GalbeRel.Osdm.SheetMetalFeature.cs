@@ -76,8 +76,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 string value;
-                CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatureToolKey(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatureToolKey(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in SheetMetalFeature.get_ToolKey");
                 }
@@ -86,5 +86,35 @@ namespace GalbeRel.Osdm
             }
         }
     }
+
+    public virtual unsafe FaceArray InqReferencedFaces()
+    {
+        IntPtr[] items;
+        CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatureReferencedFaces(getPartner(), out items);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in SheetMetalFeature.InqReferencedFaces");
+        }
+        Face[] wrapped = new Face[items.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Face;
+        }
+        GC.KeepAlive(this);
+        return new FaceArray(wrapped);
+    }
+
+    public virtual unsafe Face InqTopFace()
+    {
+        IntPtr item;
+        CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatureTopFace(getPartner(), out item);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in SheetMetalFeature.InqTopFace");
+        }
+        GC.KeepAlive(this);
+        return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Face;
+    }
+
   }
 }

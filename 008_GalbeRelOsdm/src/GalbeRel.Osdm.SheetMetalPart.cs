@@ -70,8 +70,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 string value;
-                CAPI_RESULT result = Module1.CAPI_InqSheetMetalPartMaterialKey(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalPartMaterialKey(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in SheetMetalPart.get_MaterialKey");
                 }
@@ -89,8 +89,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqSheetMetalPartThickness(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalPartThickness(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in SheetMetalPart.get_Thickness");
                 }
@@ -103,8 +103,8 @@ namespace GalbeRel.Osdm
     private unsafe SheetMetalFeatureArray InqFeatures(System.Guid featureType, CAPI_FACE* face, CAPI_BOX3D* box, string what)
     {
         System.IntPtr[] features;
-        CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatures(getPartner(), featureType, face, box, out features);
-        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatures(getPartner(), featureType, face, box, out features);
+        if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
         {
             Module1.aeq(result, "Error in SheetMetalPart." + what);
         }

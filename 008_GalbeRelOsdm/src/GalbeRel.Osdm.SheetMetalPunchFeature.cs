@@ -53,8 +53,8 @@ namespace GalbeRel.Osdm
         unsafe
         {
             double value;
-            CAPI_RESULT result = Module1.CAPI_InqSheetMetalPunchFeatureInqReferenceAngle(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalPunchFeatureInqReferenceAngle(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in SheetMetalPunchFeature.InqReferenceAngle");
             }
@@ -69,8 +69,8 @@ namespace GalbeRel.Osdm
         unsafe
         {
             double[] value;
-            CAPI_RESULT result = Module1.CAPI_InqSheetMetalPunchFeatureInqReferencePoint(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalPunchFeatureInqReferencePoint(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in SheetMetalPunchFeature.InqReferencePoint");
             }

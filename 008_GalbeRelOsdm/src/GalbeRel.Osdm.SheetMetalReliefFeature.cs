@@ -61,8 +61,8 @@ namespace GalbeRel.Osdm
         unsafe
         {
             bool value;
-            CAPI_RESULT result = Module1.CAPI_InqSheetMetalReliefFeatureIsNoRelief(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalReliefFeatureIsNoRelief(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in SheetMetalReliefFeature.IsNoRelief");
             }
@@ -79,8 +79,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 ReliefType value;
-                CAPI_RESULT result = Module1.CAPI_InqSheetMetalReliefFeatureType(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalReliefFeatureType(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in SheetMetalReliefFeature.get_Type");
                 }
@@ -89,5 +89,23 @@ namespace GalbeRel.Osdm
             }
         }
     }
+
+    public virtual unsafe EdgeArray InqReferencedEdges()
+    {
+        IntPtr[] items;
+        CAPI_RESULT result = Module1.CAPI_InqSheetMetalReliefFeatureReferencedEdges(getPartner(), out items);
+        if (result != CAPI_RESULT.CAPI_SUCCESS)
+        {
+            Module1.aeq(result, "Error in SheetMetalReliefFeature.InqReferencedEdges");
+        }
+        Edge[] wrapped = new Edge[items.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Edge;
+        }
+        GC.KeepAlive(this);
+        return new EdgeArray(wrapped);
+    }
+
   }
 }

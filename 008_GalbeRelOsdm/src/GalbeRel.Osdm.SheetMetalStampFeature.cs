@@ -53,8 +53,8 @@ namespace GalbeRel.Osdm
         unsafe
         {
             double value;
-            CAPI_RESULT result = Module1.CAPI_InqSheetMetalStampFeatureInqReferenceAngle(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalStampFeatureInqReferenceAngle(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in SheetMetalStampFeature.InqReferenceAngle");
             }
@@ -69,8 +69,8 @@ namespace GalbeRel.Osdm
         unsafe
         {
             double[] value;
-            CAPI_RESULT result = Module1.CAPI_InqSheetMetalStampFeatureInqReferencePoint(getPartner(), out value);
-            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalStampFeatureInqReferencePoint(getPartner(), out value);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
                 Module1.aeq(result, "Error in SheetMetalStampFeature.InqReferencePoint");
             }

@@ -59,8 +59,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqSphereCenter(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSphereCenter(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Sphere.get_Center");
                 }
@@ -78,8 +78,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double[] value;
-                CAPI_RESULT result = Module1.CAPI_InqSphereParams(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSphereParams(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Sphere.get_Params");
                 }
@@ -97,8 +97,8 @@ namespace GalbeRel.Osdm
             unsafe
             {
                 double value;
-                CAPI_RESULT result = Module1.CAPI_InqSphereRadius(getPartner(), out value);
-                if (result != CAPI_RESULT.CAPI_SUCCESS)
+                GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSphereRadius(getPartner(), out value);
+                if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
                     Module1.aeq(result, "Error in Sphere.get_Radius");
                 }

@@ -133,5 +133,35 @@ namespace GalbeRel.Osdm
 			return inside;
 		}
 
+
+		public virtual unsafe CoEdgeArray InqCoEdges()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqLoopCoEdges(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Loop.InqCoEdges");
+			}
+			CoEdge[] wrapped = new CoEdge[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as CoEdge;
+			}
+			GC.KeepAlive(this);
+			return new CoEdgeArray(wrapped);
+		}
+
+		public virtual unsafe Face InqFace()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqLoopFace(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Loop.InqFace");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Face;
+		}
+
 	}
 }

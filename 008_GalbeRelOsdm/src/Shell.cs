@@ -82,5 +82,35 @@ namespace GalbeRel.Osdm
 				return BoundingBox;
 			}
 		}
+
+		public virtual unsafe FaceArray InqFaces()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqShellFaces(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Shell.InqFaces");
+			}
+			Face[] wrapped = new Face[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Face;
+			}
+			GC.KeepAlive(this);
+			return new FaceArray(wrapped);
+		}
+
+		public virtual unsafe Body InqBody()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqShellBody(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Shell.InqBody");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Body;
+		}
+
 	}
 }

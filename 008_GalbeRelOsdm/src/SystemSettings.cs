@@ -53,8 +53,8 @@ namespace GalbeRel.Osdm
 				unsafe
 				{
 					double value;
-					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserAngleFactor(getPartner(), out value);
-					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserAngleFactor(getPartner(), out value);
+					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
 						Module1.aeq(result, "Error in SystemSettings.get_UserAngleFactor");
 					}
@@ -72,8 +72,8 @@ namespace GalbeRel.Osdm
 				unsafe
 				{
 					AngleUnit value;
-					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserAngleUnit(getPartner(), out value);
-					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserAngleUnit(getPartner(), out value);
+					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
 						Module1.aeq(result, "Error in SystemSettings.get_UserAngleUnit");
 					}
@@ -91,8 +91,8 @@ namespace GalbeRel.Osdm
 				unsafe
 				{
 					double value;
-					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserLengthFactor(getPartner(), out value);
-					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserLengthFactor(getPartner(), out value);
+					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
 						Module1.aeq(result, "Error in SystemSettings.get_UserLengthFactor");
 					}
@@ -110,8 +110,8 @@ namespace GalbeRel.Osdm
 				unsafe
 				{
 					LengthUnit value;
-					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserLengthUnit(getPartner(), out value);
-					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserLengthUnit(getPartner(), out value);
+					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
 						Module1.aeq(result, "Error in SystemSettings.get_UserLengthUnit");
 					}
@@ -129,8 +129,8 @@ namespace GalbeRel.Osdm
 				unsafe
 				{
 					double value;
-					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserMassFactor(getPartner(), out value);
-					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserMassFactor(getPartner(), out value);
+					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
 						Module1.aeq(result, "Error in SystemSettings.get_UserMassFactor");
 					}
@@ -148,8 +148,8 @@ namespace GalbeRel.Osdm
 				unsafe
 				{
 					MassUnit value;
-					CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserMassUnit(getPartner(), out value);
-					if (result != CAPI_RESULT.CAPI_SUCCESS)
+					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserMassUnit(getPartner(), out value);
+					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
 						Module1.aeq(result, "Error in SystemSettings.get_UserMassUnit");
 					}

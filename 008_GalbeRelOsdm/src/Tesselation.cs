@@ -108,8 +108,8 @@ namespace GalbeRel.Osdm
                 unsafe
                 {
                     float[] value;
-                    CAPI_RESULT result = Module1.CAPI_InqTesselationNormals(getPartner(), out value);
-                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTesselationNormals(getPartner(), out value);
+                    if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                     {
                         Module1.aeq(result, "Error in Tesselation.get_Normals");
                     }
@@ -127,8 +127,8 @@ namespace GalbeRel.Osdm
                 unsafe
                 {
                     float[] value;
-                    CAPI_RESULT result = Module1.CAPI_InqTesselationTriangles(getPartner(), out value);
-                    if (result != CAPI_RESULT.CAPI_SUCCESS)
+                    GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTesselationTriangles(getPartner(), out value);
+                    if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                     {
                         Module1.aeq(result, "Error in Tesselation.get_Triangles");
                     }

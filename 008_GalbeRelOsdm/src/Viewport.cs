@@ -89,5 +89,18 @@ namespace GalbeRel.Osdm
                 return visible;
             }
         }
+
+        public virtual unsafe Camera InqCamera()
+        {
+            IntPtr item;
+            CAPI_RESULT result = Module1.CAPI_InqViewportCamera(getPartner(), out item);
+            if (result != CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in Viewport.InqCamera");
+            }
+            GC.KeepAlive(this);
+            return item == IntPtr.Zero ? null : new Camera((CAPI_CAMERA*)item);
+        }
+
     }
 }

@@ -66,5 +66,35 @@ namespace GalbeRel.Osdm
 			// Same object as InqBody, upcast to IBody.
 			return InqBody();
 		}
+
+		public virtual unsafe EdgeArray InqEdges()
+		{
+			IntPtr[] items;
+			CAPI_RESULT result = Module1.CAPI_InqWireEdges(getPartner(), out items);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Wire.InqEdges");
+			}
+			Edge[] wrapped = new Edge[items.Length];
+			for (int i = 0; i < items.Length; i++)
+			{
+				wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Edge;
+			}
+			GC.KeepAlive(this);
+			return new EdgeArray(wrapped);
+		}
+
+		public virtual unsafe Body InqBody()
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqWireBody(getPartner(), out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Wire.InqBody");
+			}
+			GC.KeepAlive(this);
+			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Body;
+		}
+
 	}
 }

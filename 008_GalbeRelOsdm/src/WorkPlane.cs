@@ -82,6 +82,19 @@ CAPI_UNIQUE_BASE.add_object_vctor(OsdmMgr.getInstance().add_object_vctor(_vfunpt
 	} 
 
 
+
+	public virtual unsafe PlanarProfile InqPlanarProfile()
+	{
+		IntPtr item;
+		CAPI_RESULT result = Module1.CAPI_InqWorkPlanePlanarProfile(getPartner(), out item);
+		if (result != CAPI_RESULT.CAPI_SUCCESS)
+		{
+			Module1.aeq(result, "Error in WorkPlane.InqPlanarProfile");
+		}
+		GC.KeepAlive(this);
+		return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as PlanarProfile;
+	}
+
 } 
 
 
