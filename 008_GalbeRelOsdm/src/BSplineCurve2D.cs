@@ -30,7 +30,7 @@ namespace GalbeRel.Osdm
 			// Creates a delegate for create so the manager can build this wrapper from a raw
 			// handle without reflection.
 			UniqueBase.virtual_ctor e = new UniqueBase.virtual_ctor(create);
-			OsdmMgr.getInstance().add_object_vctor(e);
+			cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(e), "BSplineCurve2D");
 		}
 
 		// called by vector at UniqueBase creation, replaces reflection check for constructor

@@ -29,7 +29,7 @@ namespace GalbeRel.Osdm
 		{
 			// The delegate replaces a reflection lookup of the constructor.
 			UniqueBase.virtual_ctor e = new UniqueBase.virtual_ctor(create);
-			OsdmMgr.getInstance().add_object_vctor(e);
+			cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(e), "BSplineSurface");
 		}
 
 		// called by vector at UniqueBase creation, replaces reflection check for constructor

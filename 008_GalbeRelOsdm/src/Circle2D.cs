@@ -28,7 +28,7 @@ namespace GalbeRel.Osdm
 			// Registers create with the manager in place of a reflection lookup of the
 			// constructor.
 			UniqueBase.virtual_ctor e = new UniqueBase.virtual_ctor(create);
-			OsdmMgr.getInstance().add_object_vctor(e);
+			cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(e), "Circle2D");
 		}
 		
 		// called by vector at UniqueBase creation, replaces reflection check for constructor

@@ -29,7 +29,7 @@ namespace GalbeRel.Osdm
 		{
 			// Registers create for 2D coedge handles.
 			UniqueBase.virtual_ctor e = new UniqueBase.virtual_ctor(create);
-			OsdmMgr.getInstance().add_object_vctor(e);
+			cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(e), "CoEdge2D");
 		}
 
 		// called by vector at UniqueBase creation, replaces reflection check for constructor

@@ -25,7 +25,7 @@ namespace GalbeRel.Osdm
 		{
 			// Registers create so native face handles are wrapped as Face objects.
 			UniqueBase.virtual_ctor e = new UniqueBase.virtual_ctor(create);
-			OsdmMgr.getInstance().add_object_vctor(e);
+			cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(e), "Face");
 		}
 
 		// called by vector at UniqueBase creation, replaces reflection check for constructor

@@ -34,7 +34,7 @@ namespace GalbeRel.Osdm
     private static unsafe void init()
     {
       UniqueBase.virtual_ctor ctor = new UniqueBase.virtual_ctor(create);
-      cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(ctor));
+      cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(ctor), "PlanarProfile");
     }
 
     /// <summary>

@@ -25,7 +25,7 @@ namespace GalbeRel.Osdm
 		{
 			// Lets the manager build Shell wrappers from native handles without reflection.
 			UniqueBase.virtual_ctor e = new UniqueBase.virtual_ctor(create);
-			OsdmMgr.getInstance().add_object_vctor(e);
+			cdecl.add_object_vtor_in_type_store(OsdmMgr.getInstance().add_object_vctor(e), "Shell");
 		}
 
 		// called by vector at UniqueBase creation, replaces reflection check for constructor

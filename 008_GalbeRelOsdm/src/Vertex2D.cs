@@ -38,7 +38,7 @@ unsafe {
 UniqueBase.virtual_ctor _vfunptr_0;
 _vfunptr_0 = new UniqueBase.virtual_ctor(create);
 
-CAPI_UNIQUE_BASE.add_object_vctor(OsdmMgr.getInstance().add_object_vctor(_vfunptr_0));
+CAPI_UNIQUE_BASE.add_object_vctor(OsdmMgr.getInstance().add_object_vctor(_vfunptr_0), "Vertex2D");
 }	
 	}
 
