@@ -363,6 +363,33 @@ public partial class Application : Meta
 			;
 	} 
 
+	/// <summary> 
+	/// Load a file into GalbeRel Modeling, specifying the full path and filename.
+	/// </summary> 
+	/// 
+	[Description("Load a file into GalbeRel Modeling, specifying the full path and filename.")]
+	unsafe public virtual ComponentArray LoadFile(String filename) {
+		IntPtr _ptrToFilename_str = Marshal.StringToHGlobalUni(filename);
+		IntPtr[] items;
+
+		CAPI_RESULT _rc = CAPI_APPLICATION.LoadFile(getPartner(), (char*) _ptrToFilename_str, out items);
+
+		Marshal.FreeHGlobal(_ptrToFilename_str);
+
+		if (_rc != CAPI_RESULT.CAPI_SUCCESS)
+		{
+			Module1.aeq(_rc, "File " + filename + " could not be loaded.");
+		}
+
+		Component[] _retWrp = new Component[items.Length];
+		for (int i = 0; i < items.Length; i++)
+		{
+			_retWrp[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*) items[i]) as Component;
+		}
+		GC.KeepAlive(this);
+		return new ComponentArray(_retWrp);
+	} 
+
 	public AttributeDefinition CreateAttributeDefinition(string Name)
 	{
 		 AttributeDefinition _retWrp = 
@@ -400,6 +427,26 @@ public partial class Application : Meta
 		
 	}
     
+	/// <summary> 
+	/// Get a reference to an add-in. If the add-in is not yet active, it will be loaded.
+	/// </summary> 
+	/// 
+	[Description("Get a reference to an add-in. If the add-in is not yet active, it will be loaded.")]
+	unsafe public virtual IOsdmAddin AcquireAddin(
+		[Description("ProgID of the COM-based GalbeRel Modeling add-in")]	
+		String  ProgID,
+		out AddinLoadStatus status
+	) {
+		IntPtr _ptrToProgID_str = Marshal.StringToHGlobalUni(ProgID);
+
+		IOsdmAddin _retWrp = Module1.API_AcquireAddin((char*) _ptrToProgID_str, out status);
+
+		Marshal.FreeHGlobal(_ptrToProgID_str);
+		
+		GC.KeepAlive(this);
+		return _retWrp;
+	} 
+
 	/// <summary> 
 	/// Release a previously acquired COM add-in reference.
 	/// </summary> 
@@ -595,6 +642,35 @@ public partial class Application : Meta
 	} 
 
 	/// <summary> 
+	/// Send a command into OSDM
+	/// </summary> 
+	/// 
+	[Description("Send a command into OSDM")]
+	unsafe public virtual object SendCommand(String str) {
+		CAPI_APPLICATION* pInternal = (CAPI_APPLICATION*) getPartner();
+
+		if (pInternal == null)
+		{
+			Module1.RaiseOsdmError(CAPI_RESULT.CAPI_INTERNAL, "Cannot find internal application object.");
+		}
+
+		IntPtr _ptrToStr_str = Marshal.StringToHGlobalUni(str);
+		object _retWrp;
+
+		CAPI_RESULT _rc = CAPI_APPLICATION.SendCommand(pInternal, (char*) _ptrToStr_str, out _retWrp);
+
+		Marshal.FreeHGlobal(_ptrToStr_str);
+
+		if (_rc != CAPI_RESULT.CAPI_SUCCESS)
+		{
+			Module1.aeq(_rc, "Application.SendCommand failed");
+		}
+		
+		GC.KeepAlive(this);
+		return _retWrp;
+	} 
+
+	/// <summary> 
 	/// Internal usage only.
 	/// </summary> 
 	/// 
@@ -631,6 +707,26 @@ public partial class Application : Meta
 		GC.KeepAlive(this);
 		return _retWrp;
 	} 
+
+	// Construction: the application's services are those its ProvidesService attributes name.
+
+	unsafe public Application()
+		: base((CAPI_META*) CAPI_APPLICATION.InqApplication())
+	{
+		_appservices = new ServiceContainer();
+		ServiceCreatorCallback callback = new ServiceCreatorCallback(_serviceCreatorCallback);
+		_appservices.AddService(typeof(IOsdmDropEventService), this);
+		_appservices.AddService(typeof(IMathUtility), callback);
+		_appservices.AddService(typeof(IDebug), callback);
+
+		CreateDispatcher();
+
+		if (raiseList == null)
+		{
+			raiseList = new System.Collections.ArrayList();
+		}
+		System.Collections.ArrayList.Synchronized(raiseList).Add(new System.WeakReference(this));
+	}
 
 	// Static class initialization
 
@@ -695,6 +791,27 @@ public partial class Application : Meta
 		return    
 			InqSheetAdvisorUtilities();
 	} 
+
+	[Description("Return the GeoMathLib object.")]
+	unsafe public GeoMathLib InqGeoMathLib() {
+		GeoMathLib _retWrp = new GeoMathLib(CAPI_APPLICATION.InqGeoMathLib(getPartner()));
+		GC.KeepAlive(this);
+		return _retWrp;
+	}
+
+	[Description("Return the SheetAdvisorUtilities object.")]
+	unsafe public SheetAdvisorUtilities InqSheetAdvisorUtilities() {
+		SheetAdvisorUtilities _retWrp = new SheetAdvisorUtilities(CAPI_APPLICATION.InqSheetAdvisorUtilities(getPartner()));
+		GC.KeepAlive(this);
+		return _retWrp;
+	}
+
+	[Description("Interface pointer to the Modeler.")]
+	unsafe public Modeler InqModeler(double res) {
+		Modeler _retWrp = (UniqueBase.createObject((CAPI_UNIQUE_BASE*) CAPI_APPLICATION.InqModeler(getPartner(), res))) as Modeler;
+		GC.KeepAlive(this);
+		return _retWrp;
+	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public virtual IModeler InqIModeler(double res) {

@@ -295,5 +295,33 @@ namespace GalbeRel.Osdm
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Entity;
 		}
 
+
+		[Description("Parameter of that key, or null.")]
+		public virtual unsafe AttributeParameter InqParameter(string key)
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqAttributeParameter(getPartner(), key, out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Attribute.InqParameter");
+			}
+			AttributeParameter wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as AttributeParameter;
+			GC.KeepAlive(this);
+			return wrapped;
+		}
+
+		[Description("Add a parameter to the attribute.")]
+		public virtual unsafe AttributeParameter AddParameter(string key)
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_AttributeAddParameter(getPartner(), key, out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Attribute.AddParameter");
+			}
+			AttributeParameter wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as AttributeParameter;
+			GC.KeepAlive(this);
+			return wrapped;
+		}
 	}
 }

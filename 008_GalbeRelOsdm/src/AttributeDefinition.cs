@@ -94,5 +94,20 @@ namespace GalbeRel.Osdm
 			// An owner that is not an Entity is passed on as null.
 			return CreateInstance(owner as GalbeRel.Osdm.Entity, attributeName);
 		}
+
+		[Description("Create a new Attribute instance from this definition.")]
+		public virtual GalbeRel.Osdm.Attribute CreateInstance(GalbeRel.Osdm.Entity owner, string attributeName)
+		{
+			// The definition's name goes into the reserved parameter that InqDefinition reads.
+			GalbeRel.Osdm.Attribute attribute = owner.AddAttribute(attributeName);
+			attribute.AddParameter("API_AttributeDefinition").SetStringValue(_DefinitionName);
+			for (int i = 0; i < _paramDef.Count; i++)
+			{
+				attribute.AddParameter(((GalbeRel.Osdm.AttributeDefinition.ParameterDefinition)_paramDef[i]).paramName);
+			}
+			owner._registerSwAttribute(attribute);
+			System.GC.KeepAlive((object)this);
+			return attribute;
+		}
 	}
 }

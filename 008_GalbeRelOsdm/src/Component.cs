@@ -333,5 +333,53 @@ namespace GalbeRel.Osdm
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as ComponentContent;
 		}
 
+
+		[Description("Bounding box of the component.")]
+		public virtual unsafe Box3D BoundingBox
+		{
+			get
+			{
+				IntPtr item;
+				CAPI_RESULT result = Module1.CAPI_InqComponentBoundingBox(getPartner(), out item);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Component.BoundingBox");
+				}
+				Box3D wrapped = item == IntPtr.Zero ? null : new Box3D((CAPI_BOX3D*)item);
+				GC.KeepAlive(this);
+				return wrapped;
+			}
+		}
+
+		[Description("Transformation of the component relative to its parent.")]
+		public virtual unsafe Transform3D Transform
+		{
+			get
+			{
+				IntPtr item;
+				CAPI_RESULT result = Module1.CAPI_InqComponentTransform(getPartner(), out item);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Component.Transform");
+				}
+				Transform3D wrapped = item == IntPtr.Zero ? null : new Transform3D((CAPI_TRANSFORM3D*)item);
+				GC.KeepAlive(this);
+				return wrapped;
+			}
+		}
+
+		[Description("Find an entity of the component by its unique ID.")]
+		public virtual unsafe Entity InqEntityByUniqueID(String ID, [MarshalAs(UnmanagedType.U1)] Boolean contents)
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqComponentEntityByUniqueID(getPartner(), ID, contents, out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Component.InqEntityByUniqueID");
+			}
+			Entity wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Entity;
+			GC.KeepAlive(this);
+			return wrapped;
+		}
 	}
 }

@@ -183,5 +183,33 @@ namespace GalbeRel.Osdm
 			return UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Component;
 		}
 
+
+		[Description("Create a selection item from its path string.")]
+		public virtual unsafe SelectionItem CreateSelectionItem(string pathString)
+		{
+			IntPtr item;
+			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_Document3DCreateSelectionItem(getPartner(), pathString, null, out item);
+			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Document3D.CreateSelectionItem");
+			}
+			SelectionItem wrapped = item == IntPtr.Zero ? null : new SelectionItem((GalbeRel.Internal.CAPI_SELECTION_ITEM*)item);
+			GC.KeepAlive(this);
+			return wrapped;
+		}
+
+		[Description("Create a selection item for an entity on a component path.")]
+		public virtual unsafe SelectionItem CreateSelectionItem(string pathString, ISelectable selectableEntity)
+		{
+			IntPtr item;
+			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_Document3DCreateSelectionItem(getPartner(), pathString, selectableEntity == null ? null : ((Base)selectableEntity).getPartner(), out item);
+			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Document3D.CreateSelectionItem");
+			}
+			SelectionItem wrapped = item == IntPtr.Zero ? null : new SelectionItem((GalbeRel.Internal.CAPI_SELECTION_ITEM*)item);
+			GC.KeepAlive(this);
+			return wrapped;
+		}
 	}
 }

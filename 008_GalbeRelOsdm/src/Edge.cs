@@ -226,5 +226,36 @@ namespace GalbeRel.Osdm
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as CoEdge;
 		}
 
+
+		[Description("Bounding box of the edge.")]
+		public virtual unsafe Box3D BoundingBox
+		{
+			get
+			{
+				IntPtr item;
+				CAPI_RESULT result = Module1.CAPI_InqEdgeBoundingBox(getPartner(), out item);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Edge.BoundingBox");
+				}
+				Box3D wrapped = item == IntPtr.Zero ? null : new Box3D((CAPI_BOX3D*)item);
+				GC.KeepAlive(this);
+				return wrapped;
+			}
+		}
+
+		[Description("Returns the curve (geometry) referenced by this edge.")]
+		public virtual unsafe TrimmedCurve InqTrimmedCurve(CurveRepresentation representation)
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqEdgeTrimmedCurve(getPartner(), representation, out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Edge.InqTrimmedCurve");
+			}
+			TrimmedCurve wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as TrimmedCurve;
+			GC.KeepAlive(this);
+			return wrapped;
+		}
 	}
 }

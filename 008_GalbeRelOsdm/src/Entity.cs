@@ -238,5 +238,67 @@ namespace GalbeRel.Osdm
 			return new AttributeArray(wrapped);
 		}
 
+
+		[Description("Attribute of that name, or null.")]
+		public virtual unsafe GalbeRel.Osdm.Attribute InqAttribute(string attribName)
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqEntityAttribute(getPartner(), attribName, out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Entity.InqAttribute");
+			}
+			GalbeRel.Osdm.Attribute wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as GalbeRel.Osdm.Attribute;
+			GC.KeepAlive(this);
+			return wrapped;
+		}
+
+		[Description("Add a persistent attribute.")]
+		public virtual unsafe GalbeRel.Osdm.Attribute AddAttribute(string attribName)
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_EntityAddAttribute(getPartner(), attribName, true, out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Entity.AddAttribute");
+			}
+			GalbeRel.Osdm.Attribute wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as GalbeRel.Osdm.Attribute;
+			GC.KeepAlive(this);
+			return wrapped;
+		}
+
+		[Description("Add a transient attribute.")]
+		public virtual unsafe GalbeRel.Osdm.Attribute AddTransientAttribute(string attribName)
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_EntityAddAttribute(getPartner(), attribName, false, out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Entity.AddTransientAttribute");
+			}
+			GalbeRel.Osdm.Attribute wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as GalbeRel.Osdm.Attribute;
+			GC.KeepAlive(this);
+			return wrapped;
+		}
+
+		/// <summary>
+		/// Creates the list of managed attribute wrappers on first use, with the entity's attributes
+		/// that were made from a definition.
+		/// </summary>
+		internal void _initSwAttributes()
+		{
+			if (_swAttributes == null)
+			{
+				_swAttributes = new ArrayList();
+				foreach (GalbeRel.Osdm.Attribute attribute in InqAttributes())
+				{
+					if (attribute.InqDefinition() != null)
+					{
+						_swAttributes.Add((object)attribute);
+					}
+				}
+			}
+			System.GC.KeepAlive((object)this);
+		}
 	}
 }

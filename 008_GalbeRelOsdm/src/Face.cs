@@ -214,5 +214,36 @@ namespace GalbeRel.Osdm
 			return item == IntPtr.Zero ? null : new Tesselation((CAPI_TESSELATION*)item);
 		}
 
+
+		[Description("Bounding box of the face.")]
+		public virtual unsafe Box3D BoundingBox
+		{
+			get
+			{
+				IntPtr item;
+				CAPI_RESULT result = Module1.CAPI_InqFaceBoundingBox(getPartner(), out item);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Face.BoundingBox");
+				}
+				Box3D wrapped = item == IntPtr.Zero ? null : new Box3D((CAPI_BOX3D*)item);
+				GC.KeepAlive(this);
+				return wrapped;
+			}
+		}
+
+		[Description("Returns the surface (geometry) referenced by this face.")]
+		public virtual unsafe TrimmedSurface InqTrimmedSurface(SurfaceRepresentation representation)
+		{
+			IntPtr item;
+			CAPI_RESULT result = Module1.CAPI_InqFaceTrimmedSurface(getPartner(), representation, out item);
+			if (result != CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Face.InqTrimmedSurface");
+			}
+			TrimmedSurface wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as TrimmedSurface;
+			GC.KeepAlive(this);
+			return wrapped;
+		}
 	}
 }

@@ -131,5 +131,23 @@ namespace GalbeRel.Osdm
         return new Loop2DArray(wrapped);
     }
 
+
+    [Description("Array of 2D edges.")]
+    public virtual unsafe Edge2DArray InqEdges2D(GeometryType geo_type)
+    {
+      IntPtr[] items;
+      CAPI_RESULT result = Module1.CAPI_InqPlanarProfileEdges2D(getPartner(), geo_type, out items);
+      if (result != CAPI_RESULT.CAPI_SUCCESS)
+      {
+        Module1.aeq(result, "Error in PlanarProfile.InqEdges2D");
+      }
+      Edge2D[] wrapped = new Edge2D[items.Length];
+      for (int i = 0; i < items.Length; i++)
+      {
+        wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Edge2D;
+      }
+      GC.KeepAlive(this);
+      return new Edge2DArray(wrapped);
+    }
   }
 }

@@ -130,5 +130,23 @@ namespace GalbeRel.Osdm
         return InqFeatures(featureType, (fce as Face).getPartner(), (box as Box3D).getPartner(), "InqISheetMetalFeaturesByFaceAndBox");
     }
 
+
+    [Description("Array of all Side faces of the Sheet Metal part")]
+    public virtual unsafe FaceArray InqSideFaces(IFace fce, IBox3D box)
+    {
+      IntPtr[] items;
+      CAPI_RESULT result = Module1.CAPI_InqSheetMetalPartSideFaces(getPartner(), fce == null ? null : ((Base)fce).getPartner(), box == null ? null : ((Base)box).getPartner(), out items);
+      if (result != CAPI_RESULT.CAPI_SUCCESS)
+      {
+        Module1.aeq(result, "Error in SheetMetalPart.InqSideFaces");
+      }
+      Face[] wrapped = new Face[items.Length];
+      for (int i = 0; i < items.Length; i++)
+      {
+        wrapped[i] = UniqueBase.createObject((CAPI_UNIQUE_BASE*)items[i]) as Face;
+      }
+      GC.KeepAlive(this);
+      return new FaceArray(wrapped);
+    }
   }
 }

@@ -31,6 +31,17 @@ namespace GalbeRel.Osdm
 			knownPaths = new ArrayList();
 			Initialize();
 		}
+
+		//! visits the registered add-ins, then makes the loaders
+		private static unsafe void Initialize()
+		{
+			Module1.CAPI_VisitAddins(new AddinVisitorDelegate(AddinVisitor));
+			InstallAssemblyResolve(AppDomain.CurrentDomain);
+
+			sourceAddinLoader = new SourceAddinLoader();
+			oldManagedAddinLoader = new OldManagedAddinLoader();
+			systemAddinLoader = new SystemAddinLoader(GetAddinRoots(), GetPipelineRoot());
+		}
 		#endregion
 
 		#region Fields

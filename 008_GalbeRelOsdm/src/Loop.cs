@@ -163,5 +163,22 @@ namespace GalbeRel.Osdm
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Face;
 		}
 
+
+		[Description("Bounding box of the loop.")]
+		public virtual unsafe Box3D BoundingBox
+		{
+			get
+			{
+				IntPtr item;
+				CAPI_RESULT result = Module1.CAPI_InqLoopBoundingBox(getPartner(), out item);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Loop.BoundingBox");
+				}
+				Box3D wrapped = item == IntPtr.Zero ? null : new Box3D((CAPI_BOX3D*)item);
+				GC.KeepAlive(this);
+				return wrapped;
+			}
+		}
 	}
 }

@@ -79,5 +79,56 @@ namespace GalbeRel.Osdm
 				}
 			}
 		}
+
+		[Description("Transformation of the referenced component in the model.")]
+		public virtual unsafe Transform3D GlobalTransform
+		{
+			get
+			{
+				IntPtr item;
+				CAPI_RESULT result = Module1.CAPI_InqSelectionItemGlobalTransform(getPartner(), out item);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in SelectionItem.GlobalTransform");
+				}
+				Transform3D wrapped = item == IntPtr.Zero ? null : new Transform3D((CAPI_TRANSFORM3D*)item);
+				GC.KeepAlive(this);
+				return wrapped;
+			}
+		}
+
+		[Description("The component the selection item refers to.")]
+		public virtual unsafe Component ReferencedComponent
+		{
+			get
+			{
+				IntPtr item;
+				CAPI_RESULT result = Module1.CAPI_InqSelectionItemReferencedComponent(getPartner(), out item);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in SelectionItem.ReferencedComponent");
+				}
+				Component wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Component;
+				GC.KeepAlive(this);
+				return wrapped;
+			}
+		}
+
+		[Description("The entity the selection item refers to.")]
+		public virtual unsafe Entity ReferencedEntity
+		{
+			get
+			{
+				IntPtr item;
+				CAPI_RESULT result = Module1.CAPI_InqSelectionItemReferencedEntity(getPartner(), out item);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in SelectionItem.ReferencedEntity");
+				}
+				Entity wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Entity;
+				GC.KeepAlive(this);
+				return wrapped;
+			}
+		}
 	}
 }

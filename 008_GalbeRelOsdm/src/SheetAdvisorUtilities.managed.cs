@@ -48,5 +48,23 @@ namespace GalbeRel.Osdm
             return points;
         }
 
+
+        [Description("Planar faces of the body that the profile hits.")]
+        public virtual unsafe FaceArray InqPlanarFacesHitByProfile(PlanarProfile prof, Transform3D prof_transform, Body bdy, Transform3D bdy_transform)
+        {
+            IntPtr[] items;
+            GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlanarFacesHitByProfile(getPartner(), prof == null ? null : ((Base)prof).getPartner(), prof_transform == null ? null : prof_transform.getPartner(), bdy == null ? null : ((Base)bdy).getPartner(), bdy_transform == null ? null : bdy_transform.getPartner(), out items);
+            if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
+            {
+                Module1.aeq(result, "Error in SheetAdvisorUtilities.InqPlanarFacesHitByProfile");
+            }
+            Face[] wrapped = new Face[items.Length];
+            for (int i = 0; i < items.Length; i++)
+            {
+                wrapped[i] = UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)items[i]) as Face;
+            }
+            GC.KeepAlive(this);
+            return new FaceArray(wrapped);
+        }
     }
 }

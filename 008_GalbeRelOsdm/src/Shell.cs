@@ -112,5 +112,22 @@ namespace GalbeRel.Osdm
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Body;
 		}
 
+
+		[Description("Bounding box of the shell.")]
+		public virtual unsafe Box3D BoundingBox
+		{
+			get
+			{
+				IntPtr item;
+				CAPI_RESULT result = Module1.CAPI_InqShellBoundingBox(getPartner(), out item);
+				if (result != CAPI_RESULT.CAPI_SUCCESS)
+				{
+					Module1.aeq(result, "Error in Shell.BoundingBox");
+				}
+				Box3D wrapped = item == IntPtr.Zero ? null : new Box3D((CAPI_BOX3D*)item);
+				GC.KeepAlive(this);
+				return wrapped;
+			}
+		}
 	}
 }

@@ -197,28 +197,28 @@ namespace GalbeRel.Internal
 			Module1.RegisterFactory(nativeType, factory);
 		}
 	}
-
-	/// <summary>The design model's registrations of the factories of its native types.</summary>
-	public static unsafe class DesignModel
-	{
-		public static void set_ComponentContent_constructor(void* factory) { Module1.RegisterFactory("ComponentContent", factory); }
-		public static void set_Cone_constructor(void* factory) { Module1.RegisterFactory("Cone", factory); }
-		public static void set_Container_constructor(void* factory) { Module1.RegisterFactory("Container", factory); }
-		public static void set_CoordinateSystem_constructor(void* factory) { Module1.RegisterFactory("CoordinateSystem", factory); }
-		public static void set_Cylinder_constructor(void* factory) { Module1.RegisterFactory("Cylinder", factory); }
-		public static void set_Edge2D_constructor(void* factory) { Module1.RegisterFactory("Edge2D", factory); }
-		public static void set_Ellipse_constructor(void* factory) { Module1.RegisterFactory("Ellipse", factory); }
-		public static void set_Feature_constructor(void* factory) { Module1.RegisterFactory("Feature", factory); }
-		public static void set_Line2D_constructor(void* factory) { Module1.RegisterFactory("Line2D", factory); }
-		public static void set_Line_constructor(void* factory) { Module1.RegisterFactory("Line", factory); }
-		public static void set_Loop2D_constructor(void* factory) { Module1.RegisterFactory("Loop2D", factory); }
-		public static void set_TrimmedCurve_constructor(void* factory) { Module1.RegisterFactory("TrimmedCurve", factory); }
-		public static void set_TrimmedSurface_constructor(void* factory) { Module1.RegisterFactory("TrimmedSurface", factory); }
-		public static void set_Vertex_constructor(void* factory) { Module1.RegisterFactory("Vertex", factory); }
-	}
 }
 
 internal partial class Module1
 {
 	internal static unsafe void ayp(void* factory) { RegisterFactory("SystemSettings", factory); }
+}
+
+/// <summary>The design model's registrations of the factories of its native types.</summary>
+public static unsafe class DesignModel
+{
+	public static void set_ComponentContent_constructor(void* factory) { Module1.RegisterFactory("ComponentContent", factory); }
+	public static void set_Cone_constructor(void* factory) { Module1.RegisterFactory("Cone", factory); }
+	public static void set_Container_constructor(void* factory) { Module1.RegisterFactory("Container", factory); }
+	public static void set_CoordinateSystem_constructor(void* factory) { Module1.RegisterFactory("CoordinateSystem", factory); }
+	public static void set_Cylinder_constructor(void* factory) { Module1.RegisterFactory("Cylinder", factory); }
+	public static void set_Edge2D_constructor(void* factory) { Module1.RegisterFactory("Edge2D", factory); }
+	public static void set_Ellipse_constructor(void* factory) { Module1.RegisterFactory("Ellipse", factory); }
+	public static void set_Feature_constructor(void* factory) { Module1.RegisterFactory("Feature", factory); }
+	public static void set_Line2D_constructor(void* factory) { Module1.RegisterFactory("Line2D", factory); }
+	public static void set_Line_constructor(void* factory) { Module1.RegisterFactory("Line", factory); }
+	public static void set_Loop2D_constructor(void* factory) { Module1.RegisterFactory("Loop2D", factory); }
+	public static void set_TrimmedCurve_constructor(void* factory) { Module1.RegisterFactory("TrimmedCurve", factory); }
+	public static void set_TrimmedSurface_constructor(void* factory) { Module1.RegisterFactory("TrimmedSurface", factory); }
+	public static void set_Vertex_constructor(void* factory) { Module1.RegisterFactory("Vertex", factory); }
 }

@@ -12,7 +12,7 @@ namespace GalbeRel.Internal
 	public enum CopyBehavior { Detach = 0, Copy = 2 }
 	public enum TransformBehavior { Detach, Maintain }
 	public enum FilingBehavior { Transient, Persistent }
-	public enum ActionType { ExecuteCommand, LispForm }
+	public enum ActionType { ACTIONTYPE_POST, ACTIONTYPE_LISP_FORM }
 }
 
 internal partial class Module1
@@ -112,7 +112,7 @@ internal partial class Module1
 		NativeObject record = Geometry(face, out p, out result);
 		if (record == null) return result;
 		p = (double[])p.Clone();
-		switch (record.Kind)
+		switch (Kept(record, "GeometryKind", record.Kind))
 		{
 			case "Plane":
 				double[] n = Unit(new[] { p[3], p[4], p[5] });

@@ -52,6 +52,7 @@ internal partial class Module1
 	internal static unsafe CAPI_RESULT CAPI_InqCoEdgeNextCoEdge(CAPI_COEDGE* entity, out IntPtr item) { return Lead(entity, "NextCoEdge", out item); }
 	internal static unsafe CAPI_RESULT CAPI_InqCoEdgePreviousCoEdge(CAPI_COEDGE* entity, out IntPtr item) { return Lead(entity, "PreviousCoEdge", out item); }
 	internal static unsafe CAPI_RESULT CAPI_InqCoEdgePartnerCoEdge(CAPI_COEDGE* entity, out IntPtr item) { return Lead(entity, "PartnerCoEdge", out item); }
+	internal static unsafe CAPI_RESULT CAPI_InqCoEdgeEdge(CAPI_COEDGE* entity, out IntPtr item) { return Lead(entity, "Edge", out item); }
 	internal static unsafe CAPI_RESULT CAPI_InqCoEdgeLoop(CAPI_COEDGE* entity, out IntPtr item) { return Lead(entity, "Loop", out item); }
 	internal static unsafe CAPI_RESULT CAPI_InqComponentChildren(CAPI_COMPONENT* entity, out IntPtr[] items) { return Lead(entity, "Children", out items); }
 	internal static unsafe CAPI_RESULT CAPI_InqComponentCoordinateSystems(CAPI_COMPONENT* entity, out IntPtr[] items) { return Lead(entity, "CoordinateSystems", out items); }

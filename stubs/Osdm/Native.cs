@@ -156,6 +156,19 @@ namespace GalbeRel.Internal
 		}
 
 		/// <summary>Drops one reference; the record goes with the last one.</summary>
+		/// <summary>The address of the first live record that matches, or null.</summary>
+		internal static unsafe void* Find(Func<NativeObject, bool> match)
+		{
+			lock (objects)
+			{
+				foreach (KeyValuePair<IntPtr, NativeObject> entry in objects)
+				{
+					if (match(entry.Value)) return (void*)entry.Key;
+				}
+				return null;
+			}
+		}
+
 		internal static unsafe void Release(void* address)
 		{
 			lock (objects)

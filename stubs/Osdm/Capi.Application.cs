@@ -1,0 +1,222 @@
+// Stand-in for the CAD system's native side: the application object of the host program, its
+// documents, services, command input, user interface locks, loaded files, acquired add-ins and
+// add-in menus. The host is not rebuilt: commands are kept as the host's input, files are loaded
+// as one component each, and add-ins are acquired from the host's registrations.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using GalbeRel;
+using GalbeRel.Internal;
+
+namespace GalbeRel.Internal
+{
+	public unsafe partial struct CAPI_APPLICATION
+	{
+		private static NativeObject application;
+
+		/// <summary>The host's one application object; each call hands out one reference.</summary>
+		public static CAPI_APPLICATION* InqApplication()
+		{
+			lock (typeof(CAPI_APPLICATION))
+			{
+				CAPI_APPLICATION* found = (CAPI_APPLICATION*)NativeHeap.Find(r => r == application);
+				if (found == null)
+				{
+					application = new NativeObject { Kind = "Application" };
+					application.Values["Version"] = "GalbeRel Modeling (stand-in host)";
+					application.Values["CurrentLanguage"] = "english";
+					application.Values["Locks"] = 0;
+					application.Values["Commands"] = new List<string>();
+					return NativeHeap.New<CAPI_APPLICATION>(application);
+				}
+				application.References++;
+				return found;
+			}
+		}
+
+		/// <summary>The object kept under name on the application, made on first use.</summary>
+		private static void* Part(CAPI_APPLICATION* app, string name, string kind)
+		{
+			NativeObject record = NativeHeap.Get(app);
+			if (record == null) return null;
+			object kept;
+			if (!record.Values.TryGetValue(name, out kept) || NativeHeap.Get((void*)(IntPtr)kept) == null)
+			{
+				kept = (IntPtr)NativeHeap.New<CAPI_BASE>(new NativeObject { Kind = kind, References = 2 });
+				record.Values[name] = kept;
+			}
+			else
+			{
+				NativeHeap.Get((void*)(IntPtr)kept).References++;
+			}
+			return (void*)(IntPtr)kept;
+		}
+
+		public static CAPI_3DDOCUMENT* InqActive3DDocument(CAPI_APPLICATION* app) { return (CAPI_3DDOCUMENT*)Part(app, "Active3DDocument", "Document3D"); }
+		public static CAPI_SYSTEM_SETTINGS* InqSystemSettings(CAPI_APPLICATION* app) { return (CAPI_SYSTEM_SETTINGS*)Part(app, "SystemSettings", "SystemSettings"); }
+		public static CAPI_GEOMATHLIB* InqGeoMathLib(CAPI_APPLICATION* app) { return (CAPI_GEOMATHLIB*)Part(app, "GeoMathLib", "GeoMathLib"); }
+		public static CAPI_SHEETADVISOR_UTILITIES* InqSheetAdvisorUtilities(CAPI_APPLICATION* app) { return (CAPI_SHEETADVISOR_UTILITIES*)Part(app, "SheetAdvisorUtilities", "SheetAdvisorUtilities"); }
+
+		public static CAPI_MODELER* InqModeler(CAPI_APPLICATION* app, double resolution)
+		{
+			CAPI_MODELER* modeler = (CAPI_MODELER*)Part(app, "Modeler", "Modeler");
+			if (modeler != null) NativeHeap.Get(modeler).Values["Resolution"] = resolution;
+			return modeler;
+		}
+
+		/// <summary>A copy of the version string, freed by the caller.</summary>
+		public static char* InqVersion(CAPI_APPLICATION* app)
+		{
+			string version;
+			NativeHeap.Inq(app, "Version", out version);
+			return (char*)Marshal.StringToHGlobalUni(version);
+		}
+
+		public static CAPI_RESULT LockUserInterface(CAPI_APPLICATION* app)
+		{
+			NativeObject record = NativeHeap.Get(app);
+			if (record == null) return CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE;
+			record.Values["Locks"] = (int)record.Values["Locks"] + 1;
+			return CAPI_RESULT.CAPI_SUCCESS;
+		}
+
+		/// <summary>Releases one user interface lock.</summary>
+		public static void release(CAPI_APPLICATION* app)
+		{
+			NativeObject record = NativeHeap.Get(app);
+			if (record != null && (int)record.Values["Locks"] > 0) record.Values["Locks"] = (int)record.Values["Locks"] - 1;
+		}
+
+		/// <summary>Puts the command into the host's input buffer.</summary>
+		public static void PostCommand(CAPI_APPLICATION* app, char* command)
+		{
+			NativeObject record = NativeHeap.Get(app);
+			if (record != null) ((List<string>)record.Values["Commands"]).Add(new string(command));
+		}
+
+		/// <summary>Hands the command to the host; the stand-in host evaluates nothing, so there is no result.</summary>
+		public static CAPI_RESULT SendCommand(CAPI_APPLICATION* app, char* command, out object result)
+		{
+			result = null;
+			NativeObject record = NativeHeap.Get(app);
+			if (record == null) return CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE;
+			((List<string>)record.Values["Commands"]).Add(new string(command));
+			return CAPI_RESULT.CAPI_SUCCESS;
+		}
+
+		/// <summary>Loads an existing file as one component named after it.</summary>
+		public static CAPI_RESULT LoadFile(CAPI_APPLICATION* app, char* fileName, out IntPtr[] components)
+		{
+			components = new IntPtr[0];
+			string file = new string(fileName);
+			if (!File.Exists(file)) return Module1.Fail(CAPI_RESULT.CAPI_LOAD_FILE);
+			var component = new NativeObject { Kind = "Component" };
+			component.Values["Name"] = Path.GetFileNameWithoutExtension(file);
+			components = new[] { (IntPtr)NativeHeap.New<CAPI_COMPONENT>(component) };
+			return CAPI_RESULT.CAPI_SUCCESS;
+		}
+	}
+}
+
+internal partial class Module1
+{
+	/// <summary>The host's add-in registrations: per ProgID the file, class and kind it loads.</summary>
+	internal static readonly Dictionary<string, Tuple<string, string, GalbeRel.Osdm.AddinType>> RegisteredAddins = new Dictionary<string, Tuple<string, string, GalbeRel.Osdm.AddinType>>();
+	private static readonly Dictionary<string, IOsdmAddin> acquiredAddins = new Dictionary<string, IOsdmAddin>();
+	private static int objRefCount;
+
+	internal static void AppHelper_InvalidateAppRef(int count) { }
+	internal static int AppHelper_GetObjRefCountAndClear() { int count = objRefCount; objRefCount = 0; return count; }
+	internal static void AppHelper_ResetModuleLocalGCObjRefCount(int count) { objRefCount = count; }
+
+	/// <summary>The acquired add-in; one not yet acquired is loaded from its registration and connected.</summary>
+	internal static unsafe IOsdmAddin API_AcquireAddin(char* progId, out GalbeRel.Osdm.AddinLoadStatus status)
+	{
+		string id = new string(progId);
+		status = GalbeRel.Osdm.AddinLoadStatus.AlreadyLoaded;
+		lock (acquiredAddins)
+		{
+			IOsdmAddin addin;
+			if (acquiredAddins.TryGetValue(id, out addin)) return addin;
+			Tuple<string, string, GalbeRel.Osdm.AddinType> registration;
+			if (!RegisteredAddins.TryGetValue(id, out registration)) return null;
+			addin = GalbeRel.Osdm.LoadAddinManager.LoadAddin(id, registration.Item2, registration.Item1, registration.Item3);
+			if (addin == null) return null;
+			CAPI_APPLICATION* app = CAPI_APPLICATION.InqApplication();
+			object[] custom = new object[1];
+			addin.OnConnection(GalbeRel.Osdm.UniqueBase.searchObject((CAPI_UNIQUE_BASE*)app), ConnectMode.AfterStartup, addin, ref custom);
+			CAPI_BASE_REFCOUNT.release((CAPI_BASE_REFCOUNT*)app);
+			acquiredAddins[id] = addin;
+			status = GalbeRel.Osdm.AddinLoadStatus.NewlyLoaded;
+			return addin;
+		}
+	}
+
+	/// <summary>Disconnects and forgets an acquired add-in; false when it was not acquired.</summary>
+	internal static unsafe bool API_ReleaseAddin(char* progId)
+	{
+		string id = new string(progId);
+		IOsdmAddin addin;
+		lock (acquiredAddins)
+		{
+			if (!acquiredAddins.TryGetValue(id, out addin)) return false;
+			acquiredAddins.Remove(id);
+		}
+		object[] custom = new object[1];
+		addin.OnDisconnection(RemoveMode.UserClosed, ref custom);
+		GalbeRel.Osdm.LoadAddinManager.UnloadAddin(id);
+		return true;
+	}
+
+	internal static unsafe void CAPI_CreateMenu(IOsdmAddin addin, char* title)
+	{
+		lock (Menus.Groups)
+		{
+			Menus.Groups[addin] = new string(title);
+			Menus.Buttons[addin] = new Dictionary<string, Menus.Button>();
+		}
+	}
+
+	/// <summary>Adds a button to the add-in's menu; there must be one.</summary>
+	internal static unsafe void CAPI_AddMenuButton(IOsdmAddin addin, char* title, char* icon, ActionType actionType, char* action)
+	{
+		lock (Menus.Groups)
+		{
+			Menus.Buttons[addin][new string(title)] = new Menus.Button { Icon = new string(icon), ActionType = (int)actionType, Action = new string(action) };
+		}
+	}
+
+	internal static unsafe void CAPI_RemoveMenuButton(IOsdmAddin addin, char* title)
+	{
+		lock (Menus.Groups)
+		{
+			Dictionary<string, Menus.Button> buttons;
+			if (Menus.Buttons.TryGetValue(addin, out buttons)) buttons.Remove(new string(title));
+		}
+	}
+
+	internal static void CAPI_RemoveMenu(IOsdmAddin addin)
+	{
+		lock (Menus.Groups)
+		{
+			Menus.Groups.Remove(addin);
+			Menus.Buttons.Remove(addin);
+		}
+	}
+}
+
+internal partial class Module1
+{
+	/// <summary>Hands each registered add-in's directory, file and class to the visitor.</summary>
+	internal static unsafe void CAPI_VisitAddins(GalbeRel.Osdm.LoadAddinManager.AddinVisitorDelegate visitor)
+	{
+		foreach (Tuple<string, string, GalbeRel.Osdm.AddinType> registration in RegisteredAddins.Values)
+		{
+			fixed (char* directory = Path.GetDirectoryName(Path.GetFullPath(registration.Item1)), file = registration.Item1, className = registration.Item2 ?? "")
+			{
+				visitor(directory, file, className, registration.Item3 == GalbeRel.Osdm.AddinType.DotNetSystemAddin);
+			}
+		}
+	}
+}
