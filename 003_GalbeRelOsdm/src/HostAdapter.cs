@@ -135,7 +135,7 @@ namespace GalbeRel.Osdm {
             if (_addinContract != null) {
                 // The host's application object must implement IServiceContainer, or this cast
                 // throws before the add-in is reached.
-                if(!_addinContract.OnConnection((IServiceContainer) application, connectMode, _token, ref custom)) {
+                if(!_addinContract.OnConnection((IServiceContainer) application, (GalbeRel.Osdm.Contracts.ConnectMode) connectMode, _token, ref custom)) {
                     // A false return from the add-in becomes a COMException built from this
                     // HRESULT, so COM hosts see a failed call rather than a silent refusal.
                     Marshal.ThrowExceptionForHR(unchecked((int)0x800703E3));
@@ -148,7 +148,7 @@ namespace GalbeRel.Osdm {
              if (_addinContract != null) {
                 // Like connection, a refused disconnection is surfaced as the same HRESULT
                 // exception.
-                if(!_addinContract.OnDisconnection(removeMode, ref custom)) {
+                if(!_addinContract.OnDisconnection((GalbeRel.Osdm.Contracts.RemoveMode) removeMode, ref custom)) {
                     Marshal.ThrowExceptionForHR(unchecked((int)0x800703E3));
                 }
             }
