@@ -224,130 +224,81 @@ namespace GalbeRel.Osdm
 			GC.KeepAlive(this);
         }
 
+		/// <summary>
+		/// Wraps the native object the modeler has just made; a failed call is raised.
+		/// </summary>
+		private unsafe T Made<T>(GalbeRel.Internal.CAPI_RESULT result, IntPtr item, string what) where T : UniqueBase
+		{
+			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
+			{
+				Module1.aeq(result, "Error in Modeler." + what);
+			}
+			T wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as T;
+			GC.KeepAlive(this);
+			return wrapped;
+		}
+
 		[Description("Create a line through two points.")]
 		public virtual unsafe Line CreateLine(double x1, double y1, double z1, double x2, double y2, double z2)
 		{
 			IntPtr item;
-			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_ModelerCreateLine(getPartner(), x1, y1, z1, x2, y2, z2, out item);
-			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
-			{
-				Module1.aeq(result, "Error in Modeler.CreateLine");
-			}
-			Line wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Line;
-			GC.KeepAlive(this);
-			return wrapped;
+			return Made<Line>(Module1.CAPI_ModelerCreateLine(getPartner(), x1, y1, z1, x2, y2, z2, out item), item, "CreateLine");
 		}
 
 		[Description("Create a circle from its center, normal and radius.")]
 		public virtual unsafe Circle CreateCircle(double cen_x, double cen_y, double cen_z, double nor_x, double nor_y, double nor_z, double rad)
 		{
 			IntPtr item;
-			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_ModelerCreateCircle(getPartner(), cen_x, cen_y, cen_z, nor_x, nor_y, nor_z, rad, out item);
-			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
-			{
-				Module1.aeq(result, "Error in Modeler.CreateCircle");
-			}
-			Circle wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Circle;
-			GC.KeepAlive(this);
-			return wrapped;
+			return Made<Circle>(Module1.CAPI_ModelerCreateCircle(getPartner(), cen_x, cen_y, cen_z, nor_x, nor_y, nor_z, rad, out item), item, "CreateCircle");
 		}
 
 		[Description("Create a plane from a point and its normal.")]
 		public virtual unsafe Plane CreatePlane(double x, double y, double z, double nor_x, double nor_y, double nor_z)
 		{
 			IntPtr item;
-			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_ModelerCreatePlane(getPartner(), x, y, z, nor_x, nor_y, nor_z, out item);
-			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
-			{
-				Module1.aeq(result, "Error in Modeler.CreatePlane");
-			}
-			Plane wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Plane;
-			GC.KeepAlive(this);
-			return wrapped;
+			return Made<Plane>(Module1.CAPI_ModelerCreatePlane(getPartner(), x, y, z, nor_x, nor_y, nor_z, out item), item, "CreatePlane");
 		}
 
 		[Description("Create a cylinder from a point on its axis, its direction and radius.")]
 		public virtual unsafe Cylinder CreateCylinder(double cen_x, double cen_y, double cen_z, double dir_x, double dir_y, double dir_z, double rad)
 		{
 			IntPtr item;
-			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_ModelerCreateCylinder(getPartner(), cen_x, cen_y, cen_z, dir_x, dir_y, dir_z, rad, out item);
-			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
-			{
-				Module1.aeq(result, "Error in Modeler.CreateCylinder");
-			}
-			Cylinder wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Cylinder;
-			GC.KeepAlive(this);
-			return wrapped;
+			return Made<Cylinder>(Module1.CAPI_ModelerCreateCylinder(getPartner(), cen_x, cen_y, cen_z, dir_x, dir_y, dir_z, rad, out item), item, "CreateCylinder");
 		}
 
 		[Description("Create a linear edge between two points.")]
 		public virtual unsafe Edge CreateLinearEdge(double x1, double y1, double z1, double x2, double y2, double z2)
 		{
 			IntPtr item;
-			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_ModelerCreateLinearEdge(getPartner(), x1, y1, z1, x2, y2, z2, out item);
-			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
-			{
-				Module1.aeq(result, "Error in Modeler.CreateLinearEdge");
-			}
-			Edge wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Edge;
-			GC.KeepAlive(this);
-			return wrapped;
+			return Made<Edge>(Module1.CAPI_ModelerCreateLinearEdge(getPartner(), x1, y1, z1, x2, y2, z2, out item), item, "CreateLinearEdge");
 		}
 
 		[Description("Create an edge on a curve between two parameters.")]
 		public virtual unsafe Edge CreateEdge(ICurve crv, double u_low, double u_high)
 		{
 			IntPtr item;
-			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_ModelerCreateEdge(getPartner(), crv == null ? null : ((Base)crv).getPartner(), u_low, u_high, out item);
-			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
-			{
-				Module1.aeq(result, "Error in Modeler.CreateEdge");
-			}
-			Edge wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Edge;
-			GC.KeepAlive(this);
-			return wrapped;
+			return Made<Edge>(Module1.CAPI_ModelerCreateEdge(getPartner(), crv == null ? null : ((Base)crv).getPartner(), u_low, u_high, out item), item, "CreateEdge");
 		}
 
 		[Description("Create a face on a surface within a parameter range.")]
 		public virtual unsafe Face CreateFace(ISurface sf, double u_low, double u_high, double v_low, double v_high)
 		{
 			IntPtr item;
-			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_ModelerCreateFace(getPartner(), sf == null ? null : ((Base)sf).getPartner(), u_low, u_high, v_low, v_high, out item);
-			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
-			{
-				Module1.aeq(result, "Error in Modeler.CreateFace");
-			}
-			Face wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Face;
-			GC.KeepAlive(this);
-			return wrapped;
+			return Made<Face>(Module1.CAPI_ModelerCreateFace(getPartner(), sf == null ? null : ((Base)sf).getPartner(), u_low, u_high, v_low, v_high, out item), item, "CreateFace");
 		}
 
 		[Description("Copy an edge.")]
 		public virtual unsafe Edge CopyEdge(IEdge ed)
 		{
 			IntPtr item;
-			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_ModelerCopyEdge(getPartner(), ed == null ? null : ((Base)ed).getPartner(), out item);
-			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
-			{
-				Module1.aeq(result, "Error in Modeler.CopyEdge");
-			}
-			Edge wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Edge;
-			GC.KeepAlive(this);
-			return wrapped;
+			return Made<Edge>(Module1.CAPI_ModelerCopyEdge(getPartner(), ed == null ? null : ((Base)ed).getPartner(), out item), item, "CopyEdge");
 		}
 
 		[Description("Copy a face.")]
 		public virtual unsafe Face CopyFace(IFace fc)
 		{
 			IntPtr item;
-			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_ModelerCopyFace(getPartner(), fc == null ? null : ((Base)fc).getPartner(), out item);
-			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
-			{
-				Module1.aeq(result, "Error in Modeler.CopyFace");
-			}
-			Face wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Face;
-			GC.KeepAlive(this);
-			return wrapped;
+			return Made<Face>(Module1.CAPI_ModelerCopyFace(getPartner(), fc == null ? null : ((Base)fc).getPartner(), out item), item, "CopyFace");
 		}
     }
 }
