@@ -5,6 +5,20 @@ using GalbeRel.Internal;
 
 internal partial class Module1
 {
+	/// <summary>Points, directions and radii of simple geometry are parts of its Params, which the modeler changes.</summary>
+	private static unsafe CAPI_RESULT FromParams(void* entity, int start, int count, out double[] value)
+	{
+		double[] p;
+		CAPI_RESULT result = NativeHeap.Inq(entity, "Params", out p);
+		value = null;
+		if (p != null && p.Length >= start + count)
+		{
+			value = new double[count];
+			System.Array.Copy(p, start, value, 0, count);
+		}
+		return result;
+	}
+
 	internal static unsafe CAPI_RESULT CAPI_InqApplicationCurrentLanguage(CAPI_APPLICATION* entity, out string value)
 	{
 		return NativeHeap.Inq(entity, "CurrentLanguage", out value);
@@ -207,12 +221,12 @@ internal partial class Module1
 
 	internal static unsafe CAPI_RESULT CAPI_InqCircleAxis(CAPI_CIRCLE* entity, out double[] value)
 	{
-		return NativeHeap.Inq(entity, "Axis", out value);
+		return FromParams(entity, 3, 3, out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqCircleCenter(CAPI_CIRCLE* entity, out double[] value)
 	{
-		return NativeHeap.Inq(entity, "Center", out value);
+		return FromParams(entity, 0, 3, out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqCircleParams(CAPI_CIRCLE* entity, out double[] value)
@@ -222,7 +236,10 @@ internal partial class Module1
 
 	internal static unsafe CAPI_RESULT CAPI_InqCircleRadius(CAPI_CIRCLE* entity, out double value)
 	{
-		return NativeHeap.Inq(entity, "Radius", out value);
+		double[] radius;
+		CAPI_RESULT result = FromParams(entity, 6, 1, out radius);
+		value = radius == null ? 0 : radius[0];
+		return result;
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqCircle2DAxis(CAPI_CIRCLE_2D* entity, out double[] value)
@@ -392,12 +409,12 @@ internal partial class Module1
 
 	internal static unsafe CAPI_RESULT CAPI_InqCylinderAxis(CAPI_CYLINDER* entity, out double[] value)
 	{
-		return NativeHeap.Inq(entity, "Axis", out value);
+		return FromParams(entity, 3, 3, out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqCylinderOrigin(CAPI_CYLINDER* entity, out double[] value)
 	{
-		return NativeHeap.Inq(entity, "Origin", out value);
+		return FromParams(entity, 0, 3, out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqCylinderParams(CAPI_CYLINDER* entity, out double[] value)
@@ -407,7 +424,10 @@ internal partial class Module1
 
 	internal static unsafe CAPI_RESULT CAPI_InqCylinderRadius(CAPI_CYLINDER* entity, out double value)
 	{
-		return NativeHeap.Inq(entity, "Radius", out value);
+		double[] radius;
+		CAPI_RESULT result = FromParams(entity, 6, 1, out radius);
+		value = radius == null ? 0 : radius[0];
+		return result;
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqEllipseCenter(CAPI_ELLIPSE* entity, out double[] value)
@@ -477,12 +497,12 @@ internal partial class Module1
 
 	internal static unsafe CAPI_RESULT CAPI_InqLineDirection(CAPI_LINE* entity, out double[] value)
 	{
-		return NativeHeap.Inq(entity, "Direction", out value);
+		return FromParams(entity, 3, 3, out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqLineOrigin(CAPI_LINE* entity, out double[] value)
 	{
-		return NativeHeap.Inq(entity, "Origin", out value);
+		return FromParams(entity, 0, 3, out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqLineParams(CAPI_LINE* entity, out double[] value)
@@ -597,12 +617,12 @@ internal partial class Module1
 
 	internal static unsafe CAPI_RESULT CAPI_InqPlaneNormal(CAPI_PLANE* entity, out double[] value)
 	{
-		return NativeHeap.Inq(entity, "Normal", out value);
+		return FromParams(entity, 3, 3, out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqPlaneOrigin(CAPI_PLANE* entity, out double[] value)
 	{
-		return NativeHeap.Inq(entity, "Origin", out value);
+		return FromParams(entity, 0, 3, out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqPlaneParams(CAPI_PLANE* entity, out double[] value)

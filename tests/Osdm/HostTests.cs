@@ -1,0 +1,116 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.Remoting;
+using GalbeRel.Osdm;
+using Xunit;
+
+namespace GalbeRel.Tests.Osdm
+{
+	/// <summary>The example host (bin/SolidDesigner.exe) started as the CAD process, and this test process connected to it.</summary>
+	public sealed class OsdmHost : IDisposable
+	{
+		private readonly Process host;
+		public readonly Application App;
+
+		public OsdmHost()
+		{
+			var info = new ProcessStartInfo("mono", "\"" + TestSupport.ProductFile("SolidDesigner.exe") + "\"");
+			info.UseShellExecute = false;
+			info.RedirectStandardInput = true;
+			info.RedirectStandardOutput = true;
+			host = Process.Start(info);
+			Assert.Contains("serves on port", host.StandardOutput.ReadLine());
+			App = AppFactory.ConnectToServer();
+		}
+
+		public void Dispose()
+		{
+			host.StandardInput.Close();
+			if (!host.WaitForExit(10000)) host.Kill();
+		}
+	}
+
+	public class HostTests : IClassFixture<OsdmHost>
+	{
+		private readonly Application app;
+
+		public HostTests(OsdmHost host)
+		{
+			app = host.App;
+		}
+
+		[Fact]
+		public void ConnectingProgramReadsTheServedApplication()
+		{
+			Assert.True(RemotingServices.IsTransparentProxy(app));
+			Assert.Contains("GalbeRel Modeling", app.Version);
+			Assert.NotNull(app.InqIActive3DDocument());
+		}
+
+		[Fact]
+		public void MathServiceComputesVectorsTransformsAndBoxes()
+		{
+			var math = (IMathUtility)app.GetService(typeof(IMathUtility));
+
+			IVector3D v = math.ICreateVector3D(1, 2, 3);
+			v.Add(math.ICreateVector3D(1, 0, 1));
+			v.Subtract(math.ICreateVector3D(0, 2, 0));
+			v.Scale(2);
+			Assert.Equal(new[] { 4.0, 0, 8 }, new[] { v.X, v.Y, v.Z });
+			Assert.Equal(4 * 3 + 8 * 5, v.CalcDotProduct(math.ICreateVector3D(3, 7, 5)), 9);
+			IVector3D z = math.ICreateVector3D(2, 0, 0).CalcICrossProduct(math.ICreateVector3D(0, 3, 0));
+			Assert.Equal(new[] { 0.0, 0, 6 }, new[] { z.X, z.Y, z.Z });
+			z.Normalize();
+			Assert.Equal(1, z.Length, 9);
+
+			ITransform3D move = math.ICreateTransform3DTranslation(1, 2, 3);
+			ITransform3D twice = move.IMultiply(math.ICreateTransform3DScaling(0, 0, 0, 2));
+			double x = 1, y = 1, w = 1;
+			twice.IInverse().IMultiply(twice).ApplyToPoint(ref x, ref y, ref w);
+			Assert.Equal(new[] { 1.0, 1, 1 }, new[] { x, y, w }, new Tolerance());
+			move.ApplyToPoint(ref x, ref y, ref w);
+			Assert.Equal(new[] { 2.0, 3, 4 }, new[] { x, y, w }, new Tolerance());
+
+			IBox3D box = math.ICreateBox3D(0, 0, 0, 1, 1, 1);
+			box.Unite(math.ICreateBox3D(2, 2, 2, 3, 3, 3));
+			Assert.True(math.ICreateBox3D(1, 1, 1, 2, 2, 2).IsContainedBy(box));
+			Assert.False(box.IsContainedBy(math.ICreateBox3D(0, 0, 0, 2, 2, 2)));
+		}
+
+		[Fact]
+		public void ModelerGeometryIsReadBackAsCreatedAndTransformed()
+		{
+			IModeler modeler = app.InqIModeler(1e-6);
+			var math = (IMathUtility)app.GetService(typeof(IMathUtility));
+
+			ILine line = modeler.CreateILine(0, 0, 0, 2, 0, 0);
+			Assert.Equal(new[] { 0.0, 0, 0, 2, 0, 0 }, line.Params);
+			modeler.TransformCurve((ICurve)line, math.ICreateTransform3DTranslation(0, 5, 0));
+			Assert.Equal(new[] { 0.0, 5, 0 }, line.Origin, new Tolerance());
+
+			ICircle circle = modeler.CreateICircle(1, 1, 0, 0, 0, 1, 2);
+			Assert.Equal(2, circle.Radius, 9);
+		}
+
+		[Fact]
+		public void NativeFailuresReachTheCallerAsTheirOsdmExceptions()
+		{
+			var math = (IMathUtility)app.GetService(typeof(IMathUtility));
+			var invalid = Assert.Throws<InvalidParameterException>(() => math.ICreateTransform3DFromValues(new double[3]));
+			Assert.Contains("CreateTransform3DFromValues", invalid.Message);
+
+			Assert.Throws<InvalidParameterException>(() => app.InqIModeler(1e-6).CreateILine(1, 1, 1, 1, 1, 1));
+			Assert.Throws<LoadFileException>(() => app.ILoadFile("/nonexistent/part.pkg"));
+
+			IModeler modeler = app.InqIModeler(1e-6);
+			IFace face = modeler.CreateIFace((ISurface)modeler.CreateICylinder(0, 0, 0, 0, 0, 1, 2), 0, 1, 0, 1);
+			Assert.Throws<InvalidParameterException>(() => modeler.OffsetFace(face, -2));
+		}
+
+		private class Tolerance : System.Collections.Generic.IEqualityComparer<double>
+		{
+			public bool Equals(double a, double b) { return Math.Abs(a - b) < 1e-9; }
+			public int GetHashCode(double value) { return 0; }
+		}
+	}
+}
