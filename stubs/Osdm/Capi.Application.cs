@@ -53,7 +53,22 @@ namespace GalbeRel.Internal
 			return (void*)(IntPtr)kept;
 		}
 
-		public static CAPI_3DDOCUMENT* InqActive3DDocument(CAPI_APPLICATION* app) { return (CAPI_3DDOCUMENT*)Part(app, "Active3DDocument", "Document3D"); }
+		/// <summary>The active document: made on first use with an empty root assembly and one viewport.</summary>
+		public static CAPI_3DDOCUMENT* InqActive3DDocument(CAPI_APPLICATION* app)
+		{
+			CAPI_3DDOCUMENT* document = (CAPI_3DDOCUMENT*)Part(app, "Active3DDocument", "Document3D");
+			NativeObject record = NativeHeap.Get(document);
+			if (record != null && !record.Values.ContainsKey("RootComponent"))
+			{
+				var root = new NativeObject { Kind = "Assembly" };
+				root.Values["Name"] = "";
+				record.Values["RootComponent"] = (IntPtr)NativeHeap.New<CAPI_COMPONENT>(root);
+				IntPtr viewport = (IntPtr)NativeHeap.New<CAPI_VIEWPORT>(new NativeViewport { Kind = "Viewport", Name = "Default" });
+				record.Values["Viewports"] = new[] { viewport };
+				record.Values["ActiveViewport"] = viewport;
+			}
+			return document;
+		}
 		public static CAPI_SYSTEM_SETTINGS* InqSystemSettings(CAPI_APPLICATION* app) { return (CAPI_SYSTEM_SETTINGS*)Part(app, "SystemSettings", "SystemSettings"); }
 		public static CAPI_GEOMATHLIB* InqGeoMathLib(CAPI_APPLICATION* app) { return (CAPI_GEOMATHLIB*)Part(app, "GeoMathLib", "GeoMathLib"); }
 		public static CAPI_SHEETADVISOR_UTILITIES* InqSheetAdvisorUtilities(CAPI_APPLICATION* app) { return (CAPI_SHEETADVISOR_UTILITIES*)Part(app, "SheetAdvisorUtilities", "SheetAdvisorUtilities"); }
@@ -105,15 +120,37 @@ namespace GalbeRel.Internal
 			return CAPI_RESULT.CAPI_SUCCESS;
 		}
 
-		/// <summary>Loads an existing file as one component named after it.</summary>
+		/// <summary>
+		/// Loads a part file of the stand-in's own: one line "box DX DY DZ" makes a part, named
+		/// after the file, whose body is that block from the origin; it joins the root assembly.
+		/// </summary>
 		public static CAPI_RESULT LoadFile(CAPI_APPLICATION* app, char* fileName, out IntPtr[] components)
 		{
 			components = new IntPtr[0];
 			string file = new string(fileName);
-			if (!File.Exists(file)) return Module1.Fail(CAPI_RESULT.CAPI_LOAD_FILE);
-			var component = new NativeObject { Kind = "Component" };
-			component.Values["Name"] = Path.GetFileNameWithoutExtension(file);
-			components = new[] { (IntPtr)NativeHeap.New<CAPI_COMPONENT>(component) };
+			string[] words = File.Exists(file) ? File.ReadAllText(file).Split((char[])null, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+			double[] size = new double[3];
+			if (words.Length != 4 || words[0] != "box" || !double.TryParse(words[1], out size[0]) || !double.TryParse(words[2], out size[1]) || !double.TryParse(words[3], out size[2]) || size[0] <= 0 || size[1] <= 0 || size[2] <= 0)
+			{
+				return Module1.Fail(CAPI_RESULT.CAPI_LOAD_FILE);
+			}
+			var part = new NativeObject { Kind = "Part" };
+			part.Values["Name"] = Path.GetFileNameWithoutExtension(file);
+			IntPtr address = (IntPtr)NativeHeap.New<CAPI_COMPONENT>(part);
+			part.Values["Body"] = Module1.Block(size);
+			NativeHeap.Get((void*)(IntPtr)part.Values["Body"]).Values["Part"] = address;
+
+			CAPI_3DDOCUMENT* document = InqActive3DDocument(app);
+			IntPtr root = (IntPtr)NativeHeap.Get(document).Values["RootComponent"];
+			NativeObject assembly = NativeHeap.Get((void*)root);
+			var children = new List<IntPtr>(Module1.Kept(assembly, "Children", new IntPtr[0]));
+			children.Add(address);
+			assembly.Values["Children"] = children.ToArray();
+			part.Values["Parents"] = new[] { root };
+			NativeHeap.Release(document);
+
+			part.References++;
+			components = new[] { address };
 			return CAPI_RESULT.CAPI_SUCCESS;
 		}
 	}

@@ -44,12 +44,18 @@ internal partial class Module1
 
 	// ---------------- Attributes --------------------
 
-	/// <summary>Deletes the attribute: its record goes, whatever references are left.</summary>
+	/// <summary>Deletes the attribute: its owner no longer has it.</summary>
 	internal static unsafe CAPI_RESULT amy(CAPI_ATTRIBUTE* attribute)
 	{
 		NativeObject record = NativeHeap.Get(attribute);
 		if (record == null) return Fail(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE);
-		record.Values["Deleted"] = true;
+		NativeObject owner = NativeHeap.Get((void*)Kept(record, "Owner", IntPtr.Zero));
+		var kept = new System.Collections.Generic.List<IntPtr>(owner == null ? new IntPtr[0] : Kept(owner, "Attributes", new IntPtr[0]));
+		if (kept.Remove((IntPtr)attribute))
+		{
+			owner.Values["Attributes"] = kept.ToArray();
+			NativeHeap.Release(attribute);
+		}
 		return CAPI_RESULT.CAPI_SUCCESS;
 	}
 

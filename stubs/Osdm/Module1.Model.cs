@@ -8,7 +8,7 @@ using GalbeRel.Internal;
 
 internal partial class Module1
 {
-	private static T Kept<T>(NativeObject record, string name, T otherwise)
+	internal static T Kept<T>(NativeObject record, string name, T otherwise)
 	{
 		object kept;
 		return record.Values.TryGetValue(name, out kept) ? (T)kept : otherwise;

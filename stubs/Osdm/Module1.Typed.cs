@@ -120,7 +120,7 @@ internal partial class Module1
 		if (string.IsNullOrEmpty(path)) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
 		string name = path.TrimEnd('/').Substring(path.TrimEnd('/').LastIndexOf('/') + 1);
 		NativeObject component = null;
-		void* address = NativeHeap.Find(r => r.Kind == "Component" && Kept(r, "Name", (string)null) == name && (component = r) != null);
+		void* address = NativeHeap.Find(r => (r.Kind == "Part" || r.Kind == "Assembly") && Kept(r, "Name", (string)null) == name && (component = r) != null);
 		if (address == null) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
 		component.References++;
 		var selection = new NativeObject { Kind = "SelectionItem" };

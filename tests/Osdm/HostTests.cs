@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Runtime.Remoting;
 using GalbeRel.Osdm;
 using Xunit;
@@ -90,6 +92,56 @@ namespace GalbeRel.Tests.Osdm
 
 			ICircle circle = modeler.CreateICircle(1, 1, 0, 0, 0, 1, 2);
 			Assert.Equal(2, circle.Radius, 9);
+		}
+
+		[Fact]
+		public void LoadedPartIsNavigatedFromTheRootComponentDownToItsVertices()
+		{
+			string file = Path.Combine(TestSupport.NewDirectory("osdm").FullName, "block.pkg");
+			File.WriteAllText(file, "box 1 2 3");
+			Assert.Equal(1, app.ILoadFile(file).Count);
+
+			IDocument3D document = app.InqIActive3DDocument();
+			IPart part = (IPart)document.InqIRootComponent().InqIChildren().GetItems().Single(c => c.Name == "block");
+			IBody body = part.InqIBody();
+			Assert.Equal(6, body.InqIShells().GetItem(0).InqIFaces().Count);
+			IFace face = body.InqIFaces().GetItem(0);
+			ICoEdge coedge = face.InqILoops().GetItem(0).InqICoEdges().GetItem(0);
+			Assert.Equal(Id(coedge.InqIEdge()), Id(coedge.InqIPartnerCoEdge().InqIEdge()));
+			Assert.NotEqual(Id(face), Id(coedge.InqIPartnerCoEdge().InqILoop().InqIFace()));
+			IEdge edge = coedge.InqIEdge();
+			Assert.Equal(3, edge.InqStartIVertex().InqIEdges().Count);
+			Assert.Equal(edge.Length, Distance(edge.InqStartIVertex().InqPoint(), edge.InqEndIVertex().InqPoint()), 9);
+			Assert.Equal(UniqueIDMatch.IDsEqual, ((IEntity)edge).CompareID(Id(edge).ToLowerInvariant()));
+			var faceEntity = (IEntity)face;
+
+			IAttribute attribute = faceEntity.AddIAttribute("finish");
+			attribute.AddIParameter("roughness").SetDoubleValue(0.8);
+			Assert.Equal(0.8, faceEntity.InqIAttribute("finish").InqIParameter("roughness").GetDoubleValue());
+			IAttributeDefinition definition = app.CreateIAttributeDefinition("Coating");
+			definition.AddParameter("layers", AttributeParameterType.T_Integer);
+			definition.CreateIInstance(face, "coating").InqIParameter("layers").SetIntegerValue(2);
+			Assert.Equal(2, faceEntity.FindIAttribute(definition, 0).InqIParameter("layers").GetIntegerValue());
+			faceEntity.RemoveAttribute("finish");
+			Assert.Null(faceEntity.InqIAttribute("finish"));
+			Assert.Throws<InvalidParameterException>(() => faceEntity.RemoveAttribute("finish"));
+			faceEntity.InqIAttribute("coating").Destroy();
+			Assert.Null(faceEntity.InqIAttribute("coating"));
+
+			var selected = (SelectionItem)document.CreateISelectionItem("/block");
+			Assert.Equal("block", selected.IReferencedComponent.Name);
+			Assert.Equal(1, document.InqIViewports().Count);
+			Assert.NotNull(document.IActiveViewport);
+		}
+
+		private static string Id(object entity)
+		{
+			return ((IEntity)entity).UniqueID;
+		}
+
+		private static double Distance(double[] a, double[] b)
+		{
+			return Math.Sqrt((a[0] - b[0]) * (a[0] - b[0]) + (a[1] - b[1]) * (a[1] - b[1]) + (a[2] - b[2]) * (a[2] - b[2]));
 		}
 
 		[Fact]
