@@ -110,14 +110,44 @@ namespace GalbeRel.Internal
 			if (record != null) ((List<string>)record.Values["Commands"]).Add(new string(command));
 		}
 
-		/// <summary>Hands the command to the host; the stand-in host evaluates nothing, so there is no result.</summary>
+		/// <summary>
+		/// Hands the command to the host. The stand-in host evaluates one command of its own,
+		/// "delete NAME", which deletes the root assembly's component of that name with its model;
+		/// other commands are kept, with no result.
+		/// </summary>
 		public static CAPI_RESULT SendCommand(CAPI_APPLICATION* app, char* command, out object result)
 		{
 			result = null;
 			NativeObject record = NativeHeap.Get(app);
 			if (record == null) return CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE;
-			((List<string>)record.Values["Commands"]).Add(new string(command));
+			string text = new string(command);
+			((List<string>)record.Values["Commands"]).Add(text);
+			if (!text.StartsWith("delete ")) return CAPI_RESULT.CAPI_SUCCESS;
+
+			CAPI_3DDOCUMENT* document = InqActive3DDocument(app);
+			NativeObject root = NativeHeap.Get((void*)(IntPtr)NativeHeap.Get(document).Values["RootComponent"]);
+			NativeHeap.Release(document);
+			var children = new List<IntPtr>(Module1.Kept(root, "Children", new IntPtr[0]));
+			IntPtr component = children.Find(c => Module1.Kept(NativeHeap.Get((void*)c), "Name", "") == text.Substring(7).Trim());
+			if (component == IntPtr.Zero) return Module1.Fail(CAPI_RESULT.CAPI_LISP);
+			children.Remove(component);
+			root.Values["Children"] = children.ToArray();
+			Delete(component, new HashSet<IntPtr>());
 			return CAPI_RESULT.CAPI_SUCCESS;
+		}
+
+		/// <summary>Drops the object and all it leads to, but not its parents.</summary>
+		private static void Delete(IntPtr address, HashSet<IntPtr> deleted)
+		{
+			NativeObject record = NativeHeap.Get((void*)address);
+			if (record == null || !deleted.Add(address)) return;
+			NativeHeap.Drop((void*)address);
+			foreach (KeyValuePair<string, object> value in record.Values)
+			{
+				if (value.Key == "Parents") continue;
+				if (value.Value is IntPtr) Delete((IntPtr)value.Value, deleted);
+				if (value.Value is IntPtr[]) foreach (IntPtr item in (IntPtr[])value.Value) Delete(item, deleted);
+			}
 		}
 
 		/// <summary>

@@ -156,6 +156,18 @@ namespace GalbeRel.Internal
 		}
 
 		/// <summary>Drops one reference; the record goes with the last one.</summary>
+		/// <summary>
+		/// The object goes, whatever references are left; its address is not handed out again, so
+		/// what still points at it finds nothing.
+		/// </summary>
+		internal static unsafe void Drop(void* address)
+		{
+			lock (objects)
+			{
+				objects.Remove((IntPtr)address);
+			}
+		}
+
 		/// <summary>The address of the first live record that matches, or null.</summary>
 		internal static unsafe void* Find(Func<NativeObject, bool> match)
 		{

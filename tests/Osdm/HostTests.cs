@@ -157,6 +157,13 @@ namespace GalbeRel.Tests.Osdm
 			IModeler modeler = app.InqIModeler(1e-6);
 			IFace face = modeler.CreateIFace((ISurface)modeler.CreateICylinder(0, 0, 0, 0, 0, 1, 2), 0, 1, 0, 1);
 			Assert.Throws<InvalidParameterException>(() => modeler.OffsetFace(face, -2));
+
+			string file = Path.Combine(TestSupport.NewDirectory("osdm").FullName, "doomed.pkg");
+			File.WriteAllText(file, "box 1 1 1");
+			IEdge edge = ((IPart)app.ILoadFile(file).GetItem(0)).InqIBody().InqIFaces().GetItem(0).InqILoops().GetItem(0).InqICoEdges().GetItem(0).InqIEdge();
+			app.SendCommand("delete doomed");
+			var gone = Assert.Throws<EntityNotAvailableException>(() => edge.Length);
+			Assert.Contains("inactive entity", gone.Message);
 		}
 
 		private class Tolerance : System.Collections.Generic.IEqualityComparer<double>
