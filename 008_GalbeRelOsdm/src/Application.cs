@@ -439,7 +439,7 @@ public partial class Application : Meta
 	) {
 		IntPtr _ptrToProgID_str = Marshal.StringToHGlobalUni(ProgID);
 
-		IOsdmAddin _retWrp = Module1.API_AcquireAddin((char*) _ptrToProgID_str, out status);
+		IOsdmAddin _retWrp = Module1.API_AcquireAddin(this, (char*) _ptrToProgID_str, out status);
 
 		Marshal.FreeHGlobal(_ptrToProgID_str);
 		

@@ -35,7 +35,9 @@ namespace GalbeRel.Osdm
 		//! visits the registered add-ins, then makes the loaders
 		private static unsafe void Initialize()
 		{
-			Module1.CAPI_VisitAddins(new AddinVisitorDelegate(AddinVisitor));
+			AddinVisitorDelegate visitor = new AddinVisitorDelegate(AddinVisitor);
+			Module1.CAPI_VisitAddins(Marshal.GetFunctionPointerForDelegate(visitor));
+			GC.KeepAlive(visitor);
 			InstallAssemblyResolve(AppDomain.CurrentDomain);
 
 			sourceAddinLoader = new SourceAddinLoader();

@@ -27,7 +27,13 @@ namespace GalbeRel.Osdm
 		public OldManagedAddinLoader()
 		{
 			m_idToAddinMap = new Dictionary<string, IOsdmAddin>();
-
+			serviceTypeToAddinName = new Hashtable();
+			unsafe
+			{
+				AddinVisitorDelegate visitor = new AddinVisitorDelegate(AddinVisitor);
+				Module1.CAPI_VisitAddins(Marshal.GetFunctionPointerForDelegate(visitor));
+				GC.KeepAlive(visitor);
+			}
 		}
 
 		private unsafe delegate void AddinVisitorDelegate(char* addinName, char* assemblyFileName, char* typeName, [MarshalAs(UnmanagedType.U1)]bool isSystemAddin);

@@ -5,9 +5,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using GalbeRel;
 using GalbeRel.Internal;
+
+// The host registers its add-ins; in the tests, the tests do.
+[assembly: InternalsVisibleTo("GalbeRel.Tests")]
 
 namespace GalbeRel.Internal
 {
@@ -197,8 +201,8 @@ internal partial class Module1
 	internal static int AppHelper_GetObjRefCountAndClear() { int count = objRefCount; objRefCount = 0; return count; }
 	internal static void AppHelper_ResetModuleLocalGCObjRefCount(int count) { objRefCount = count; }
 
-	/// <summary>The acquired add-in; one not yet acquired is loaded from its registration and connected.</summary>
-	internal static unsafe IOsdmAddin API_AcquireAddin(char* progId, out GalbeRel.Osdm.AddinLoadStatus status)
+	/// <summary>The acquired add-in; one not yet acquired is loaded from its registration and connected to the application.</summary>
+	internal static unsafe IOsdmAddin API_AcquireAddin(GalbeRel.Osdm.Application app, char* progId, out GalbeRel.Osdm.AddinLoadStatus status)
 	{
 		string id = new string(progId);
 		status = GalbeRel.Osdm.AddinLoadStatus.AlreadyLoaded;
@@ -210,10 +214,8 @@ internal partial class Module1
 			if (!RegisteredAddins.TryGetValue(id, out registration)) return null;
 			addin = GalbeRel.Osdm.LoadAddinManager.LoadAddin(id, registration.Item2, registration.Item1, registration.Item3);
 			if (addin == null) return null;
-			CAPI_APPLICATION* app = CAPI_APPLICATION.InqApplication();
 			object[] custom = new object[1];
-			addin.OnConnection(GalbeRel.Osdm.UniqueBase.searchObject((CAPI_UNIQUE_BASE*)app), ConnectMode.AfterStartup, addin, ref custom);
-			CAPI_BASE_REFCOUNT.release((CAPI_BASE_REFCOUNT*)app);
+			addin.OnConnection(app, ConnectMode.AfterStartup, addin, ref custom);
 			acquiredAddins[id] = addin;
 			status = GalbeRel.Osdm.AddinLoadStatus.NewlyLoaded;
 			return addin;
@@ -275,14 +277,18 @@ internal partial class Module1
 
 internal partial class Module1
 {
-	/// <summary>Hands each registered add-in's directory, file and class to the visitor.</summary>
-	internal static unsafe void CAPI_VisitAddins(GalbeRel.Osdm.LoadAddinManager.AddinVisitorDelegate visitor)
+	private unsafe delegate void AddinVisitor(char* addinName, char* assemblyFile, char* className, [MarshalAs(UnmanagedType.U1)] bool isSystemAddin);
+
+	/// <summary>Calls the visitor function with each registered add-in's ProgID, file and class.</summary>
+	internal static unsafe void CAPI_VisitAddins(IntPtr visitorFunction)
 	{
-		foreach (Tuple<string, string, GalbeRel.Osdm.AddinType> registration in RegisteredAddins.Values)
+		// Mono hands back the delegate the pointer was made from, of the caller's own type.
+		Delegate visitor = Marshal.GetDelegateForFunctionPointer(visitorFunction, typeof(AddinVisitor));
+		foreach (KeyValuePair<string, Tuple<string, string, GalbeRel.Osdm.AddinType>> registration in RegisteredAddins)
 		{
-			fixed (char* directory = Path.GetDirectoryName(Path.GetFullPath(registration.Item1)), file = registration.Item1, className = registration.Item2 ?? "")
+			fixed (char* addinName = registration.Key, file = registration.Value.Item1, className = registration.Value.Item2 ?? "")
 			{
-				visitor(directory, file, className, registration.Item3 == GalbeRel.Osdm.AddinType.DotNetSystemAddin);
+				visitor.DynamicInvoke((IntPtr)addinName, (IntPtr)file, (IntPtr)className, registration.Value.Item3 == GalbeRel.Osdm.AddinType.DotNetSystemAddin);
 			}
 		}
 	}

@@ -84,9 +84,8 @@ namespace GalbeRel.Osdm
 
 				IDictionary<string, string> dict = token.QualificationData[
 					AddInSegmentType.AddIn];
-				// Indexing a missing "ProvidesService" key throws; add-ins must declare it in
-				// their qualification data.
-				if (dict != null && 
+				// An add-in without "ProvidesService" in its qualification data provides none.
+				if (dict != null && dict.ContainsKey("ProvidesService") &&
                     serviceFullName.CompareTo(dict["ProvidesService"]) == 0)
                 {
                    string addinFullName = token.AddInFullName;
@@ -112,6 +111,7 @@ namespace GalbeRel.Osdm
 					try
 					{
 						result = token.Activate<HostView>(AppDomain.CurrentDomain);
+						result.SetToken(token);
 					}
 					catch (Exception e)
 					{
