@@ -98,6 +98,7 @@ namespace GalbeRel.Tests.Osdm
 			AddinLoadStatus status;
 			Assert.Same(service, app.AcquireAddin(AreaAddin, out status));
 			Assert.Equal(AddinLoadStatus.AlreadyLoaded, status);
+			Assert.Null(app.GetService(typeof(IComparable)));
 		}
 
 		[Fact]
