@@ -24,7 +24,7 @@ namespace GalbeRel.Internal
 		{
 			lock (typeof(CAPI_APPLICATION))
 			{
-				CAPI_APPLICATION* found = (CAPI_APPLICATION*)NativeHeap.Find(r => r == application);
+				CAPI_APPLICATION* found = (CAPI_APPLICATION*)NativeHeap.Find(r => r == application, out _);
 				if (found == null)
 				{
 					application = new NativeObject { Kind = "Application" };

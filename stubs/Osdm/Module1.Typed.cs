@@ -53,8 +53,8 @@ internal partial class Module1
 	{
 		item = IntPtr.Zero;
 		if (NativeHeap.Get(entity) == null) return Fail(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE);
-		NativeObject found = null;
-		item = (IntPtr)NativeHeap.Find(r => string.Equals(Kept(r, "UniqueID", (string)null), id, StringComparison.OrdinalIgnoreCase) && (found = r) != null);
+		NativeObject found;
+		item = (IntPtr)NativeHeap.Find(r => string.Equals(Kept(r, "UniqueID", (string)null), id, StringComparison.OrdinalIgnoreCase), out found);
 		if (found != null) found.References++;
 		return CAPI_RESULT.CAPI_SUCCESS;
 	}
@@ -119,8 +119,8 @@ internal partial class Module1
 		if (NativeHeap.Get(document) == null) return Fail(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE);
 		if (string.IsNullOrEmpty(path)) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
 		string name = path.TrimEnd('/').Substring(path.TrimEnd('/').LastIndexOf('/') + 1);
-		NativeObject component = null;
-		void* address = NativeHeap.Find(r => (r.Kind == "Part" || r.Kind == "Assembly") && Kept(r, "Name", (string)null) == name && (component = r) != null);
+		NativeObject component;
+		void* address = NativeHeap.Find(r => (r.Kind == "Part" || r.Kind == "Assembly") && Kept(r, "Name", (string)null) == name, out component);
 		if (address == null) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
 		component.References++;
 		var selection = new NativeObject { Kind = "SelectionItem" };
@@ -138,10 +138,18 @@ internal partial class Module1
 
 	// ---------------- The modeler's new geometry --------------------
 
+	/// <summary>
+	/// A new record of the kind with the Params. Simple geometry needs a direction (Params[3..5])
+	/// and, where it has one, a positive radius (Params[6]).
+	/// </summary>
 	private static unsafe CAPI_RESULT Made(CAPI_MODELER* modeler, string kind, double[] parameters, out IntPtr item)
 	{
 		item = IntPtr.Zero;
 		if (NativeHeap.Get(modeler) == null) return Fail(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE);
+		if (parameters != null && parameters.Length >= 6 && (Unit(new[] { parameters[3], parameters[4], parameters[5] }) == null || (parameters.Length > 6 && parameters[6] <= 0)))
+		{
+			return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
+		}
 		var record = new NativeObject { Kind = kind };
 		record.Values["Params"] = parameters;
 		item = (IntPtr)NativeHeap.New<CAPI_BASE>(record);
@@ -150,29 +158,21 @@ internal partial class Module1
 
 	internal static unsafe CAPI_RESULT CAPI_ModelerCreateLine(CAPI_MODELER* modeler, double x1, double y1, double z1, double x2, double y2, double z2, out IntPtr item)
 	{
-		item = IntPtr.Zero;
-		if (Unit(new[] { x2 - x1, y2 - y1, z2 - z1 }) == null) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
 		return Made(modeler, "Line", new[] { x1, y1, z1, x2 - x1, y2 - y1, z2 - z1 }, out item);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_ModelerCreateCircle(CAPI_MODELER* modeler, double x, double y, double z, double nx, double ny, double nz, double radius, out IntPtr item)
 	{
-		item = IntPtr.Zero;
-		if (Unit(new[] { nx, ny, nz }) == null || radius <= 0) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
 		return Made(modeler, "Circle", new[] { x, y, z, nx, ny, nz, radius }, out item);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_ModelerCreatePlane(CAPI_MODELER* modeler, double x, double y, double z, double nx, double ny, double nz, out IntPtr item)
 	{
-		item = IntPtr.Zero;
-		if (Unit(new[] { nx, ny, nz }) == null) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
 		return Made(modeler, "Plane", new[] { x, y, z, nx, ny, nz }, out item);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_ModelerCreateCylinder(CAPI_MODELER* modeler, double x, double y, double z, double dx, double dy, double dz, double radius, out IntPtr item)
 	{
-		item = IntPtr.Zero;
-		if (Unit(new[] { dx, dy, dz }) == null || radius <= 0) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
 		return Made(modeler, "Cylinder", new[] { x, y, z, dx, dy, dz, radius }, out item);
 	}
 

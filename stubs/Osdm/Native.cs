@@ -168,15 +168,20 @@ namespace GalbeRel.Internal
 			}
 		}
 
-		/// <summary>The address of the first live record that matches, or null.</summary>
-		internal static unsafe void* Find(Func<NativeObject, bool> match)
+		/// <summary>The address of the first live record that matches, and the record; null where none does.</summary>
+		internal static unsafe void* Find(Func<NativeObject, bool> match, out NativeObject record)
 		{
 			lock (objects)
 			{
 				foreach (KeyValuePair<IntPtr, NativeObject> entry in objects)
 				{
-					if (match(entry.Value)) return (void*)entry.Key;
+					if (match(entry.Value))
+					{
+						record = entry.Value;
+						return (void*)entry.Key;
+					}
 				}
+				record = null;
 				return null;
 			}
 		}
