@@ -50,7 +50,7 @@ namespace GalbeRel.Internal
 			{
 				return null;
 			}
-			return new[] { a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0] };
+			return Module1.Cross(a, b);
 		}
 
 		public static void CAPI_InqSpecialDoubleValues(ref double maxPos, ref double maxNeg, ref double minPos, ref double minNeg, ref double posInf, ref double negInf, ref double nan)

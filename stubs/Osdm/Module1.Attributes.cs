@@ -91,14 +91,11 @@ internal partial class Module1
 		{
 			var p = (double[])((double[])kept).Clone();
 			CAPI_Transform3DApplyToPoint(transform, ref p[0], ref p[1], ref p[2]);
-			double[,] m = matrix.M;
-			double x = m[0, 0] * p[3] + m[0, 1] * p[4] + m[0, 2] * p[5];
-			double y = m[1, 0] * p[3] + m[1, 1] * p[4] + m[1, 2] * p[5];
-			double z = m[2, 0] * p[3] + m[2, 1] * p[4] + m[2, 2] * p[5];
-			p[3] = x; p[4] = y; p[5] = z;
+			double[] d = matrix.ApplyToDirection(p[3], p[4], p[5]);
+			p[3] = d[0]; p[4] = d[1]; p[5] = d[2];
 			if (p.Length > 6)
 			{
-				p[6] *= Math.Sqrt(m[0, 0] * m[0, 0] + m[1, 0] * m[1, 0] + m[2, 0] * m[2, 0]);
+				p[6] *= ColumnLength(matrix.M, 0);
 			}
 			record.Values["Params"] = p;
 		}

@@ -9,7 +9,7 @@ internal partial class Module1
 {
 	private static double[] Sub(double[] a, double[] b) { return new[] { a[0] - b[0], a[1] - b[1], a[2] - b[2] }; }
 	private static double Dot(double[] a, double[] b) { return a[0] * b[0] + a[1] * b[1] + a[2] * b[2]; }
-	private static double[] Cross(double[] a, double[] b) { return new[] { a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0] }; }
+	internal static double[] Cross(double[] a, double[] b) { return new[] { a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0] }; }
 	private static double[] Along(double[] o, double[] d, double t) { return new[] { o[0] + t * d[0], o[1] + t * d[1], o[2] + t * d[2] }; }
 
 	/// <summary>Two unit vectors square to the unit axis and to each other.</summary>

@@ -340,7 +340,8 @@ internal partial class Module1
 			Fail(a == null ? CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE : CAPI_RESULT.CAPI_INVALID_PARAMETER);
 			return null;
 		}
-		return CAPI_CreateVector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
+		double[] c = Cross(new[] { a.X, a.Y, a.Z }, new[] { b.X, b.Y, b.Z });
+		return CAPI_CreateVector3D(c[0], c[1], c[2]);
 	}
 
 	/// <summary>The point at factor between the two: 0 gives this vector, 1 the other.</summary>

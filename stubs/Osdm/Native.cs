@@ -220,6 +220,17 @@ namespace GalbeRel.Internal
 	internal class NativeTransform : NativeObject
 	{
 		internal double[,] M = { { 1, 0, 0, 0 }, { 0, 1, 0, 0 }, { 0, 0, 1, 0 }, { 0, 0, 0, 1 } };
+
+		/// <summary>A direction: rotated and scaled, not moved.</summary>
+		internal double[] ApplyToDirection(double x, double y, double z)
+		{
+			return new[]
+			{
+				M[0, 0] * x + M[0, 1] * y + M[0, 2] * z,
+				M[1, 0] * x + M[1, 1] * y + M[1, 2] * z,
+				M[2, 0] * x + M[2, 1] * y + M[2, 2] * z
+			};
+		}
 	}
 
 	/// <summary>The native functions on vectors.</summary>
@@ -297,13 +308,10 @@ namespace GalbeRel.Internal
 			}
 			return On(vector, v =>
 			{
-				double[,] m = matrix.M;
-				double x = m[0, 0] * v.X + m[0, 1] * v.Y + m[0, 2] * v.Z;
-				double y = m[1, 0] * v.X + m[1, 1] * v.Y + m[1, 2] * v.Z;
-				double z = m[2, 0] * v.X + m[2, 1] * v.Y + m[2, 2] * v.Z;
-				v.X = x;
-				v.Y = y;
-				v.Z = z;
+				double[] d = matrix.ApplyToDirection(v.X, v.Y, v.Z);
+				v.X = d[0];
+				v.Y = d[1];
+				v.Z = d[2];
 			});
 		}
 	}
