@@ -135,15 +135,16 @@ namespace System.AddIn.Hosting
 			return new string[0];
 		}
 
-		/// <summary>The add-ins below the pipeline root's AddIns folder and the add-in roots whose base a host side adapter serves as that host view.</summary>
+		/// <summary>
+		/// The add-ins in the folders below the pipeline root's AddIns folder and below the add-in
+		/// roots, to be activated as that host view; the pipeline's segments are those Update loaded.
+		/// </summary>
 		public static Collection<AddInToken> FindAddIns(Type hostViewOfAddIn, string pipelineRootFolderPath, params string[] addInFolderPaths)
 		{
-			Update(pipelineRootFolderPath);
 			var roots = new List<string>(addInFolderPaths ?? new string[0]) { Path.Combine(pipelineRootFolderPath, "AddIns") };
 			var tokens = new Collection<AddInToken>();
 			foreach (string root in roots.Where(Directory.Exists))
 			{
-				UpdateAddIns(root);
 				foreach (string file in Directory.GetDirectories(root).SelectMany(Assemblies))
 				{
 					foreach (Type type in Load(file).GetTypes().Where(t => t.IsDefined(typeof(AddInAttribute), false)))
