@@ -407,7 +407,8 @@ namespace Creator
             try
             {
                 // The format is matched case-insensitively. PDF and HTML exports close Excel and
-                // delete the workbook file. Xls and xlsx keep the file and only close workbooks.
+                // delete the workbook file when deleteAfter is set. Xls and xlsx keep the file and
+                // only close workbooks.
                 // Any other value does nothing.
                 switch (targetFormat.ToLower())
                 {
@@ -415,15 +416,15 @@ namespace Creator
                         ////Export to pdf
                         WorkSheet.ExportAsFixedFormat(XlFixedFormatType.xlTypePDF, targetFile, Type.Missing,
                                                            Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        CloseAndDelete(excelApplication, excelFile);
+                        CloseAndDelete(excelApplication, excelFile, deleteAfter);
                         break;
                     case "htm":
                         WorkSheet.SaveAs(targetFile, XlFileFormat.xlHtml, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        CloseAndDelete(excelApplication, excelFile);
+                        CloseAndDelete(excelApplication, excelFile, deleteAfter);
                         break;
                     case "html":
                         WorkSheet.SaveAs(targetFile, XlFileFormat.xlHtml, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        CloseAndDelete(excelApplication, excelFile);
+                        CloseAndDelete(excelApplication, excelFile, deleteAfter);
                         break;
                     case "xls":
                         //File is allready in right format
@@ -487,7 +488,7 @@ namespace Creator
             }
         }
 
-        private static void CloseAndDelete(Application app, string file)
+        private static void CloseAndDelete(Application app, string file, bool delete)
         {
             if (app != null && file != null)
             {
@@ -496,7 +497,7 @@ namespace Creator
                     CloseWorkbooks(app);
                     app.Quit();
 
-                    File.Delete(file);
+                    if (delete) File.Delete(file);
                 }
             catch (Exception ex)
             {

@@ -275,7 +275,7 @@ namespace Microsoft.Office.Interop.Excel
 	public class Range
 	{
 		private readonly Worksheet worksheet;
-		private readonly int row;
+		private int row;
 		private readonly int column;
 
 		internal Range(Worksheet worksheet, int row, int column)
@@ -430,7 +430,10 @@ namespace Microsoft.Office.Interop.Excel
 			}
 		}
 
-		/// <summary>Inserts an empty row here; this row and the ones below move down.</summary>
+		/// <summary>
+		/// Inserts an empty row here; this row and the ones below move down, and this Range moves
+		/// with its cells.
+		/// </summary>
 		public void Insert()
 		{
 			if (row - 1 <= Sheet.LastRowNum)
@@ -438,6 +441,7 @@ namespace Microsoft.Office.Interop.Excel
 				Sheet.ShiftRows(row - 1, Sheet.LastRowNum, 1);
 			}
 			Sheet.CreateRow(row - 1);
+			row++;
 		}
 
 		internal void SetFontColor(int ole)

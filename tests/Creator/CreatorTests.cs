@@ -58,6 +58,7 @@ namespace GalbeRel.Tests.Creator
 				"<component name=\"Gear\" qty=\"2\" pos=\"20\"><parameter name=\"key\" value=\"G-7\"/></component>" +
 				"<component name=\"Bolt\" qty=\"8\" pos=\"30\"><parameter name=\"key\" value=\"B-3\"/></component>" +
 				"<changenotice><parameter name=\"change\" value=\"ECN-42\"/><parameter name=\"date\" value=\"2026-11-30\"/></changenotice>" +
+				"<changenotice><parameter name=\"change\" value=\"ECN-57\"/><parameter name=\"date\" value=\"2026-12-02\"/></changenotice>" +
 				"</top></bom>");
 			return file;
 		}
@@ -82,12 +83,15 @@ namespace GalbeRel.Tests.Creator
 			{
 				sheet = new HSSFWorkbook(stream).GetSheet("STK");
 			}
-			Assert.Equal(new[] { "ECN-42", "2026-11-30" }, Row(sheet, 0));
-			Assert.Equal(new[] { "Title", "Gearbox assembly", "2026-12-01" }, Row(sheet, 3));
-			Assert.Equal("Gearbox", Row(sheet, 4)[0]);
-			Assert.Equal(new[] { "10", "Shaft", "1", "S-1" }, Row(sheet, 6));
-			Assert.Equal(new[] { "20", "Gear", "2", "G-7" }, Row(sheet, 7));
-			Assert.Equal(new[] { "30", "Bolt", "8", "B-3" }, Row(sheet, 8));
+			// Each further notice is inserted above the template row: the last notice stands first.
+			Assert.Equal(new[] { "ECN-57", "2026-12-02" }, Row(sheet, 0));
+			Assert.Equal(new[] { "ECN-42", "2026-11-30" }, Row(sheet, 1));
+			Assert.Equal(new[] { "Change", "Date" }, Row(sheet, 2));
+			Assert.Equal(new[] { "Title", "Gearbox assembly", "2026-12-01" }, Row(sheet, 4));
+			Assert.Equal("Gearbox", Row(sheet, 5)[0]);
+			Assert.Equal(new[] { "10", "Shaft", "1", "S-1" }, Row(sheet, 7));
+			Assert.Equal(new[] { "20", "Gear", "2", "G-7" }, Row(sheet, 8));
+			Assert.Equal(new[] { "30", "Bolt", "8", "B-3" }, Row(sheet, 9));
 			Assert.Equal("Rev. C", sheet.Header.Left);
 			Assert.Equal("Gearbox assembly", sheet.Footer.Right);
 		}
@@ -123,6 +127,7 @@ namespace GalbeRel.Tests.Creator
 			string converted = Path.Combine(target, "converted.htm");
 			TestSupport.RunProgram(program, "Creator.exe", out output, "-xls:" + Path.Combine(target, "kept.xls"), "-targetfile:" + converted, "-targetformat:htm", "-logdir:" + work.FullName);
 			Assert.Contains("Bolt", File.ReadAllText(converted));
+			Assert.True(File.Exists(Path.Combine(target, "kept.xls")));
 
 			TestSupport.RunProgram(program, "Creator.exe", out output, "-xml:" + xml);
 			Assert.Contains("usage:", output);
