@@ -125,7 +125,7 @@ namespace GalbeRel.JobServer
       jobDatabase = Persistence.JobDatabase.CreateInstance(database, GetVersion(), fileManager, configuration.KeepJobData);
 
       fileTransferServerFactory = new FileTransferServerFactory(DisplayName + " File Transfer", configuration.Classes.ListenerFactory, 
-          configuration.DefaultFileTransferPort, fileManager, configuration.OpenFirewall);
+          configuration.FileTransferPort, fileManager, configuration.OpenFirewall);
 
       // Job worker manager must exist before starting the status message queue
       workerManager = CreateJobWorkerManager();

@@ -78,7 +78,8 @@ namespace GalbeRel.Tests.JobServer
 			JobServerConfiguration configuration = spooler ? (JobServerConfiguration)manager.GetDistributedServerConfiguration() : manager.GetStandaloneServerConfiguration();
 			int port = TestSupport.FreePort();
 			configuration.MessagePort = MessagePort.CreateSocketInstance(port);
-			configuration.FileTransferPort = MessagePort.CreateSocketInstance(TestSupport.FreePort());
+			int fileTransferPort = TestSupport.FreePort();
+			configuration.FileTransferPort = MessagePort.CreateSocketInstance(fileTransferPort);
 			configuration.EnableDiscovery = false;
 			configuration.PreferredIPAddress = "127.0.0.1";
 			configuration.OpenFirewall = false;
@@ -89,6 +90,11 @@ namespace GalbeRel.Tests.JobServer
 			{
 				var client = DefaultJobServerProxyFactory.GetInstance().CreateProxy(MessageEndPoint.CreateSocketInstance("127.0.0.1", port));
 				Assert.True(SpinWait.SpinUntil(() => client.GetApplicationInfo() != null, 30000));
+				Assert.All(client.GetFileTransferConnections(), connection => Assert.Equal(fileTransferPort, new Uri(connection).Port));
+				Assert.NotEmpty(client.GetFileTransferConnections());
+				Assert.Contains(client.EventLog.Entries, entry => entry.Message.Contains("OnStart()"));
+				Assert.True(client.ClearEventLog());
+				Assert.DoesNotContain(client.EventLog.Entries, entry => entry.Message.Contains("OnStart()"));
 
 				var values = client.ConfigurationValues;
 				Assert.Equal(30, values.JobQueuePollingIntervalInSeconds);

@@ -95,6 +95,7 @@ namespace GalbeRel.Tests.JobServer
 				var manager = spooler.Manager;
 				Assert.True(manager.AddJobServer(UriOf(server), true).WasAdded);
 				Assert.True(manager.AddJobServer(UriOf(stopped), false).WasAdded);
+				Assert.False(manager.AddJobServer(new Uri("socket://"), false).WasAdded);
 				Assert.True(SpinWait.SpinUntil(() => manager.GetRegisteredJobServers().Count(s => s.ConnectionState == ConnectionState.Available) == 2, 30000));
 				stopped.Server.Dispose();
 				stopped.Server = null;

@@ -126,7 +126,7 @@ namespace GalbeRel.JobServer.ServerManager
 			if (jobServerEndPoint == null)
 			{
 				Logger.Error("JobServer end point = null");
-				return new AddJobServerResult(false, null);
+				return new AddJobServerResult();
 			}
 
 			Logger.Information("Adding Job Server " + jobServerEndPoint.Uri);

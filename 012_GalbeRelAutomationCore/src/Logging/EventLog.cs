@@ -52,8 +52,14 @@ namespace GalbeRel.AutomationCore.Logging
 				System.Diagnostics.EventLog eventLog = new System.Diagnostics.EventLog();
 				eventLog.Source = groupName;
 				// Old entries are overwritten when the log is full. The 1 is the minimum retention
-				// in days.
-				eventLog.ModifyOverflowPolicy(OverflowAction.OverwriteAsNeeded, 1);
+				// in days. An event log that keeps no overflow policy (Mono's) is used as it is.
+				try
+				{
+					eventLog.ModifyOverflowPolicy(OverflowAction.OverwriteAsNeeded, 1);
+				}
+				catch (NotSupportedException)
+				{
+				}
 
 				return eventLog;
 			}
