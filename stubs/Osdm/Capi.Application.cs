@@ -10,7 +10,7 @@ using System.Runtime.InteropServices;
 using GalbeRel;
 using GalbeRel.Internal;
 
-// The host registers its add-ins; in the tests, the tests do.
+// The tests read the stand-in host's menus.
 [assembly: InternalsVisibleTo("GalbeRel.Tests")]
 
 namespace GalbeRel.Internal
@@ -279,13 +279,17 @@ internal partial class Module1
 {
 	private unsafe delegate void AddinVisitor(char* addinName, char* assemblyFile, char* className, [MarshalAs(UnmanagedType.U1)] bool isSystemAddin);
 
-	/// <summary>Calls the visitor function with each registered add-in's ProgID, file and class.</summary>
+	/// <summary>
+	/// Calls the visitor function with each registered add-in assembly's ProgID, file and class; a
+	/// source file add-in has no assembly before it is loaded.
+	/// </summary>
 	internal static unsafe void CAPI_VisitAddins(IntPtr visitorFunction)
 	{
 		// Mono hands back the delegate the pointer was made from, of the caller's own type.
 		Delegate visitor = Marshal.GetDelegateForFunctionPointer(visitorFunction, typeof(AddinVisitor));
 		foreach (KeyValuePair<string, Tuple<string, string, GalbeRel.Osdm.AddinType>> registration in RegisteredAddins)
 		{
+			if (registration.Value.Item3 == GalbeRel.Osdm.AddinType.DotNetSourceFileAddin) continue;
 			fixed (char* addinName = registration.Key, file = registration.Value.Item1, className = registration.Value.Item2 ?? "")
 			{
 				visitor.DynamicInvoke((IntPtr)addinName, (IntPtr)file, (IntPtr)className, registration.Value.Item3 == GalbeRel.Osdm.AddinType.DotNetSystemAddin);

@@ -1,6 +1,7 @@
 // Stand-in for the CAD system's native side: the boundary of a block, the body of the stand-in's
 // loaded parts. Eight vertices, twelve linear edges and six planar faces, each face one loop of
-// four co-edges, the two co-edges of an edge partners; all in one shell.
+// four co-edges, the two co-edges of an edge partners; all in one shell. The body keeps the
+// block's volume, area and centre of mass.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,6 +95,9 @@ internal partial class Module1
 		At(shell).Values["Body"] = body;
 		At(body).Values["Shells"] = new[] { shell };
 		At(body).Values["Faces"] = faces;
+		At(body).Values["Volume"] = size[0] * size[1] * size[2];
+		At(body).Values["Area"] = 2 * (size[0] * size[1] + size[1] * size[2] + size[2] * size[0]);
+		At(body).Values["CenterOfMass"] = new[] { size[0] / 2, size[1] / 2, size[2] / 2 };
 		return body;
 	}
 }

@@ -1,6 +1,8 @@
 // Stand-in for the CAD system's native side: the inquiries of values that the API reads back.
 // Each returns what was set on the native object's record (its Values, or a vector's fields), or
 // the type's default where nothing was set; a pointer with no record is an entity that is gone.
+// A curve's and a surface's type come from the record's kind of geometry.
+using System;
 using GalbeRel.Internal;
 
 internal partial class Module1
@@ -349,7 +351,7 @@ internal partial class Module1
 
 	internal static unsafe CAPI_RESULT CAPI_InqCurveType(CAPI_CURVE* entity, out GalbeRel.Osdm.CurveType value)
 	{
-		return NativeHeap.Inq(entity, "Type", out value);
+		return GeometryType(entity, out value);
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqCurve2DType2D(CAPI_CURVE_2D* entity, out GalbeRel.Osdm.Curve2DType value)
@@ -737,7 +739,17 @@ internal partial class Module1
 
 	internal static unsafe CAPI_RESULT CAPI_InqSurfaceType(CAPI_SURFACE* entity, out GalbeRel.Osdm.SurfaceType value)
 	{
-		return NativeHeap.Inq(entity, "Type", out value);
+		return GeometryType(entity, out value);
+	}
+
+	/// <summary>The type named as the record's kind of geometry (Line, Circle, Plane, Cylinder); NoGeometry for another kind.</summary>
+	private static unsafe CAPI_RESULT GeometryType<T>(void* entity, out T value) where T : struct
+	{
+		value = default(T);
+		NativeObject record = NativeHeap.Get(entity);
+		if (record == null) return CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE;
+		Enum.TryParse(Kept(record, "GeometryKind", record.Kind), out value);
+		return CAPI_RESULT.CAPI_SUCCESS;
 	}
 
 	internal static unsafe CAPI_RESULT CAPI_InqSystemSettingsUserAngleFactor(CAPI_SYSTEM_SETTINGS* entity, out double value)

@@ -7,17 +7,15 @@ using Xunit;
 
 namespace GalbeRel.Tests.Osdm
 {
-	/// <summary>Add-ins of each kind loaded through the API, as the host registered them; the pipeline is deployed beside GalbeRel.Osdm.</summary>
+	/// <summary>Add-ins of each kind loaded through the API; the pipeline is deployed beside GalbeRel.Osdm.</summary>
 	public class AddinTests
 	{
-		private const string AreaAddin = "GalbeRel.Examples.AssemblyAddin";
 		private readonly Application app;
 		private readonly Debug debug;
 
 		static AddinTests()
 		{
 			CopyDirectory(TestSupport.ProductFile("AddInsPipeline"), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AddInsPipeline"));
-			global::Module1.RegisteredAddins[AreaAddin] = Tuple.Create(TestSupport.ProductFile("AssemblyAddin.dll"), "GalbeRel.Osdm.Examples.AssemblyAddin", AddinType.DotNetAssemblyAddin);
 		}
 
 		public AddinTests()
@@ -86,19 +84,6 @@ namespace GalbeRel.Tests.Osdm
 			Assert.Equal(true, read("HasToken"));
 			Assert.Equal(10.0, read("Result"));
 			debug.UnloadAddin("system");
-		}
-
-		[Fact]
-		public void AddinProvidingAMissingServiceIsAcquiredThroughGetService()
-		{
-			Type areaService = System.Reflection.Assembly.LoadFrom(TestSupport.ProductFile("AssemblyAddin.dll")).GetType("GalbeRel.Osdm.Examples.IAreaService");
-			object service = app.GetService(areaService);
-			Assert.NotNull(service);
-			Assert.Equal(6.0, areaService.GetMethod("Area").Invoke(service, new object[] { 2.0, 3.0 }));
-			AddinLoadStatus status;
-			Assert.Same(service, app.AcquireAddin(AreaAddin, out status));
-			Assert.Equal(AddinLoadStatus.AlreadyLoaded, status);
-			Assert.Null(app.GetService(typeof(IComparable)));
 		}
 
 		[Fact]

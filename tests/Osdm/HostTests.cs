@@ -27,8 +27,14 @@ namespace GalbeRel.Tests.Osdm
 
 		public void Dispose()
 		{
+			// A program that connected has ended before the host's input ends.
+			AppDomain client = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
+			client.DoCallBack(() => AppFactory.ConnectToServer());
+			AppDomain.Unload(client);
 			host.StandardInput.Close();
-			if (!host.WaitForExit(10000)) host.Kill();
+			bool ended = host.WaitForExit(10000);
+			if (!ended) host.Kill();
+			Assert.True(ended, "the host did not end with its input");
 		}
 	}
 
@@ -92,6 +98,27 @@ namespace GalbeRel.Tests.Osdm
 
 			ICircle circle = modeler.CreateICircle(1, 1, 0, 0, 0, 1, 2);
 			Assert.Equal(2, circle.Radius, 9);
+			Assert.Equal(new[] { CurveType.Line, CurveType.Circle }, new[] { ((ICurve)line).Type, ((ICurve)circle).Type });
+			Assert.Equal(SurfaceType.Cylinder, ((ISurface)modeler.CreateICylinder(0, 0, 0, 0, 0, 1, 2)).Type);
+		}
+
+		[Fact]
+		public void AddinProvidingAMissingServiceIsAcquiredThroughGetService()
+		{
+			const string areaAddin = "GalbeRel.Examples.AssemblyAddin";
+			Type areaService = System.Reflection.Assembly.LoadFrom(TestSupport.ProductFile("AssemblyAddin.dll")).GetType("GalbeRel.Osdm.Examples.IAreaService");
+			object service = app.GetService(areaService);
+			Assert.NotNull(service);
+			Assert.Equal(6.0, areaService.GetMethod("Area").Invoke(service, new object[] { 2.0, 3.0 }));
+			AddinLoadStatus status;
+			Assert.Same(service, app.AcquireAddin(areaAddin, out status));
+			Assert.Equal(AddinLoadStatus.AlreadyLoaded, status);
+			Assert.Null(app.GetService(typeof(IComparable)));
+
+			// Released, the add-in takes its service along; the next request acquires it again.
+			Assert.True(app.ReleaseAddin(areaAddin));
+			Assert.False(app.ReleaseAddin(areaAddin));
+			Assert.NotNull(app.GetService(areaService));
 		}
 
 		[Fact]
@@ -104,6 +131,7 @@ namespace GalbeRel.Tests.Osdm
 			IDocument3D document = app.InqIActive3DDocument();
 			IPart part = (IPart)document.InqIRootComponent().InqIChildren().GetItems().Single(c => c.Name == "block");
 			IBody body = part.InqIBody();
+			Assert.Equal(new[] { 0.5, 1, 1.5, 6, 22 }, body.InqMassProperties(1, 1).Take(5));
 			Assert.Equal(6, body.InqIShells().GetItem(0).InqIFaces().Count);
 			IFace face = body.InqIFaces().GetItem(0);
 			ICoEdge coedge = face.InqILoops().GetItem(0).InqICoEdges().GetItem(0);

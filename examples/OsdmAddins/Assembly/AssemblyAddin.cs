@@ -1,5 +1,6 @@
 // Example add-in of GalbeRel.Osdm as an assembly. On connection it keeps the application and the
-// connect mode, and the dot product that the math service computed; it provides the area service.
+// connect mode, and the dot product that the math service computed; it provides the area service
+// until it is disconnected.
 using System;
 using System.ComponentModel.Design;
 using GalbeRel;
@@ -32,7 +33,10 @@ namespace GalbeRel.Osdm.Examples
 			return width * height;
 		}
 
-		public void OnDisconnection(RemoveMode rMode, ref object[] custom) { }
+		public void OnDisconnection(RemoveMode rMode, ref object[] custom)
+		{
+			((IServiceContainer)Application).RemoveService(typeof(IAreaService));
+		}
 		public void OnAddInsUpdate(ref object[] custom) { }
 		public void OnStartupComplete(ref object[] custom) { }
 		public void OnBeginShutdown(ref object[] custom) { }

@@ -3,11 +3,14 @@
 // math service computed.
 using System.AddIn;
 using System.AddIn.Hosting;
+using System.AddIn.Pipeline;
 using System.ComponentModel.Design;
 
 namespace GalbeRel.Osdm.Examples
 {
+	// The loader reads every add-in's ProvidesService from its qualification data; this one provides none.
 	[AddIn("SystemAddin")]
+	[QualificationData("ProvidesService", "")]
 	public class SystemAddin : AddinView
 	{
 		public ConnectMode Mode { get; private set; }

@@ -84,8 +84,9 @@ namespace GalbeRel.Osdm
 
 				IDictionary<string, string> dict = token.QualificationData[
 					AddInSegmentType.AddIn];
-				// An add-in without "ProvidesService" in its qualification data provides none.
-				if (dict != null && dict.ContainsKey("ProvidesService") &&
+				// Indexing a missing "ProvidesService" key throws; add-ins must declare it in
+				// their qualification data.
+				if (dict != null && 
                     serviceFullName.CompareTo(dict["ProvidesService"]) == 0)
                 {
                    string addinFullName = token.AddInFullName;
