@@ -31,16 +31,9 @@ namespace GalbeRel.Osdm.Examples
 
 			foreach (Type type in api.GetTypes())
 			{
-				try
+				if (typeof(UniqueBase).IsAssignableFrom(type))
 				{
-					if (typeof(UniqueBase).IsAssignableFrom(type))
-					{
-						RuntimeHelpers.RunClassConstructor(type.TypeHandle);
-					}
-				}
-				catch (TypeLoadException)
-				{
-					// The add-in loaders need System.AddIn, which Mono lacks; they wrap no native type.
+					RuntimeHelpers.RunClassConstructor(type.TypeHandle);
 				}
 			}
 			api.GetType("GalbeRel.Osdm.OsdmMgr").GetMethod("initialize_Delegates", Internal).Invoke(null, null);

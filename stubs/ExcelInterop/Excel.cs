@@ -26,12 +26,12 @@ namespace Microsoft.Office.Core
 
 namespace Microsoft.Office.Interop.Excel
 {
-	public enum XlCalculation { xlCalculationAutomatic = -4105, xlCalculationManual = -4135 }
+	public enum XlCalculation { xlCalculationManual = -4135 }
 	public enum XlSaveAsAccessMode { xlNoChange = 1 }
 	public enum XlFixedFormatType { xlTypePDF = 0 }
 	public enum XlFileFormat { xlHtml = 44 }
 	public enum XlDeleteShiftDirection { xlShiftUp = -4162 }
-	public enum XlSearchDirection { xlNext = 1, xlPrevious = 2 }
+	public enum XlSearchDirection { xlNext = 1 }
 
 	public interface Application
 	{

@@ -14,7 +14,6 @@ namespace GalbeRel.Internal
 	{
 		CAPI_SUCCESS = 0,
 		RESULT_OK = 0,
-		CAPI_FAILURE = 1,
 		CAPI_INTERNAL = 2,
 		CAPI_NOT_IMPLEMENTED = 3,
 		CAPI_INVALID_PARAMETER = 4,

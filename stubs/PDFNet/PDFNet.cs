@@ -35,6 +35,7 @@ namespace pdftron
 
 namespace pdftron.Common
 {
+	/// <summary>The namespace's one type: PDFGen names the namespace in a using line, and a namespace without types is not there.</summary>
 	public class PDFNetException : Exception
 	{
 		public PDFNetException(string message) : base(message) { }
@@ -81,8 +82,6 @@ namespace pdftron.SDF
 	{
 		public enum SaveOptions
 		{
-			e_incremental = 1,
-			e_remove_unused = 2,
 			e_linearized = 16
 		}
 
@@ -243,9 +242,7 @@ namespace pdftron.PDF
 	{
 		public enum StandardType1Font
 		{
-			e_times_roman = 0,
-			e_helvetica = 4,
-			e_courier = 8
+			e_times_roman = 0
 		}
 
 		private readonly string family;
@@ -261,8 +258,7 @@ namespace pdftron.PDF
 
 		public static Font Create(Doc doc, StandardType1Font type)
 		{
-			string family = type == StandardType1Font.e_times_roman ? "Times New Roman" : type == StandardType1Font.e_courier ? "Courier New" : "Arial";
-			return new Font(family, new XPdfFontOptions(PdfFontEncoding.WinAnsi));
+			return new Font("Times New Roman", new XPdfFontOptions(PdfFontEncoding.WinAnsi));
 		}
 
 		/// <summary>Embedded as Unicode (CID) text; the size is given where the text begins.</summary>

@@ -68,12 +68,7 @@ namespace System.AddIn.Hosting
 {
 	public enum AddInSegmentType
 	{
-		HostViewOfAddIn,
-		HostSideAdapter,
-		Contract,
-		AddInSideAdapter,
-		AddInView,
-		AddIn
+		AddIn = 5
 	}
 
 	public static class AddInStore
