@@ -77,6 +77,9 @@ namespace GalbeRel.AutomationCore.Communication.Memory {
 
         internal static MemoryChannel CreateInstance(string name, MessageEndPoint remoteEndPoint) {
             MemoryListener listener = MemoryListenerRegistry.GetInstance().GetListener(remoteEndPoint.Port);
+            if (null == listener) {
+                return null;
+            }
             return listener.Connect();
         }
 
