@@ -88,11 +88,12 @@ namespace GalbeRel.AutomationCore.Configuration
 
 				FileInfo configFile = finder.ConfigFile.FileInfo;
 				T configuration = ReadConfiguration<T>( configFile );
+				bool unreadable = configuration == null && configFile.Exists;
 				Version originalVersion = null;
 				bool configNeedsUpdate = false; 
 				
 				// A missing file and an unreadable one both read as null. In either case a default
-				// replaces it, and with store set the file is overwritten.
+				// replaces it; with store set only a missing file is written, an unreadable one is kept.
 				if ( configuration == null && createDefault == true )
 				{
 					Logger.Information( "Creating new default configuration " + configFile.FullName );
@@ -120,7 +121,7 @@ namespace GalbeRel.AutomationCore.Configuration
 				if ( configNeedsUpdate )
 				{
 					// With store false, defaults and updates stay in memory only.
-					if ( store )
+					if ( store && !unreadable )
 					{
 						Serialize( configuration, configFile ); 
 					}
