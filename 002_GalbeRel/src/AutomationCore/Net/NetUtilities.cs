@@ -158,6 +158,11 @@ namespace GalbeRel.AutomationCore.Net {
 
         private static string NameWithoutDomain(string host) {
             // A string with no dot is returned whole; an empty string stays empty.
+            // An address literal is returned whole, since its dots do not separate a domain.
+            IPAddress literal;
+            if (IPAddress.TryParse(host, out literal)) {
+                return host;
+            }
             return host.Split(new char[] { '.' })[0];
         }
 
