@@ -31,6 +31,7 @@ namespace GalbeRel.AutomationCore.Threading
             if (thread == null && sleepIntervalInSeconds > 0)
             {
                 Logger.Verbose("Starting thread '" + Name + "'");
+                stopThread = false;
                 thread = ThreadFactory.GetInstance().CreateSafeThread(Name, Run);
                 thread.Start();
             }
