@@ -26,9 +26,9 @@ namespace GalbeRel.AutomationCore.Utilities.Zip {
             ZipBuilder zip = null;
             try {
                 if (file != null) {
-                    // OpenWrite does not truncate, so writing over a longer existing file can
-                    // leave trailing bytes after the new archive.
-                    ZipOutputStream ostream = new ZipOutputStream(File.OpenWrite(file.FullName));
+                    // Create truncates any existing file, so no trailing bytes remain after the
+                    // new archive.
+                    ZipOutputStream ostream = new ZipOutputStream(File.Create(file.FullName));
                     zip = new ZipBuilder(ostream, useUnicode);
                 }
             } catch (Exception x) {
@@ -123,6 +123,7 @@ namespace GalbeRel.AutomationCore.Utilities.Zip {
                 return;
             }
             ZipEntry ze = new ZipEntry(path);
+            ze.IsUnicodeText = useUnicode;
             ostream.PutNextEntry(ze);
         }
     }
