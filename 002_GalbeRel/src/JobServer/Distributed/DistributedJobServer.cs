@@ -257,9 +257,9 @@ namespace GalbeRel.JobServer.Distributed
 			JobServerError error = base.BeforeJobStatusChanged(job, newStatus);
 			if (error != null)
 			{
-				// A base error is swallowed here: null is returned, so the status change goes
+				// A base error is returned as is, so the status change does not go
 				// ahead.
-				return null;
+				return error;
 			}
 
 			if (!JobServerEnums.IsFinalizedState(newStatus))
@@ -278,7 +278,7 @@ namespace GalbeRel.JobServer.Distributed
 			JobServerError error = base.ProcessJobStatusChanged(job, newStatus);
 			if (error != null)
 			{
-				return null;
+				return error;
 			}
 
 			if (!JobServerEnums.IsFinalizedState(newStatus))
