@@ -213,15 +213,18 @@ namespace GalbeRel.JobServer.Persistence {
 		}
 
 		public bool UpdateJobServer(Guid jobGuid, string jobServer) {
-			Job job = GetJob(jobGuid);
-			if (job == null)
-				return false;
+			lock (this) {
+				Job job = GetJob(jobGuid);
+				if (job == null)
+					return false;
 
-			job.Server = jobServer;
-			return Update(job);
+				job.Server = jobServer;
+				return Update(job);
+			}
 		}
 
 		public bool UpdateJobStatus(JobStatusChangedEvent jobStatusChangedEvent) {
+			lock (this) {
 			Job job = GetJob(jobStatusChangedEvent.JobGuid);
 			if (job == null) {
 				Logger.Warning("Job " + jobStatusChangedEvent.JobGuid + " not found - couldn't update to " + JobServerEnums.DisplayString(jobStatusChangedEvent.NewStatus));
@@ -265,6 +268,7 @@ namespace GalbeRel.JobServer.Persistence {
 			}
 
 			return Update(job);
+			}
 		}
 
 		public bool Update(Job job) {
