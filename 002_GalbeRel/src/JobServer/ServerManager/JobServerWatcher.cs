@@ -26,8 +26,13 @@ namespace GalbeRel.JobServer.ServerManager
         private IJobServer masterServer;
 
         /// <summary>
-        /// Also serves as the lock for all three lists; the field is replaced wholesale at the end
-        /// of each poll, so callers only ever get snapshot copies.
+        /// Lock for all three lists; it is never replaced, unlike the list fields.
+        /// </summary>
+        private readonly object listLock = new object();
+
+        /// <summary>
+        /// The field is replaced wholesale at the end of each poll, so callers only ever get
+        /// snapshot copies.
         /// </summary>
         private List<JobServerStatus> registeredJobServers;
         private List<AddJobServerParameter> jobServersToBeAdded;
@@ -74,7 +79,7 @@ namespace GalbeRel.JobServer.ServerManager
         internal List<JobServerStatus> GetJobServerStates()
         {
             List<JobServerStatus> result = new List<JobServerStatus>();
-            lock (registeredJobServers)
+            lock (listLock)
             {
                 foreach (JobServerStatus js in registeredJobServers)
                 {
@@ -106,7 +111,7 @@ namespace GalbeRel.JobServer.ServerManager
         {
             // Host matching uses a copy with port 0, so every entry on the same host is found
             // whatever its port; the caller's end point is left unchanged.
-            lock (registeredJobServers)
+            lock (listLock)
             {
                 MessageEndPoint endPoint = (MessageEndPoint) jobServerEndPoint.Clone();
                 endPoint.Port = 0;
@@ -166,7 +171,7 @@ namespace GalbeRel.JobServer.ServerManager
         {
             // The end point is always queued for removal, even when nothing matched in memory,
             // because the database may still hold an entry that the next poll must delete.
-            lock (registeredJobServers)
+            lock (listLock)
             {
                 bool removed = false;
 
@@ -198,7 +203,7 @@ namespace GalbeRel.JobServer.ServerManager
         {
             List<JobServerStatus> enabledRegistered = new List<JobServerStatus>();
             List<JobServerStatus> enabledAdding = new List<JobServerStatus>();
-            lock (registeredJobServers)
+            lock (listLock)
             {
                 enabledRegistered = SetJobServersEnabled(registeredJobServers,
                                                          jobServerEndPoint, enabled);
@@ -298,7 +303,7 @@ namespace GalbeRel.JobServer.ServerManager
                 // Because this method blocks for a long time, the lists may be changed after the copies were made.
                 AddJobServerParameter[] tobeAddedCopy = null;
                 MessageEndPoint[] tobeRemovedCopy = null;
-                lock (registeredJobServers)
+                lock (listLock)
                 {
                     tobeAddedCopy = new AddJobServerParameter[jobServersToBeAdded.Count];
                     jobServersToBeAdded.CopyTo(tobeAddedCopy);
@@ -366,7 +371,7 @@ namespace GalbeRel.JobServer.ServerManager
                     }
                 }
 
-                lock (registeredJobServers)
+                lock (listLock)
                 {
                     registeredJobServers = updatedRegisteredJobServers;
 
