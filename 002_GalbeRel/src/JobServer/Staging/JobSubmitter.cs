@@ -373,6 +373,20 @@ namespace GalbeRel.JobServer.Staging
             catch (Exception e)
             {
                 Logger.Error(e);
+
+                if (job != null)
+                {
+                    try
+                    {
+                        jobServer.DeleteJob(job.Guid, true);
+                    }
+                    catch (Exception deleteException)
+                    {
+                        Logger.Error(deleteException);
+                    }
+
+                    job = null;
+                }
             }
 
             return job;
