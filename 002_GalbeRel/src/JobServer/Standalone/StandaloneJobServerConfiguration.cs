@@ -227,9 +227,8 @@ namespace GalbeRel.JobServer.Standalone
 
             if (config != null)
             {
-                // Uses FindBest, so the configuration removed may be the closest match rather than
-                // one with this exact key.
-                JobTypeConfiguration type = GetJobTypeConfiguration(trimmed);
+                // Uses the exact key, so only the configuration for this generic type is removed.
+                JobTypeConfiguration type = this.jobTypeConfigurations[trimmed];
                 if (type != null)
                     updated |= this.jobTypeConfigurations.Remove(type.Key);
 
@@ -399,9 +398,9 @@ namespace GalbeRel.JobServer.Standalone
         private bool UpdatePrinterConfiguration(Version fromVersion)
         {
             bool updated = false;
-            // Any non-null fromVersion resets the filter to the default deny list, replacing user
-            // patterns. A null version only fills in a missing filter.
-            if ((printerConfiguration.PrinterFilter == null) || (fromVersion != null))
+            // Only a missing filter is filled in with the default deny list, so user patterns are
+            // kept.
+            if (printerConfiguration.PrinterFilter == null)
             {
                 printerConfiguration.PrinterFilter = new RegExFilter();
 
