@@ -84,10 +84,12 @@ namespace GalbeRel.Osdm
 
 				IDictionary<string, string> dict = token.QualificationData[
 					AddInSegmentType.AddIn];
-				// Indexing a missing "ProvidesService" key throws; add-ins must declare it in
-				// their qualification data.
+				// Add-ins that do not declare "ProvidesService" in their qualification data are
+				// skipped.
+				string providedService;
 				if (dict != null && 
-                    serviceFullName.CompareTo(dict["ProvidesService"]) == 0)
+                    dict.TryGetValue("ProvidesService", out providedService) &&
+                    serviceFullName.CompareTo(providedService) == 0)
                 {
                    string addinFullName = token.AddInFullName;
                    GC.KeepAlive(this);
