@@ -265,10 +265,10 @@ namespace GalbeRel.ConfigureJobServer {
       for (i = 0; i < options.Length; i++) {
         string option = options[i];
         if (option.EqualsIgnoreCase(UI_OPTION)) {
-          // A bare "-ui" as the last argument means GUI.
-          if (i == options.Length - 1) {
+          // A bare "-ui" (last argument or followed by another option) means GUI.
+          if (i == options.Length - 1 || options[i + 1].StartsWith("-")) {
             this.UIMode = UIMode.GUI;
-          } else if (!options[i + 1].StartsWith("-")) {
+          } else {
             this.UIMode = ParseUIMode(options[++i]);
           }
         } else if (option.EqualsIgnoreCase(SERVICE_NAME_OPTION)) {

@@ -96,6 +96,7 @@ namespace GalbeRel.Tests.Configurator
 			Assert.Equal(UIMode.TUI, new ConfigurationParameters(new[] { "-ui", "tui" }).UIMode);
 			Assert.Equal(UIMode.CONSOLE, new ConfigurationParameters(new[] { "-ui", "Console" }).UIMode);
 			Assert.Equal(UIMode.GUI, new ConfigurationParameters(new string[0]).UIMode);
+			Assert.Equal(UIMode.GUI, new ConfigurationParameters(new[] { "-ui", "-check" }).UIMode);
 			Assert.Equal(UIMode.NONE, new ConfigurationParameters(new[] { "-XmlPort", "1" }).UIMode);
 
 			Assert.Equal("Invalid command line parameter -bogus", Assert.Throws<ApplicationException>(() => new ConfigurationParameters(new[] { "-bogus" })).Message);
