@@ -64,7 +64,9 @@ namespace GalbeRel.ConfigureJobServer {
               DesktopHeapChecker checker =
                 new DesktopHeapChecker(uiMode,
                                        DesktopHeapManager.RECOMMENDED_DESKTOP_HEAP_VALUE,
-                                       StandaloneJobServer.SERVICE_NAME);
+                                       forDistributedJobServer ?
+                                         DistributedJobServer.SERVICE_NAME :
+                                         StandaloneJobServer.SERVICE_NAME);
               result = checker.RunCheck(false);
             } catch (Exception ex) {
               Logger.Error(ex);
