@@ -177,37 +177,46 @@ namespace com.GalbeRel.u3d.pdf
             if (elements == null)
                 throw new ArgumentNullException("elements");
 
-            // Sums every side plus its insets, with no overlap between sides; this gives the
-            // smallest size that holds them all.
+            // Top and bottom stack above and below a middle row of left, center and right, each
+            // with its insets; this gives the smallest size that holds them all.
             Size minSize = new Size(0, 0);
+            int middleWidth = 0;
+            int middleHeight = 0;
 
             U3DPageElement e = null;
             if ((e = getElement(elements, "top")) != null)
             {
                 Size s = e.getPreferredSize(availableSpace);
                 minSize.Height += (int)(s.Height + e.insets.y1 + e.insets.y2);
+                minSize.Width = Math.Max(minSize.Width, (int)(s.Width + e.insets.x1 + e.insets.x2));
             }
             if ((e = getElement(elements, "bottom")) != null)
             {
                 Size s = e.getPreferredSize(availableSpace);
                 minSize.Height += (int)(s.Height + e.insets.y1 + e.insets.y2);
+                minSize.Width = Math.Max(minSize.Width, (int)(s.Width + e.insets.x1 + e.insets.x2));
             }
             if ((e = getElement(elements, "left")) != null)
             {
                 Size s = e.getPreferredSize(availableSpace);
-                minSize.Width += (int)(s.Width + e.insets.x1 + e.insets.x2);
+                middleWidth += (int)(s.Width + e.insets.x1 + e.insets.x2);
+                middleHeight = Math.Max(middleHeight, (int)(s.Height + e.insets.y1 + e.insets.y2));
             }
             if ((e = getElement(elements, "right")) != null)
             {
                 Size s = e.getPreferredSize(availableSpace);
-                minSize.Width += (int)(s.Width + e.insets.x1 + e.insets.x2);
+                middleWidth += (int)(s.Width + e.insets.x1 + e.insets.x2);
+                middleHeight = Math.Max(middleHeight, (int)(s.Height + e.insets.y1 + e.insets.y2));
             }
             if ((e = getElement(elements, "center")) != null)
             {
                 Size s = e.getPreferredSize(availableSpace);
-                minSize.Width += (int)(s.Width + e.insets.x1 + e.insets.x2);
-                minSize.Height += (int)(s.Height + e.insets.y1 + e.insets.y2);
+                middleWidth += (int)(s.Width + e.insets.x1 + e.insets.x2);
+                middleHeight = Math.Max(middleHeight, (int)(s.Height + e.insets.y1 + e.insets.y2));
             }
+
+            minSize.Width = Math.Max(minSize.Width, middleWidth);
+            minSize.Height += middleHeight;
 
             return minSize;
         }
