@@ -102,6 +102,11 @@ namespace com.GalbeRel.u3d.pdf
             {
                 throw new ArgumentNullException("elementNode");
             }
+            if (elementNode.Attributes == null)
+            {
+                Console.Error.WriteLine("Unknown element node " + elementNode.Name);
+                return null;
+            }
             Rect insets = new Rect(0, 0, 0, 0);
             String layoutConstraint = "";
             // Every element except a page must have a location attribute, which becomes its layout
@@ -392,9 +397,8 @@ namespace com.GalbeRel.u3d.pdf
 
 						if (definition.perspective)
 						{
-							// The check looks for a child element, but the value is read from an
-							// attribute. Both must be present for a perspective camera.
-							if (cameraNode["field-of-view"] == null)
+							// A perspective camera must give field-of-view as an attribute.
+							if (cameraNode.Attributes["field-of-view"] == null)
 							{
 								throw new System.ArgumentException("perspective camera contains no field-of-view. " + cameraNode.OuterXml);
 							}

@@ -29,7 +29,7 @@ namespace GalbeRel.Tests.PDFGen
 			File.WriteAllText(file,
 				"<document>" +
 				"<u3d src=\"" + Path.Combine(work.FullName, "part.u3d") + "\"><view id=\"front\" width=\"100\" height=\"80\">" +
-				"<camera type=\"perspective\" eyeDist=\"50\" field-of-view=\"30\">" + Camera + "<field-of-view/></camera></view></u3d>" +
+				"<camera type=\"perspective\" eyeDist=\"50\" field-of-view=\"30\">" + Camera + "</camera></view></u3d>" +
 				"<u3d src=\"" + Path.Combine(work.FullName, "assembly.u3d") + "\"><view id=\"top\" width=\"60\" height=\"60\">" +
 				"<camera type=\"orthographic\" eyeDist=\"40\">" + Camera + "</camera><visibility><node nodeName=\"bolt\"/></visibility></view></u3d>" +
 				"<page paper=\"" + firstPaper + "\" orientation=\"portrait\" layout=\"border\">" +
