@@ -57,12 +57,13 @@ namespace GalbeRel.JobServer {
                 if (!isWanted) {
                     return CheckResult.HEAP_SIZE_TOO_SMALL;
                 }
-                // HEAP_RECONFIGURED is returned even when Reconfigure fails; the user is only
+                // HEAP_RECONFIGURED is returned only when Reconfigure succeeds; the user is only
                 // informed on success.
                 bool reconfigurationResult = harry.Reconfigure(desiredValue);
-                if (reconfigurationResult) {
-                    InformUserAboutReconfiguration(harry);
+                if (!reconfigurationResult) {
+                    return CheckResult.HEAP_SIZE_TOO_SMALL;
                 }
+                InformUserAboutReconfiguration(harry);
                 return CheckResult.HEAP_RECONFIGURED;
             }
         }
