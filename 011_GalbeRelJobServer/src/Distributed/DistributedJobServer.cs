@@ -303,9 +303,8 @@ namespace GalbeRel.JobServer.Distributed
       JobServerError error = base.BeforeJobStatusChanged(job, newStatus);
       if (error != null)
       {
-        // Errors from the base class are swallowed here, so a base failure never blocks the status
-        // change.
-        return null;
+        // Errors from the base class are passed on, so a base failure blocks the status change.
+        return error;
       }
       /*
        * To avoid race conditions with the synchronization process
@@ -334,7 +333,7 @@ namespace GalbeRel.JobServer.Distributed
       JobServerError error = base.ProcessJobStatusChanged(job, newStatus);
       if (error != null)
       {
-        return null;
+        return error;
       }
       if (!JobServerEnums.IsFinalizedState(newStatus))
       {
