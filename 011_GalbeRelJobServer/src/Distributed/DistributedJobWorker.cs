@@ -50,8 +50,12 @@ namespace GalbeRel.JobServer.Distributed
       {
         String jobStateListenerUri = localServer.MessageEndPointIpUri.ToString();
         // The spooler's own endpoint is given as listener so remote status changes come back here;
-        // the call's result is not checked.
-        remoteServer.ExecuteJob(Job.Guid, jobStateListenerUri);
+        // a refused call is returned as an error.
+        if (!remoteServer.ExecuteJob(Job.Guid, jobStateListenerUri))
+        {
+          Logger.Error("Couldn't execute job on job server");
+          error = JobServerError.InternalError;
+        }
       }
       return error;
     }
