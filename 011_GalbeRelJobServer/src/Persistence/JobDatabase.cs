@@ -293,75 +293,80 @@ namespace GalbeRel.JobServer.Persistence
 
         public Boolean UpdateJobServer(Guid jobGuid, String jobServer)
         {
-            // Read and update are not under one lock, so a concurrent change in between can be
-            // overwritten.
-            Job job = GetJob(jobGuid);
-            if (job == null)
+            // Read and update are under one lock, so a concurrent change cannot come in between.
+            lock (this)
             {
-                return false;
+                Job job = GetJob(jobGuid);
+                if (job == null)
+                {
+                    return false;
+                }
+                job.Server = jobServer;
+                return Update(job);
             }
-            job.Server = jobServer;
-            return Update(job);
         }
 
         public Boolean UpdateJobStatus(JobStatusChangedEvent jobStatusChangedEvent)
         {
-            Job job = this.GetJob(jobStatusChangedEvent.JobGuid);
-            if (job == null)
+            lock (this)
             {
-                Logger.Warning("Job " + jobStatusChangedEvent.JobGuid + " not found - couldn't update to " + JobServerEnums.DisplayString(jobStatusChangedEvent.NewStatus));
-                return false;
-            }
+                Job job = this.GetJob(jobStatusChangedEvent.JobGuid);
+                if (job == null)
+                {
+                    Logger.Warning("Job " + jobStatusChangedEvent.JobGuid + " not found - couldn't update to " + JobServerEnums.DisplayString(jobStatusChangedEvent.NewStatus));
+                    return false;
+                }
 
-            Logger.Information("Status change for job '" + job.Name + "' : " + jobStatusChangedEvent.NewStatusString);
-            // When the job rejects the status change, nothing is stored and no files are touched.
-            if (!job.UpdateStatus(jobStatusChangedEvent))
-            {
-                return false;
-            }
+                Logger.Information("Status change for job '" + job.Name + "' : " + jobStatusChangedEvent.NewStatusString);
+                // When the job rejects the status change, nothing is stored and no files are touched.
+                if (!job.UpdateStatus(jobStatusChangedEvent))
+                {
+                    return false;
+                }
 
-            // Resetting to ReadyForExecution deletes the old output and log, so the links below
-            // come back empty.
-            if (JobStatus.ReadyForExecution.Equals(jobStatusChangedEvent.NewStatus))
-            {
-                // on reset delete the existing output files
-                FileInfo outputFile = fileManager.GetOutputFile(job.Guid);
-                FileUtilities.DeleteFile(outputFile);
+                // Resetting to ReadyForExecution deletes the old output and log, so the links below
+                // come back empty.
+                if (JobStatus.ReadyForExecution.Equals(jobStatusChangedEvent.NewStatus))
+                {
+                    // on reset delete the existing output files
+                    FileInfo outputFile = fileManager.GetOutputFile(job.Guid);
+                    FileUtilities.DeleteFile(outputFile);
 
-                FileInfo logFile = fileManager.GetLogFile(job.Guid);
-                FileUtilities.DeleteFile(logFile);
-            }
+                    FileInfo logFile = fileManager.GetLogFile(job.Guid);
+                    FileUtilities.DeleteFile(logFile);
+                }
 
-            // Each file link is set from what exists on disk now, and cleared when the file is
-            // gone.
-            if (fileManager.GetInputFile(job.Guid).Exists)
-            {
-                job.InputData = fileManager.GetInputFileIdentifier(job.Guid);
-            }
-            else
-            {
-                job.InputData = null;
-            }
+                // Each file link is set from what exists on disk now, and cleared when the file is
+                // gone.
+                if (fileManager.GetInputFile(job.Guid).Exists)
+                {
+                    job.InputData = fileManager.GetInputFileIdentifier(job.Guid);
+                }
+                else
+                {
+                    job.InputData = null;
+                }
 
-            if (fileManager.GetOutputFile(job.Guid).Exists)
-            {
-                job.OutputData = fileManager.GetOutputFileIdentifier(job.Guid);
-            }
-            else
-            {
-                job.OutputData = null;
-            }
+                if (fileManager.GetOutputFile(job.Guid).Exists)
+                {
+                    job.OutputData = fileManager.GetOutputFileIdentifier(job.Guid);
+                }
+                else
+                {
+                    job.OutputData = null;
+                }
 
-            if (fileManager.GetLogFile(job.Guid).Exists)
-            {
-                job.LogFile = fileManager.GetLogFileIdentifier(job.Guid);
-            }
-            else
-            {
-                job.LogFile = null;
-            }
+                if (fileManager.GetLogFile(job.Guid).Exists)
+                {
+                    job.LogFile = fileManager.GetLogFileIdentifier(job.Guid);
+                }
+                else
+                {
+                    job.LogFile = null;
+                }
 
-            return Update(job);
+                return Update(job);
+            }
         }
 
         public Boolean Update(Job job)
