@@ -163,7 +163,9 @@ namespace GalbeRel.JobServer.ServerManager
 		public virtual List<JobServerStatus> GetAvailableJobServers()
 		{
 			// Copied so adding discovered servers below does not change the watcher's list.
-			List<JobServerStatus> registeredJobServers = new List<JobServerStatus>(this.jobServerWatcher.GetJobServerStates());
+			JobServerWatcher watcher = this.jobServerWatcher;
+			List<JobServerStatus> registeredJobServers = (watcher != null) 
+				? new List<JobServerStatus>(watcher.GetJobServerStates()) : new List<JobServerStatus>();
 			List<JobServerStatus> discoveredJobServers = this.jobServerPool.GetJobServerStates();
 
 			foreach (JobServerStatus server in discoveredJobServers)
