@@ -108,10 +108,15 @@ namespace GalbeRel.Tests.JobServer
 
 				// The manager knows a server under the host name it reports.
 				Uri registered = manager.GetRegisteredJobServers().Single(s => s.MessageEndPoint.Port == server.Port).MessageEndPoint.Uri;
+				Assert.True(manager.SetJobServerEnabled(registered, false));
 				Assert.False(manager.SetJobServerEnabled(registered, false));
 				Assert.True(SpinWait.SpinUntil(() => !manager.GetRegisteredJobServers().Single(s => s.MessageEndPoint.Port == server.Port).IsEnabled, 10000));
 				Assert.True(manager.RemoveJobServer(manager.GetRegisteredJobServers().Single(s => s.MessageEndPoint.Port == stopped.Port).MessageEndPoint.Uri));
 				Assert.Single(manager.GetRegisteredJobServers());
+				// A server removed and added again before the next pass stays registered.
+				Assert.True(manager.RemoveJobServer(registered));
+				Assert.True(manager.AddJobServer(registered, true).WasAdded);
+				Assert.True(SpinWait.SpinUntil(() => manager.GetRegisteredJobServers().Any(s => s.MessageEndPoint.Port == server.Port && s.ConnectionState == ConnectionState.Available), 10000));
 
 				var sender = DefaultXmlMessageSender.CreateInstance(DefaultChannelFactory.GetInstance(), spooler.EndPoint, null);
 				var legacyAdd = sender.Send(new AddJobServerRequest("127.0.0.1", stopped.Port));

@@ -21,9 +21,10 @@ namespace GalbeRel.JobServer.ServerManager
 		IProxyFactory<IJobServer> proxyFactory;
 		IJobServer masterServer;
 		/// <summary>
-		/// This list object also serves as the lock for the two pending queues. Update swaps in a
-		/// new list, so a caller may briefly lock the old instance.
+		/// Guards the registered list and the two pending queues. Update swaps in a new list, but
+		/// this lock object is never replaced.
 		/// </summary>
+		readonly object registeredJobServersLock = new object();
 		List<JobServerStatus> registeredJobServers;
 		List<AddJobServerParameter> jobServersToBeAdded;
 		List<MessageEndPoint> jobServersToBeRemoved;
@@ -59,7 +60,7 @@ namespace GalbeRel.JobServer.ServerManager
 		internal List<JobServerStatus> GetJobServerStates()
 		{
 			List<JobServerStatus> jobServerStates = new List<JobServerStatus>();
-			lock (registeredJobServers)
+			lock (registeredJobServersLock)
 			{
 				foreach (JobServerStatus registeredJobServer in registeredJobServers)
 				{
@@ -85,7 +86,7 @@ namespace GalbeRel.JobServer.ServerManager
 		internal AddJobServerResult Add(MessageEndPoint jobServerEndPoint, bool persist)
 		{
 			AddJobServerResult result;
-			lock (registeredJobServers)
+			lock (registeredJobServersLock)
 			{
 				MessageEndPoint hostnameEndPoint = jobServerEndPoint.Clone() as MessageEndPoint;
 				hostnameEndPoint.Port = 0;
@@ -133,7 +134,7 @@ namespace GalbeRel.JobServer.ServerManager
 		internal bool Remove(MessageEndPoint jobServerEndPoint)
 		{
 			bool removed;
-			lock (registeredJobServers)
+			lock (registeredJobServersLock)
 			{
 				removed = false;
 				List<AddJobServerParameter> addJobServerParameters = FindJobServers(jobServersToBeAdded, jobServerEndPoint, false);
@@ -164,7 +165,7 @@ namespace GalbeRel.JobServer.ServerManager
 			List<JobServerStatus> modifiedJobServers = new List<JobServerStatus>();
 			List<JobServerStatus> modifiedToBeAddedJobServers = new List<JobServerStatus>();
 			 
-			lock (registeredJobServers)
+			lock (registeredJobServersLock)
 			{
 				modifiedJobServers = SetJobServersEnabled(registeredJobServers, jobServerEndPoint, enabled);
 				modifiedToBeAddedJobServers = SetJobServersEnabled(GetStates(jobServersToBeAdded), jobServerEndPoint, enabled);
@@ -188,7 +189,7 @@ namespace GalbeRel.JobServer.ServerManager
 					}
 				}
 			}
-			return enabled;
+			return true;
 		}
 		
 		/// <summary>
@@ -254,7 +255,7 @@ namespace GalbeRel.JobServer.ServerManager
 			MessageEndPoint[] jobServerEndPointsToRemove;
 			lock (jobServerDatabase)
 			{
-				lock (registeredJobServers)
+				lock (registeredJobServersLock)
 				{
 					// The queues are copied so the slow database and network work runs without
 					// holding the list lock. Only the copied items are removed from the queues
@@ -264,13 +265,13 @@ namespace GalbeRel.JobServer.ServerManager
 					jobServerEndPointsToRemove = new MessageEndPoint[jobServersToBeRemoved.Count];
 					jobServersToBeRemoved.CopyTo(jobServerEndPointsToRemove);
 				}
-				foreach (AddJobServerParameter jobServerToAdd in jobServersToAdd)
-				{
-					AddToDatabase(jobServerToAdd);
-				}
 				foreach (MessageEndPoint jobServerToRemove in jobServerEndPointsToRemove)
 				{
 					RemoveFromDatabase(jobServerToRemove);
+				}
+				foreach (AddJobServerParameter jobServerToAdd in jobServersToAdd)
+				{
+					AddToDatabase(jobServerToAdd);
 				}
 				Version thisServerVersion = masterServer.GetApplicationInfo().Version;
 				int thisServerVersionMajor = thisServerVersion.Major;
@@ -325,7 +326,7 @@ namespace GalbeRel.JobServer.ServerManager
 						Logger.Error(e.ToString());
 					}
 				}
-				lock (registeredJobServers)
+				lock (registeredJobServersLock)
 				{
 					// The whole list is replaced, not patched, so servers removed from the
 					// database vanish here too.
