@@ -352,7 +352,7 @@ namespace GalbeRel.JobServer.Standalone
             }
             outputIndexXml.AppendChild(outputJob);
 
-            XmlNode inputElement = indexXml.Document.SelectSingleNode("*/element");
+            XmlNode inputElement = indexXml != null ? indexXml.Document.SelectSingleNode("*/element") : null;
             if (inputElement != null)
             {
                 XmlNode importedElement = outputIndexXml.ImportNode(inputElement, true);
