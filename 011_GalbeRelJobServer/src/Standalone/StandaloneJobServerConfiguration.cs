@@ -280,9 +280,9 @@ namespace GalbeRel.JobServer.Standalone
             JobWorkerConfiguration workerConfig = GetJobWorkerConfiguration(typeof(GenericJobWorker).Name);
             if (workerConfig != null)
             {
-                // The entry removed is the best match for the name. It is only removed when the
-                // match has a key the set holds.
-                JobTypeConfiguration jobTypeConfig = GetJobTypeConfiguration(jobType);
+                // The entry removed is the one whose key is exactly the name. It is only removed
+                // when the set holds that key.
+                JobTypeConfiguration jobTypeConfig = jobTypeConfigurations[jobType];
                 if (jobTypeConfig != null)
                 {
                     isUpdated |= jobTypeConfigurations.Remove(jobTypeConfig.Key);
@@ -490,10 +490,9 @@ namespace GalbeRel.JobServer.Standalone
         private bool UpdatePrinterConfiguration(Version fromVersion)
         {
             bool isUpdated = false;
-            // The printer filter is rebuilt from the default suppressed printers whenever an
-            // upgrade runs (fromVersion not null), not only when it is missing. Any deny patterns
-            // a user has edited are replaced at that point.
-            if (printerConfiguration.PrinterFilter == null || fromVersion != null)
+            // The printer filter is built from the default suppressed printers only when it is
+            // missing. Any deny patterns a user has edited are kept.
+            if (printerConfiguration.PrinterFilter == null)
             {
                 printerConfiguration.PrinterFilter = new RegExFilter();
                 printerConfiguration.PrinterFilter.DenyPatterns = new PatternList();
