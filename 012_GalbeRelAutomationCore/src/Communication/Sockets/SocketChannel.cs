@@ -65,13 +65,16 @@ namespace GalbeRel.AutomationCore.Communication.Sockets
             {
                 try
                 {
-                    // Shutdown throws on a socket that is not connected. The finally block still
-                    // clears the field, but the exception propagates and Close is skipped.
+                    // Shutdown throws on a socket that is not connected. That is ignored, and the
+                    // finally block closes the socket and clears the field.
                     socket.Shutdown(SocketShutdown.Both);
-                    socket.Close();
+                }
+                catch (SocketException)
+                {
                 }
                 finally
                 {
+                    socket.Close();
                     socket = null;
                 }
             }
