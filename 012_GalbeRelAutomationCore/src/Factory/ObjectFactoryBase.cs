@@ -23,9 +23,12 @@ namespace GalbeRel.AutomationCore.Factory
         public ObjectFactoryBase(Assembly assembly, Type baseType, params Type[] otherBaseTypes)
         {
             baseTypes.Add(baseType);
-            foreach (Type type in otherBaseTypes)
+            if (otherBaseTypes != null)
             {
-                baseTypes.Add(type);
+                foreach (Type type in otherBaseTypes)
+                {
+                    baseTypes.Add(type);
+                }
             }
 
             if (assembly != null)
