@@ -15,6 +15,7 @@ namespace GalbeRel.AutomationCore.FileShare
         private int forceReleaseAfterSeconds;
         private LockMonitoringThread lockMonitoringThread;
         private FileSystemWatcher lockFileWatcher;
+        private bool lockHeld;
 
         private event FileShareLockListener LockAcquiredEvent
         {
@@ -133,7 +134,10 @@ namespace GalbeRel.AutomationCore.FileShare
             this.lockAcquiredListener = null;
             this.lockReleasedListener = null;
 
-            Release();
+            if (this.lockHeld)
+            {
+                Release();
+            }
         }
 
         public bool Acquire()
@@ -156,9 +160,10 @@ namespace GalbeRel.AutomationCore.FileShare
                             this.lockFileWatcher = CreateLockFileWatcher();
                         }
                     }
-                    using (FileStream fileStream = lockFile.Create())
+                    using (FileStream fileStream = lockFile.Open(FileMode.CreateNew))
                     {
                         acquired = true;
+                        this.lockHeld = true;
                     }
                 }
                 catch (Exception e)
@@ -179,6 +184,7 @@ namespace GalbeRel.AutomationCore.FileShare
                     try
                     {
                         lockFile.Delete();
+                        this.lockHeld = false;
                     }
                     catch (Exception e)
                     {
