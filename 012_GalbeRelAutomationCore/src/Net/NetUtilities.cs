@@ -112,7 +112,8 @@ namespace GalbeRel.AutomationCore.Net
 		}
 
 		/// <summary>
-		/// Names match if they are equal without regard to case, or if their first labels match;
+		/// Names match if they are equal without regard to case, or if their first labels match
+		/// (IP address literals excepted);
 		/// "srv1.a.com" matches "srv1.b.org". Only when allowed does it fall back to comparing
 		/// resolved IPv4 addresses.
 		/// </summary>
@@ -124,7 +125,10 @@ namespace GalbeRel.AutomationCore.Net
 			string baseName1 = NameWithoutDomain(host1);
 			string baseName2 = NameWithoutDomain(host2);
 
-			if (Strings.EqualsIgnoreCase(baseName1, baseName2)) { return true; }
+			IPAddress literal;
+			bool isAddressLiteral = IPAddress.TryParse(host1, out literal) || IPAddress.TryParse(host2, out literal);
+
+			if (!isAddressLiteral && Strings.EqualsIgnoreCase(baseName1, baseName2)) { return true; }
 
 			if (allowDNSLookup)
 			{
