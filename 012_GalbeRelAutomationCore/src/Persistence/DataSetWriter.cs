@@ -38,6 +38,7 @@ namespace GalbeRel.AutomationCore.Persistence
 					xmlWriter = CreateWriter(file);
 
 					dataSet.WriteXml(xmlWriter, writeMode);
+					xmlWriter.Close();
 
 					dataSet.AcceptChanges();
 				}
