@@ -170,14 +170,14 @@ namespace GalbeRel.AutomationCore.Persistence
 				return null;
 
 			// The wildcard also matches other basenames with the same prefix, such as
-			// "settingsOld.2.1.xml". Those parse with their own basename yet compete here.
+			// "settingsOld.2.1.xml". Those parse with their own basename and are skipped below.
 			FileInfo[] fileInfos = directory.GetFiles(versioned.basename + "*" + versioned.extension);
 			List<VersionedFile> versionedFiles = new List<VersionedFile>();
 
 			foreach (FileInfo file in fileInfos)
 			{
 				VersionedFile v = CreateInstance(file);
-				if (v != null)
+				if (v != null && string.Equals(v.basename, versioned.basename, StringComparison.OrdinalIgnoreCase))
 					versionedFiles.Add(v);
 			}
 
