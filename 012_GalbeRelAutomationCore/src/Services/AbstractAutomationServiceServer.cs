@@ -42,6 +42,7 @@ namespace GalbeRel.AutomationCore.Services
 					return true;
 				}
 
+				bool initialized = false;
 				try
 				{
 					Logger.Information( "Starting " + serviceName );
@@ -54,10 +55,13 @@ namespace GalbeRel.AutomationCore.Services
 						return false;
 					}
 
+					initialized = true;
+
 					// A failed start disposes the components that were initialized, so the next
 					// Start begins from scratch.
 					if( !StartComponents() )
 					{
+						initialized = false;
 						DisposeComponents();
 						return false;
 					}
@@ -65,6 +69,17 @@ namespace GalbeRel.AutomationCore.Services
 				catch( Exception ex )
 				{
 					Logger.Error( ex.ToString() );
+					if( initialized )
+					{
+						try
+						{
+							DisposeComponents();
+						}
+						catch( Exception disposeEx )
+						{
+							Logger.Error( disposeEx.ToString() );
+						}
+					}
 					return false;
 				}
 				// This is set only after both steps succeed, so any failure or exception leaves
