@@ -32,6 +32,7 @@ namespace GalbeRel.AutomationCore.Threading
             if (this.thread == null && sleepIntervalInSeconds > 0)
             {
                 Logger.Verbose("Starting thread '" + Name + "'");
+                this.stopThread = false;
                 this.thread = Singleton<ThreadFactory>.GetInstance().CreateSafeThread(Name, new ThreadStart(Run));
                 this.thread.Start();
             }
