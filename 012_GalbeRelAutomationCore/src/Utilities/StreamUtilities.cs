@@ -12,10 +12,13 @@ namespace GalbeRel.AutomationCore.Utilities {
         public static String ReadLine(Stream inStream) {
             String line = "";
             byte[] bbuf = new byte[2];
-            while (0 < inStream.Read(bbuf, 0, bbuf.Length)) {
-                // An odd trailing byte still decodes, using the buffer bytes left from the
-                // previous read.
-                String s = Encoding.Unicode.GetString(bbuf);
+            int n;
+            while (0 < (n = inStream.Read(bbuf, 0, bbuf.Length))) {
+                if (n < bbuf.Length) {
+                    n += inStream.Read(bbuf, n, bbuf.Length - n);
+                }
+                // An odd trailing byte at end of stream still decodes, on its own.
+                String s = Encoding.Unicode.GetString(bbuf, 0, n);
                 if (s.Equals("\n")) {
                     break;
                 }
