@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 using GalbeRel.AutomationCore.Logging;
 
@@ -78,10 +79,10 @@ namespace GalbeRel.AutomationCore.Utilities
 		/// <summary>
 		/// Returns the version of the calling assembly (DLL or EXE).
 		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Version GetCallingAssemblyVersion()
 		{
-			// GetCallingAssembly gives this method's caller, i.e. the assembly calling LogVersion
-			// only if that call isn't inlined.
+			// GetCallingAssembly gives this method's caller; inlining is disabled so that caller is kept.
 			return GetAssemblyVersion(Assembly.GetCallingAssembly());
 		}
 
@@ -89,9 +90,10 @@ namespace GalbeRel.AutomationCore.Utilities
 		/// Writes the version of the calling assembly to the
 		/// logger entry.
 		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void LogVersion(LoggerEntry log)
 		{
-			log.AppendLine("Version : " + GetDisplayString(GetCallingAssemblyVersion()));
+			log.AppendLine("Version : " + GetDisplayString(GetAssemblyVersion(Assembly.GetCallingAssembly())));
 		}
 	}
 }
