@@ -77,12 +77,15 @@ namespace GalbeRel.AutomationCore.Utilities.Zip {
                         }
                         // An existing file is overwritten.
                         System.IO.FileStream ostream = new System.IO.FileStream(file.FullName, System.IO.FileMode.Create);
-                        byte[] bbuf = new byte[DEFAULT_BLOCK_SIZE];
-                        int count = 0;
-                        while ((0 < ((count = this.istream.Read(bbuf, 0, bbuf.Length))))) {
-                            ostream.Write(bbuf, 0, count);
+                        try {
+                            byte[] bbuf = new byte[DEFAULT_BLOCK_SIZE];
+                            int count = 0;
+                            while ((0 < ((count = this.istream.Read(bbuf, 0, bbuf.Length))))) {
+                                ostream.Write(bbuf, 0, count);
+                            }
+                        } finally {
+                            ostream.Close();
                         }
-                        ostream.Close();
                     }
                     entry = this.istream.GetNextEntry();
                 }
