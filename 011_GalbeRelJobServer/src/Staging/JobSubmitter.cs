@@ -299,7 +299,7 @@ namespace GalbeRel.JobServer.Staging
         /// <summary>
         /// Steps are create, upload, execute. If upload or execute fails, the created job is
         /// deleted and null is returned, so no half-started job remains. An exception is logged,
-        /// and the job created so far is returned without being deleted.
+        /// and the job created so far is deleted too.
         /// </summary>
         private Job SubmitJob(FileSystemInfo jobData, JobIndexXml jobIndexXml, FileInfo jobArchive, string jobName)
         {
@@ -367,6 +367,18 @@ namespace GalbeRel.JobServer.Staging
             catch (Exception exception)
             {
                 Logger.Error(exception);
+                if (result != null)
+                {
+                    try
+                    {
+                        jobServer.DeleteJob(result.Guid, true);
+                    }
+                    catch (Exception deleteException)
+                    {
+                        Logger.Error(deleteException);
+                    }
+                    result = null;
+                }
             }
 
             return result;
