@@ -72,6 +72,11 @@ namespace GalbeRel.Tests.JobServer
 			JobServerConfiguration created = spooler ? (JobServerConfiguration)defaults.GetDistributedServerConfiguration() : defaults.GetStandaloneServerConfiguration();
 			Assert.Equal(spooler ? 8899 : 8897, created.DefaultMessagePort.Port);
 			Assert.True(defaults.GetConfigurationFile(basename).Exists);
+			// An unreadable file gives the defaults too, and is kept as it is.
+			string file = defaults.GetConfigurationFile(basename).FullName;
+			File.WriteAllText(file, "<unfinished");
+			Assert.NotNull(spooler ? (JobServerConfiguration)defaults.GetDistributedServerConfiguration() : defaults.GetStandaloneServerConfiguration());
+			Assert.Equal("<unfinished", File.ReadAllText(file));
 
 			var folder = Install(program + "-installed");
 			var manager = new JobServerConfigurationManager(folder);

@@ -76,12 +76,13 @@ namespace GalbeRel.AutomationCore.Configuration
 
                 FileInfo configFile = finder.ConfigFile.FileInfo;
                 T configuration = ReadConfiguration<T>(configFile);
+                bool unreadable = configuration == null && configFile.Exists;
 
                 Version originalVersion = null;
                 bool doStore = false;
 
                 // A missing or unreadable file both give null here; with createDefault the
-                // defaults replace an unparseable file on the next store.
+                // defaults are used, but only a missing file is stored, an unparseable one is kept.
                 if (configuration == null && createDefault != false)
                 {
                     Logging.Logger.Information("Creating new default configuration " + configFile.FullName);
@@ -118,7 +119,7 @@ namespace GalbeRel.AutomationCore.Configuration
                 {
                     // With store false an upgraded or default configuration is only returned, and
                     // the upgrade repeats on every load.
-                    if (store)
+                    if (store && !unreadable)
                     {
                         Serialize(configuration, configFile);
                     }
