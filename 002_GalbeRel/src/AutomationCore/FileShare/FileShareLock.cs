@@ -24,6 +24,7 @@ namespace GalbeRel.AutomationCore.FileShare
 
         private LockMonitoringThread lockMonitoringThread;
         private FileSystemWatcher lockFileWatcher;
+        private bool lockHeld;
 
 
         /// <summary>
@@ -110,7 +111,10 @@ namespace GalbeRel.AutomationCore.FileShare
             }
             this.LockAcquiredEvent = null;
             this.LockReleasedEvent = null;
-            this.Release();
+            if (this.lockHeld)
+            {
+                this.Release();
+            }
         }
 
 
@@ -144,9 +148,10 @@ namespace GalbeRel.AutomationCore.FileShare
 
                     // The stream is closed at once; the lock is the file's existence and not an
                     // open handle.
-                    using (FileStream lockStream = this.lockFile.Create())
+                    using (FileStream lockStream = this.lockFile.Open(FileMode.CreateNew))
                     {
                         lockAcquired = true;
+                        this.lockHeld = true;
                     }                    
                 }
                 catch (System.Exception e)
@@ -171,6 +176,7 @@ namespace GalbeRel.AutomationCore.FileShare
                     try
                     {
                         this.lockFile.Delete();
+                        this.lockHeld = false;
                     }
                     catch (System.Exception e)
                     {

@@ -23,7 +23,8 @@ namespace GalbeRel.AutomationCore.Persistence {
                 XmlWriter writer = null;
                 try {
                     writer = CreateWriter(file);
-                    dataSet.WriteXml(writer, writeMode);                    
+                    dataSet.WriteXml(writer, writeMode);
+                    writer.Close();
                     // Changes are accepted only after a successful write; on failure they stay
                     // pending and false is returned.
                     dataSet.AcceptChanges();

@@ -72,6 +72,7 @@ namespace GalbeRel.AutomationCore.Services
 				}
 
 				// start
+				bool initialized = false;
 				try {
 					// log
 					Logger.Information("Starting " + serviceName);
@@ -82,14 +83,25 @@ namespace GalbeRel.AutomationCore.Services
 						return false;
 					}
 
+					initialized = true;
+
 					// start
 					if(!StartComponents()) {
+						initialized = false;
 						DisposeComponents();
 						return false;
 					}
 				}
 				catch(Exception e) {
 					Logger.Error(e.ToString());
+					if(initialized) {
+						try {
+							DisposeComponents();
+						}
+						catch(Exception disposeException) {
+							Logger.Error(disposeException.ToString());
+						}
+					}
 					return false;
 				}
 				this.isRunning = true;

@@ -13,8 +13,11 @@ namespace GalbeRel.AutomationCore.Utilities {
         public static string ReadLine(Stream inStream) {
             string result = "";
             byte[] oneChar = new byte[2];
-            while (inStream.Read(oneChar, 0, oneChar.Length) > 0) {
-                string s = Encoding.Unicode.GetString(oneChar);
+            int n;
+            while ((n = inStream.Read(oneChar, 0, oneChar.Length)) > 0) {
+                if (n < oneChar.Length)
+                    n += inStream.Read(oneChar, n, oneChar.Length - n);
+                string s = Encoding.Unicode.GetString(oneChar, 0, n);
                 if (s.Equals("\n"))
                     break;
                 result += s;

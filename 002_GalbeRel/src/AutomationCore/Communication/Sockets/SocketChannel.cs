@@ -71,10 +71,13 @@ namespace GalbeRel.AutomationCore.Communication.Sockets
 				try
 				{
 					socket.Shutdown(SocketShutdown.Both);
-					socket.Close();
+				}
+				catch (SocketException)
+				{
 				}
 				finally
 				{
+					socket.Close();
 					socket = null;
 				}
 			}
