@@ -72,11 +72,12 @@ namespace GalbeRel.JobServer
 			if ( !reconfigurationWanted )
 				return CheckResult.HEAP_SIZE_TOO_SMALL;
 			
-			// HEAP_RECONFIGURED is returned even when Reconfigure reports false; only the notice
-			// to the user depends on its result.
+			// HEAP_RECONFIGURED is returned only when Reconfigure succeeds; only then is the user
+			// informed.
 			bool reconfigured = heapManager.Reconfigure( desiredValue );
-			if ( reconfigured )
-				this.InformUserAboutReconfiguration( heapManager );
+			if ( !reconfigured )
+				return CheckResult.HEAP_SIZE_TOO_SMALL;
+			this.InformUserAboutReconfiguration( heapManager );
 
 			return CheckResult.HEAP_RECONFIGURED;
 		}//RunCheck()

@@ -55,7 +55,10 @@ namespace GalbeRel.JobServer.Distributed {
 			if (error == null) {
 				string notificationEndPointUri = localServer.MessageEndPointIpUri.ToString();
 				// remote server must know this job
-				remoteServer.ExecuteJob(this.Job.Guid, notificationEndPointUri);
+				if (!remoteServer.ExecuteJob(this.Job.Guid, notificationEndPointUri)) {
+					Logger.Error("Couldn't execute job on job server");
+					error = JobServerError.InternalError;
+				}
 			}
 			#endregion
 

@@ -135,7 +135,7 @@ namespace GalbeRel.JobServer.ServerManager {
 		public virtual List<JobServerStatus> GetAvailableJobServers() {
 			// Copied so adding pool entries does not change the watcher's list; pool servers
 			// already registered, matched with DNS lookup, are not added twice.
-			List<JobServerStatus> registeredServers = new List<JobServerStatus>(jobServerWatcher.GetJobServerStates());
+			List<JobServerStatus> registeredServers = new List<JobServerStatus>(GetRegisteredJobServers());
 			List<JobServerStatus> availableServers = jobServerPool.GetJobServerStates();
 			foreach (JobServerStatus availableStatus in availableServers) {
 				if (JobServerManagerUtilities.FindJobServers(registeredServers, availableStatus.MessageEndPoint, true).Count == 0) {

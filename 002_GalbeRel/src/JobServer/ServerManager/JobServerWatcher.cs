@@ -196,8 +196,8 @@ namespace GalbeRel.JobServer.ServerManager
         }
 
         /// <summary>
-        /// Returns false when no matching server is found; otherwise it returns the requested
-        /// enabled value, so a successful disable also returns false.
+        /// Returns false when no matching server is found; otherwise it returns true, for a
+        /// successful disable too.
         /// </summary>
         internal bool SetJobServerEnabled(MessageEndPoint jobServerEndPoint, bool enabled)
         {
@@ -234,7 +234,7 @@ namespace GalbeRel.JobServer.ServerManager
                     }
                 }
             }
-            return enabled;
+            return true;
         }
 
         /// <summary>
@@ -312,16 +312,16 @@ namespace GalbeRel.JobServer.ServerManager
                     jobServersToBeRemoved.CopyTo(tobeRemovedCopy);
                 }
 
-                // Additions are applied before removals, so a server added and then removed within
-                // one interval ends up deleted.
-                foreach (AddJobServerParameter tobeAdded in tobeAddedCopy)
-                {
-                    AddToDatabase(tobeAdded);
-                }
-
+                // Removals are applied before additions, so a server removed and then added again
+                // within one interval is kept; Remove already drops a queued addition.
                 foreach (MessageEndPoint tobeRemoved in tobeRemovedCopy)
                 {
                     RemoveFromDatabase(tobeRemoved);
+                }
+
+                foreach (AddJobServerParameter tobeAdded in tobeAddedCopy)
+                {
+                    AddToDatabase(tobeAdded);
                 }
 
                 // A server that is reachable but has a lower major version than this master is

@@ -413,9 +413,8 @@ namespace GalbeRel.JobServer.Standalone
 			}
 			outputIndexXml.AppendChild(jobNode);
 
-			// Uses indexXml without a null check, so this step throws when no input index.xml has
-			// been read.
-			XmlNode element = indexXml.Document.SelectSingleNode("*/element");
+			// Without an input index.xml there is no element to copy.
+			XmlNode element = indexXml != null ? indexXml.Document.SelectSingleNode("*/element") : null;
 			if (element != null)
 			{
 				XmlNode temp = outputIndexXml.ImportNode(element, true);
