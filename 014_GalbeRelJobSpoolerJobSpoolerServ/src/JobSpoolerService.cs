@@ -40,7 +40,9 @@ namespace GalbeRel.JobSpooler.JobSpoolerService
         {
           Logger.Information("Updating service name to '" + ServiceName + "'");
           jobSpoolerConfiguration.ServiceName = ServiceName;
-          jobServerConfigurationManager.Store(jobSpoolerConfiguration);
+          // An unreadable file (read again, it gives no configuration) is kept as it is.
+          if (jobServerConfigurationManager.GetDistributedServerConfiguration(false, false) != null)
+            jobServerConfigurationManager.Store(jobSpoolerConfiguration);
         }
 
         jobSpooler = new DistributedJobServer(jobSpoolerConfiguration);

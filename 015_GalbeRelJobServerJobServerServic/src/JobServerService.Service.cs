@@ -36,7 +36,9 @@ namespace GalbeRel.JobServer.JobServerService {
                 if (!Object.Equals(configuration.ServiceName, ServiceName)) {
                     Logger.Information($"Updating service name to '{ServiceName}'");
                     configuration.ServiceName = ServiceName;
-                    jobServerConfigurationManager.Store(configuration);
+                    // An unreadable file (read again, it gives no configuration) is kept as it is.
+                    if (jobServerConfigurationManager.GetStandaloneServerConfiguration(false, false) != null)
+                        jobServerConfigurationManager.Store(configuration);
                 }
 
                 // The server is built from the configuration after the name update, so it sees the
