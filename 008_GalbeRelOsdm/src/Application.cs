@@ -378,7 +378,7 @@ public partial class Application : Meta
 
 		if (_rc != CAPI_RESULT.CAPI_SUCCESS)
 		{
-			Module1.aeq(_rc, "File " + filename + " could not be loaded.");
+			Module1.RaiseOsdmError(_rc, "File " + filename + " could not be loaded.");
 		}
 
 		Component[] _retWrp = new Component[items.Length];
@@ -663,7 +663,7 @@ public partial class Application : Meta
 
 		if (_rc != CAPI_RESULT.CAPI_SUCCESS)
 		{
-			Module1.aeq(_rc, "Application.SendCommand failed");
+			Module1.RaiseOsdmError(_rc, "Application.SendCommand failed");
 		}
 		
 		GC.KeepAlive(this);
@@ -916,7 +916,7 @@ public partial class Application : Meta
 				CAPI_RESULT result = Module1.CAPI_InqApplicationCurrentLanguage(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Application.get_CurrentLanguage");
+					Module1.RaiseOsdmError(result, "Error in Application.get_CurrentLanguage");
 				}
 				GC.KeepAlive(this);
 				return value;

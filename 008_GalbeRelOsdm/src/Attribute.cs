@@ -24,7 +24,7 @@ namespace GalbeRel.Osdm
 		{
 			GalbeRel.Osdm.UniqueBase.virtual_ctor createdFuncPtr = create;
 			// Lets the server build Attribute wrappers around native attribute objects.
-			global::Module1.ams(OsdmMgr.getInstance().add_object_vctor(createdFuncPtr));
+			global::Module1.set_Attribute_constructor(OsdmMgr.getInstance().add_object_vctor(createdFuncPtr));
 		}
 
 		private static unsafe GalbeRel.Osdm.UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* A_0)
@@ -60,7 +60,7 @@ namespace GalbeRel.Osdm
 			string stringValue = attributeParameter.GetStringValue();
 			if (stringValue == null)
 			{
-				global::Module1.aeq((CAPI_RESULT)1, "Cannot inquire string value of attribute definition");
+				global::Module1.RaiseOsdmError((CAPI_RESULT)1, "Cannot inquire string value of attribute definition");
 			}
 			// Only looks the name up and never creates a definition, so an unknown name yields
 			// null.
@@ -102,10 +102,10 @@ namespace GalbeRel.Osdm
 			{
 				entity._unregisterSwAttribute(this);
 			}
-			GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.amy(getPartner());
+			GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_DestroyAttribute(getPartner());
 			if (cAPI_RESULT != 0)
 			{
-				global::Module1.aeq(cAPI_RESULT, "Attribute could not be deleted.");
+				global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute could not be deleted.");
 			}
 			System.GC.KeepAlive((object)this);
 		}
@@ -120,7 +120,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqAttributeBehaviorOnMerge(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Attribute.get_BehaviorOnMerge");
+						Module1.RaiseOsdmError(result, "Error in Attribute.get_BehaviorOnMerge");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -128,10 +128,10 @@ namespace GalbeRel.Osdm
 			}
 			set
 			{
-				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.ana(getPartner(), (GalbeRel.Internal.MergeBehavior)value);
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_SetAttributeBehaviorOnMerge(getPartner(), (GalbeRel.Internal.MergeBehavior)value);
 				if (cAPI_RESULT != 0)
 				{
-					global::Module1.aeq(cAPI_RESULT, "Attribute's merge behavior could not be set.");
+					global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute's merge behavior could not be set.");
 				}
 				System.GC.KeepAlive((object)this);
 			}
@@ -147,7 +147,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqAttributeBehaviorOnCopy(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Attribute.get_BehaviorOnCopy");
+						Module1.RaiseOsdmError(result, "Error in Attribute.get_BehaviorOnCopy");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -155,10 +155,10 @@ namespace GalbeRel.Osdm
 			}
 			set
 			{
-				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.anb(getPartner(), (GalbeRel.Internal.CopyBehavior)value);
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_SetAttributeBehaviorOnCopy(getPartner(), (GalbeRel.Internal.CopyBehavior)value);
 				if (cAPI_RESULT != 0)
 				{
-					global::Module1.aeq(cAPI_RESULT, "Attribute's copy behavior could not be set.");
+					global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute's copy behavior could not be set.");
 				}
 				System.GC.KeepAlive((object)this);
 			}
@@ -174,7 +174,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqAttributeBehaviorOnSplit(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Attribute.get_BehaviorOnSplit");
+						Module1.RaiseOsdmError(result, "Error in Attribute.get_BehaviorOnSplit");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -182,10 +182,10 @@ namespace GalbeRel.Osdm
 			}
 			set
 			{
-				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.amz(getPartner(), (GalbeRel.Internal.SplitBehavior)value);
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_SetAttributeBehaviorOnSplit(getPartner(), (GalbeRel.Internal.SplitBehavior)value);
 				if (cAPI_RESULT != 0)
 				{
-					global::Module1.aeq(cAPI_RESULT, "Attribute's split behavior could not be set.");
+					global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute's split behavior could not be set.");
 				}
 				System.GC.KeepAlive((object)this);
 			}
@@ -201,7 +201,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqAttributeBehaviorOnTransform(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Attribute.get_BehaviorOnTransform");
+						Module1.RaiseOsdmError(result, "Error in Attribute.get_BehaviorOnTransform");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -209,10 +209,10 @@ namespace GalbeRel.Osdm
 			}
 			set
 			{
-				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.anc(getPartner(), (GalbeRel.Internal.TransformBehavior)value);
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_SetAttributeBehaviorOnTransform(getPartner(), (GalbeRel.Internal.TransformBehavior)value);
 				if (cAPI_RESULT != 0)
 				{
-					global::Module1.aeq(cAPI_RESULT, "Attribute's transform behavior could not be set.");
+					global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute's transform behavior could not be set.");
 				}
 				System.GC.KeepAlive((object)this);
 			}
@@ -228,7 +228,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqAttributePersistence(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Attribute.get_Persistence");
+						Module1.RaiseOsdmError(result, "Error in Attribute.get_Persistence");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -238,10 +238,10 @@ namespace GalbeRel.Osdm
 			{
 				// The public persistence value is cast straight to the native filing enum, so both
 				// must keep the same numbering.
-				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.ane(getPartner(), (GalbeRel.Internal.FilingBehavior)value);
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_SetAttributePersistence(getPartner(), (GalbeRel.Internal.FilingBehavior)value);
 				if (cAPI_RESULT != 0)
 				{
-					global::Module1.aeq(cAPI_RESULT, "Attribute's persistence behavior could not be set.");
+					global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute's persistence behavior could not be set.");
 				}
 				System.GC.KeepAlive((object)this);
 			}
@@ -258,7 +258,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqAttributeName(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Attribute.get_Name");
+						Module1.RaiseOsdmError(result, "Error in Attribute.get_Name");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -272,7 +272,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqAttributeParameters(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Attribute.InqParameters");
+				Module1.RaiseOsdmError(result, "Error in Attribute.InqParameters");
 			}
 			AttributeParameter[] wrapped = new AttributeParameter[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -289,7 +289,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqAttributeOwner(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Attribute.InqOwner");
+				Module1.RaiseOsdmError(result, "Error in Attribute.InqOwner");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Entity;
@@ -303,7 +303,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqAttributeParameter(getPartner(), key, out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Attribute.InqParameter");
+				Module1.RaiseOsdmError(result, "Error in Attribute.InqParameter");
 			}
 			AttributeParameter wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as AttributeParameter;
 			GC.KeepAlive(this);
@@ -317,7 +317,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_AttributeAddParameter(getPartner(), key, out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Attribute.AddParameter");
+				Module1.RaiseOsdmError(result, "Error in Attribute.AddParameter");
 			}
 			AttributeParameter wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as AttributeParameter;
 			GC.KeepAlive(this);

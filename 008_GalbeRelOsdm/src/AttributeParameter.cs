@@ -23,7 +23,7 @@ namespace GalbeRel.Osdm
 		private static unsafe void init()
 		{
 			GalbeRel.Osdm.UniqueBase.virtual_ctor createdFuncPtr = create;
-			global::Module1.aju(OsdmMgr.getInstance().add_object_vctor(createdFuncPtr));
+			global::Module1.set_AttributeParameter_constructor(OsdmMgr.getInstance().add_object_vctor(createdFuncPtr));
 		}
 
 		private static unsafe GalbeRel.Osdm.UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* A_0)
@@ -47,41 +47,41 @@ namespace GalbeRel.Osdm
 			// The value is copied into unmanaged memory and freed right after the native call,
 			// whatever the result.
 			IntPtr intPtr = Marshal.StringToHGlobalUni(value);
-			CAPI_RESULT cAPI_RESULT = global::Module1.ajv(partner, (char*)intPtr.ToPointer());
+			CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_SetAttributeParameterStringValue(partner, (char*)intPtr.ToPointer());
 			Marshal.FreeHGlobal(intPtr);
 			if (cAPI_RESULT != 0)
 			{
-				global::Module1.aeq(cAPI_RESULT, "String value could not be set.");
+				global::Module1.RaiseOsdmError(cAPI_RESULT, "String value could not be set.");
 			}
 			System.GC.KeepAlive((object)this);
 		}
 
 		public virtual unsafe void SetDoubleValue(double value)
 		{
-			CAPI_RESULT cAPI_RESULT = global::Module1.ajw(getPartner(), value);
+			CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_SetAttributeParameterDoubleValue(getPartner(), value);
 			if (cAPI_RESULT != 0)
 			{
-				global::Module1.aeq(cAPI_RESULT, "Double value could not be set.");
+				global::Module1.RaiseOsdmError(cAPI_RESULT, "Double value could not be set.");
 			}
 			System.GC.KeepAlive((object)this);
 		}
 
 		public virtual unsafe void SetIntegerValue(int value)
 		{
-			CAPI_RESULT cAPI_RESULT = global::Module1.ajx(getPartner(), value);
+			CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_SetAttributeParameterIntegerValue(getPartner(), value);
 			if (cAPI_RESULT != 0)
 			{
-				global::Module1.aeq(cAPI_RESULT, "Integer value could not be set.");
+				global::Module1.RaiseOsdmError(cAPI_RESULT, "Integer value could not be set.");
 			}
 			System.GC.KeepAlive((object)this);
 		}
 
 		public virtual unsafe void SetVectorValue(double x_val, double y_val, double z_val)
 		{
-			CAPI_RESULT cAPI_RESULT = global::Module1.ajy(getPartner(), x_val, y_val, z_val);
+			CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_SetAttributeParameterVectorValue(getPartner(), x_val, y_val, z_val);
 			if (cAPI_RESULT != 0)
 			{
-				global::Module1.aeq(cAPI_RESULT, "Vector value could not be set.");
+				global::Module1.RaiseOsdmError(cAPI_RESULT, "Vector value could not be set.");
 			}
 			System.GC.KeepAlive((object)this);
 		}
@@ -95,7 +95,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqAttributeParameterGetDoubleValue(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in AttributeParameter.GetDoubleValue");
+					Module1.RaiseOsdmError(result, "Error in AttributeParameter.GetDoubleValue");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -111,7 +111,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqAttributeParameterGetIntegerValue(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in AttributeParameter.GetIntegerValue");
+					Module1.RaiseOsdmError(result, "Error in AttributeParameter.GetIntegerValue");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -127,7 +127,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqAttributeParameterGetStringValue(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in AttributeParameter.GetStringValue");
+					Module1.RaiseOsdmError(result, "Error in AttributeParameter.GetStringValue");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -143,7 +143,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqAttributeParameterGetVectorValue(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in AttributeParameter.GetVectorValue");
+					Module1.RaiseOsdmError(result, "Error in AttributeParameter.GetVectorValue");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -161,7 +161,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqAttributeParameterKeyName(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in AttributeParameter.get_KeyName");
+						Module1.RaiseOsdmError(result, "Error in AttributeParameter.get_KeyName");
 					}
 					GC.KeepAlive(this);
 					return value;

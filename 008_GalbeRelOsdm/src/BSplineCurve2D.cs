@@ -68,7 +68,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DControlPoints(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineCurve2D.get_ControlPoints");
+						Module1.RaiseOsdmError(result, "Error in BSplineCurve2D.get_ControlPoints");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -87,7 +87,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DControlPoints2D(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineCurve2D.get_ControlPoints2D");
+						Module1.RaiseOsdmError(result, "Error in BSplineCurve2D.get_ControlPoints2D");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -104,7 +104,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DInqPeriod(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in BSplineCurve2D.InqPeriod");
+					Module1.RaiseOsdmError(result, "Error in BSplineCurve2D.InqPeriod");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -122,7 +122,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DKnots(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineCurve2D.get_Knots");
+						Module1.RaiseOsdmError(result, "Error in BSplineCurve2D.get_Knots");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -141,7 +141,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DNumControlPoints(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineCurve2D.get_NumControlPoints");
+						Module1.RaiseOsdmError(result, "Error in BSplineCurve2D.get_NumControlPoints");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -160,7 +160,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DOrder(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineCurve2D.get_Order");
+						Module1.RaiseOsdmError(result, "Error in BSplineCurve2D.get_Order");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -179,7 +179,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DPeriodic(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineCurve2D.get_Periodic");
+						Module1.RaiseOsdmError(result, "Error in BSplineCurve2D.get_Periodic");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -198,7 +198,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DRational(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineCurve2D.get_Rational");
+						Module1.RaiseOsdmError(result, "Error in BSplineCurve2D.get_Rational");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -217,7 +217,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineCurve2DWeights(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineCurve2D.get_Weights");
+						Module1.RaiseOsdmError(result, "Error in BSplineCurve2D.get_Weights");
 					}
 					GC.KeepAlive(this);
 					return value;

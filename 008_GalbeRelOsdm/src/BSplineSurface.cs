@@ -66,7 +66,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceControlPoints(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_ControlPoints");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_ControlPoints");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -85,7 +85,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceGeoType(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_GeoType");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_GeoType");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -102,7 +102,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceInqPeriod(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in BSplineSurface.InqPeriod");
+					Module1.RaiseOsdmError(result, "Error in BSplineSurface.InqPeriod");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -120,7 +120,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceNumControlPoints(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_NumControlPoints");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_NumControlPoints");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -139,7 +139,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceOrder(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_Order");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_Order");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -158,7 +158,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfacePeriodic(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_Periodic");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_Periodic");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -177,7 +177,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceRational(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_Rational");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_Rational");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -196,7 +196,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceRationalInU(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_RationalInU");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_RationalInU");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -215,7 +215,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceRationalInV(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_RationalInV");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_RationalInV");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -234,7 +234,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceUKnots(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_UKnots");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_UKnots");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -253,7 +253,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceVKnots(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_VKnots");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_VKnots");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -272,7 +272,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBSplineSurfaceWeights(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in BSplineSurface.get_Weights");
+						Module1.RaiseOsdmError(result, "Error in BSplineSurface.get_Weights");
 					}
 					GC.KeepAlive(this);
 					return value;

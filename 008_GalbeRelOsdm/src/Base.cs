@@ -23,8 +23,8 @@ namespace GalbeRel.Osdm
 		private protected bool _bKernelLockAcquiredInDerivedClass;
 		internal unsafe Base(GalbeRel.Internal.CAPI_BASE* partner)
 		{
-			// Each wrapper holds one reference on its native partner and counts itself until bak
-			// lets both go.
+			// Each wrapper holds one reference on its native partner and counts itself until
+			// releasePartner lets both go.
 			_partner = partner;
 			System.Threading.Interlocked.Increment(ref baseCnt);
 			Profile(1);
@@ -54,7 +54,7 @@ namespace GalbeRel.Osdm
 		/// <summary>
 		/// Releases the native partner once; a second call finds it gone and does nothing.
 		/// </summary>
-		private unsafe void bak()
+		private unsafe void releasePartner()
 		{
 			GalbeRel.Internal.CAPI_BASE* partner = _partner;
 			if (partner != null)
@@ -75,7 +75,7 @@ namespace GalbeRel.Osdm
 			}
 			// A missing partner is reported through the error path; null is returned only if that
 			// path does not throw.
-			global::Module1.aeq((CAPI_RESULT)5, "NULL partner for OsdmObject");
+			global::Module1.RaiseOsdmError((CAPI_RESULT)5, "NULL partner for OsdmObject");
 			System.GC.KeepAlive((object)this);
 			return (GalbeRel.Internal.CAPI_BASE*)0L;
 		}
@@ -96,18 +96,18 @@ namespace GalbeRel.Osdm
 		private protected static bool RunningInServer()
 		{
 			// The process-name check runs once and its result is cached for later calls.
-			if (!global::Module1.jj)
+			if (!global::Module1.runningInServerChecked)
 			{
 				Process currentProcess = Process.GetCurrentProcess();
 				if (currentProcess != null)
 				{
 					// Only a process named exactly "SolidDesigner" keeps the flag true, and it
 					// never turns a false flag back to true.
-					global::Module1.jk = string.Compare(currentProcess.ProcessName, "SolidDesigner") == 0 && global::Module1.jk;
+					global::Module1.runningInServer = string.Compare(currentProcess.ProcessName, "SolidDesigner") == 0 && global::Module1.runningInServer;
 				}
-				global::Module1.jj = true;
+				global::Module1.runningInServerChecked = true;
 			}
-			return global::Module1.jk;
+			return global::Module1.runningInServer;
 		}
 		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
@@ -116,7 +116,7 @@ namespace GalbeRel.Osdm
 			// here.
 			if (!A_0)
 			{
-				bak();
+				releasePartner();
 			}
 		}
 		private static int baseCnt;

@@ -106,7 +106,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBodyResolution(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Body.get_Resolution");
+						Module1.RaiseOsdmError(result, "Error in Body.get_Resolution");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -125,7 +125,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqBodyType(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Body.get_Type");
+						Module1.RaiseOsdmError(result, "Error in Body.get_Type");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -140,7 +140,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_BodyMassProperties(getPartner(), partDensity, tol_percent, out properties);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Body.InqMassProperties");
+				Module1.RaiseOsdmError(result, "Error in Body.InqMassProperties");
 			}
 			GC.KeepAlive(this);
 			return properties;
@@ -160,7 +160,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqBodyFaces(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Body.InqFaces");
+				Module1.RaiseOsdmError(result, "Error in Body.InqFaces");
 			}
 			Face[] wrapped = new Face[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -177,7 +177,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqBodyShells(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Body.InqShells");
+				Module1.RaiseOsdmError(result, "Error in Body.InqShells");
 			}
 			Shell[] wrapped = new Shell[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -194,7 +194,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqBodyWires(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Body.InqWires");
+				Module1.RaiseOsdmError(result, "Error in Body.InqWires");
 			}
 			Wire[] wrapped = new Wire[items.Length];
 			for (int i = 0; i < items.Length; i++)

@@ -45,12 +45,12 @@ namespace GalbeRel.Osdm
 		public virtual unsafe void ResizeByFactor(double factor)
 		{
 
-            // Any result other than CAPI_SUCCESS is passed to Module1.aeq together with a message
-            // naming the method.
-            CAPI_RESULT result = Module1.akf(getPartner(), factor);
+            // Any result other than CAPI_SUCCESS is passed to Module1.RaiseOsdmError together with a
+            // message naming the method.
+            CAPI_RESULT result = Module1.CAPI_Box3DResizeByFactor(getPartner(), factor);
             if (result != CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in Box3D.ResizeByFactor");
+                Module1.RaiseOsdmError(result, "Error in Box3D.ResizeByFactor");
             }
 
             // Keeps this wrapper, and so its native partner, alive until the native call has
@@ -63,10 +63,10 @@ namespace GalbeRel.Osdm
 		public virtual unsafe void ResizeByValue(double value)
 		{
 
-            CAPI_RESULT result = Module1.akg(getPartner(), value);
+            CAPI_RESULT result = Module1.CAPI_Box3DResizeByValue(getPartner(), value);
             if (result != CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in Box3D.ResizeByValue");
+                Module1.RaiseOsdmError(result, "Error in Box3D.ResizeByValue");
             }
 
             GC.KeepAlive(this);
@@ -79,10 +79,10 @@ namespace GalbeRel.Osdm
 
             // The cast yields null for any IBox3D that is not a Box3D, and getPartner then throws.
             // Only Box3D instances work here.
-            CAPI_RESULT result = Module1.akh(getPartner(), (box as Box3D).getPartner());
+            CAPI_RESULT result = Module1.CAPI_Box3DUnite(getPartner(), (box as Box3D).getPartner());
             if (result != CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in Box3D.Unite");
+                Module1.RaiseOsdmError(result, "Error in Box3D.Unite");
             }
 
             GC.KeepAlive(this);
@@ -93,10 +93,10 @@ namespace GalbeRel.Osdm
 		public virtual unsafe void Intersect(IBox3D box)
 		{
 
-            CAPI_RESULT result = Module1.aki(getPartner(), (box as Box3D).getPartner());
+            CAPI_RESULT result = Module1.CAPI_Box3DIntersect(getPartner(), (box as Box3D).getPartner());
             if (result != CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in Box3D.Intersect");
+                Module1.RaiseOsdmError(result, "Error in Box3D.Intersect");
             }
 
             GC.KeepAlive(this);
@@ -109,10 +109,10 @@ namespace GalbeRel.Osdm
 
             // Only Transform3D instances work here. Any other ITransform3D gives null from the
             // cast.
-            CAPI_RESULT result = Module1.akp(getPartner(), (tm as Transform3D).getPartner());
+            CAPI_RESULT result = Module1.CAPI_Box3DTransform(getPartner(), (tm as Transform3D).getPartner());
             if (result != CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in Box3D.Transform");
+                Module1.RaiseOsdmError(result, "Error in Box3D.Transform");
             }
 
             GC.KeepAlive(this);
@@ -137,7 +137,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_Box3DInqCorners(getPartner(), out lower, out upper);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Box3D.InqCorners");
+				Module1.RaiseOsdmError(result, "Error in Box3D.InqCorners");
 			}
 			GC.KeepAlive(this);
 		}
@@ -168,7 +168,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_Box3DCompare(getPartner(), (box as Box3D).getPartner(), out minimal, out maximal, out containedBy, out intersecting);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Box3D.Compare");
+				Module1.RaiseOsdmError(result, "Error in Box3D.Compare");
 			}
 			GC.KeepAlive(this);
 		}

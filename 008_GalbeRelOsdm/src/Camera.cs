@@ -43,7 +43,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCameraFieldOfView(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Camera.get_FieldOfView");
+						Module1.RaiseOsdmError(result, "Error in Camera.get_FieldOfView");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -62,7 +62,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCameraPosition(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Camera.get_Position");
+						Module1.RaiseOsdmError(result, "Error in Camera.get_Position");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -81,7 +81,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCameraProjectionMode(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Camera.get_ProjectionMode");
+						Module1.RaiseOsdmError(result, "Error in Camera.get_ProjectionMode");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -100,7 +100,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCameraReference(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Camera.get_Reference");
+						Module1.RaiseOsdmError(result, "Error in Camera.get_Reference");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -119,7 +119,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCameraUpVector(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Camera.get_UpVector");
+						Module1.RaiseOsdmError(result, "Error in Camera.get_UpVector");
 					}
 					GC.KeepAlive(this);
 					return value;

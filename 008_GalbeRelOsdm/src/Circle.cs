@@ -63,7 +63,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircleAxis(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle.get_Axis");
+						Module1.RaiseOsdmError(result, "Error in Circle.get_Axis");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -82,7 +82,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircleCenter(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle.get_Center");
+						Module1.RaiseOsdmError(result, "Error in Circle.get_Center");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -101,7 +101,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircleParams(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle.get_Params");
+						Module1.RaiseOsdmError(result, "Error in Circle.get_Params");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -120,7 +120,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircleRadius(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle.get_Radius");
+						Module1.RaiseOsdmError(result, "Error in Circle.get_Radius");
 					}
 					GC.KeepAlive(this);
 					return value;

@@ -64,7 +64,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircle2DAxis(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle2D.get_Axis");
+						Module1.RaiseOsdmError(result, "Error in Circle2D.get_Axis");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -83,7 +83,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircle2DCenter(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle2D.get_Center");
+						Module1.RaiseOsdmError(result, "Error in Circle2D.get_Center");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -102,7 +102,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircle2DCenter2D(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle2D.get_Center2D");
+						Module1.RaiseOsdmError(result, "Error in Circle2D.get_Center2D");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -121,7 +121,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircle2DOrientation(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle2D.get_Orientation");
+						Module1.RaiseOsdmError(result, "Error in Circle2D.get_Orientation");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -140,7 +140,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircle2DParams(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle2D.get_Params");
+						Module1.RaiseOsdmError(result, "Error in Circle2D.get_Params");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -159,7 +159,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircle2DParams2D(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle2D.get_Params2D");
+						Module1.RaiseOsdmError(result, "Error in Circle2D.get_Params2D");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -178,7 +178,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCircle2DRadius(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Circle2D.get_Radius");
+						Module1.RaiseOsdmError(result, "Error in Circle2D.get_Radius");
 					}
 					GC.KeepAlive(this);
 					return value;

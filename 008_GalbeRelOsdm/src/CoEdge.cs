@@ -153,7 +153,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqCoEdgeEdgeSense(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in CoEdge.get_EdgeSense");
+						Module1.RaiseOsdmError(result, "Error in CoEdge.get_EdgeSense");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -167,7 +167,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqCoEdgeNextCoEdge(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in CoEdge.InqNextCoEdge");
+				Module1.RaiseOsdmError(result, "Error in CoEdge.InqNextCoEdge");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as CoEdge;
@@ -179,7 +179,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqCoEdgePreviousCoEdge(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in CoEdge.InqPreviousCoEdge");
+				Module1.RaiseOsdmError(result, "Error in CoEdge.InqPreviousCoEdge");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as CoEdge;
@@ -191,7 +191,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqCoEdgePartnerCoEdge(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in CoEdge.InqPartnerCoEdge");
+				Module1.RaiseOsdmError(result, "Error in CoEdge.InqPartnerCoEdge");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as CoEdge;
@@ -203,7 +203,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqCoEdgeLoop(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in CoEdge.InqLoop");
+				Module1.RaiseOsdmError(result, "Error in CoEdge.InqLoop");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Loop;

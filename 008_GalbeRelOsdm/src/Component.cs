@@ -44,7 +44,7 @@ namespace GalbeRel.Osdm
 		private static unsafe void triggerComponentChanged(CAPI_COMPONENT* comp)
 		{
 
-            Module1.my++;
+            Module1.componentChangedCount++;
 			// Looks up an existing wrapper. If no wrapper exists, no event is raised.
 			Component my_owner = UniqueBase.searchObject((CAPI_UNIQUE_BASE*)comp) as Component;
 
@@ -197,7 +197,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqComponentInqLoadStatus(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Component.InqLoadStatus");
+					Module1.RaiseOsdmError(result, "Error in Component.InqLoadStatus");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -212,7 +212,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqComponentIsSelective(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Component.IsSelective");
+					Module1.RaiseOsdmError(result, "Error in Component.IsSelective");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -227,7 +227,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqComponentIsShared(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Component.IsShared");
+					Module1.RaiseOsdmError(result, "Error in Component.IsShared");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -245,7 +245,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqComponentName(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Component.get_Name");
+						Module1.RaiseOsdmError(result, "Error in Component.get_Name");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -259,7 +259,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqComponentChildren(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Component.InqChildren");
+				Module1.RaiseOsdmError(result, "Error in Component.InqChildren");
 			}
 			Component[] wrapped = new Component[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -276,7 +276,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqComponentCoordinateSystems(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Component.InqCoordinateSystems");
+				Module1.RaiseOsdmError(result, "Error in Component.InqCoordinateSystems");
 			}
 			CoordinateSystem[] wrapped = new CoordinateSystem[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -293,7 +293,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqComponentParents(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Component.InqParents");
+				Module1.RaiseOsdmError(result, "Error in Component.InqParents");
 			}
 			Component[] wrapped = new Component[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -310,7 +310,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqComponentInstances(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Component.InqInstances");
+				Module1.RaiseOsdmError(result, "Error in Component.InqInstances");
 			}
 			Component[] wrapped = new Component[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -327,7 +327,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqComponentContent(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Component.InqContent");
+				Module1.RaiseOsdmError(result, "Error in Component.InqContent");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as ComponentContent;
@@ -343,7 +343,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqComponentBoundingBox(getPartner(), out item);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Component.BoundingBox");
+					Module1.RaiseOsdmError(result, "Error in Component.BoundingBox");
 				}
 				Box3D wrapped = item == IntPtr.Zero ? null : new Box3D((CAPI_BOX3D*)item);
 				GC.KeepAlive(this);
@@ -360,7 +360,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqComponentTransform(getPartner(), out item);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Component.Transform");
+					Module1.RaiseOsdmError(result, "Error in Component.Transform");
 				}
 				Transform3D wrapped = item == IntPtr.Zero ? null : new Transform3D((CAPI_TRANSFORM3D*)item);
 				GC.KeepAlive(this);
@@ -375,7 +375,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqComponentEntityByUniqueID(getPartner(), ID, contents, out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Component.InqEntityByUniqueID");
+				Module1.RaiseOsdmError(result, "Error in Component.InqEntityByUniqueID");
 			}
 			Entity wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Entity;
 			GC.KeepAlive(this);

@@ -37,7 +37,7 @@ namespace GalbeRel.Osdm
                 CAPI_RESULT result = Module1.CAPI_InqCurveInqPeriod(getPartner(), out value);
                 if (result != CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Curve.InqPeriod");
+                    Module1.RaiseOsdmError(result, "Error in Curve.InqPeriod");
                 }
                 GC.KeepAlive(this);
                 return value;
@@ -55,7 +55,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqCurveType(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in Curve.get_Type");
+                        Module1.RaiseOsdmError(result, "Error in Curve.get_Type");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -73,7 +73,7 @@ namespace GalbeRel.Osdm
                 CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
                 if (result != CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Curve.InqClosestPointOn");
+                    Module1.RaiseOsdmError(result, "Error in Curve.InqClosestPointOn");
                 }
                 GC.KeepAlive(this);
                 return point;
@@ -91,7 +91,7 @@ namespace GalbeRel.Osdm
                 CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
                 if (result != CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Curve.IsPointOn");
+                    Module1.RaiseOsdmError(result, "Error in Curve.IsPointOn");
                 }
                 GC.KeepAlive(this);
                 return on;
@@ -107,7 +107,7 @@ namespace GalbeRel.Osdm
                 CAPI_RESULT result = Module1.CAPI_CurveLength(getPartner(), StartParam, EndParam, out length);
                 if (result != CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Curve.InqLength");
+                    Module1.RaiseOsdmError(result, "Error in Curve.InqLength");
                 }
                 GC.KeepAlive(this);
                 return length;
@@ -166,7 +166,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqBSplineCurveControlPoints(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in BSplineCurve.get_ControlPoints");
+                        Module1.RaiseOsdmError(result, "Error in BSplineCurve.get_ControlPoints");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -183,7 +183,7 @@ namespace GalbeRel.Osdm
                 CAPI_RESULT result = Module1.CAPI_InqBSplineCurveInqPeriod(getPartner(), out value);
                 if (result != CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in BSplineCurve.InqPeriod");
+                    Module1.RaiseOsdmError(result, "Error in BSplineCurve.InqPeriod");
                 }
                 GC.KeepAlive(this);
                 return value;
@@ -201,7 +201,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqBSplineCurveKnots(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in BSplineCurve.get_Knots");
+                        Module1.RaiseOsdmError(result, "Error in BSplineCurve.get_Knots");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -220,7 +220,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqBSplineCurveNumControlPoints(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in BSplineCurve.get_NumControlPoints");
+                        Module1.RaiseOsdmError(result, "Error in BSplineCurve.get_NumControlPoints");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -239,7 +239,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqBSplineCurveOrder(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in BSplineCurve.get_Order");
+                        Module1.RaiseOsdmError(result, "Error in BSplineCurve.get_Order");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -258,7 +258,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqBSplineCurvePeriodic(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in BSplineCurve.get_Periodic");
+                        Module1.RaiseOsdmError(result, "Error in BSplineCurve.get_Periodic");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -277,7 +277,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqBSplineCurveRational(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in BSplineCurve.get_Rational");
+                        Module1.RaiseOsdmError(result, "Error in BSplineCurve.get_Rational");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -296,7 +296,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqBSplineCurveWeights(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in BSplineCurve.get_Weights");
+                        Module1.RaiseOsdmError(result, "Error in BSplineCurve.get_Weights");
                     }
                     GC.KeepAlive(this);
                     return value;

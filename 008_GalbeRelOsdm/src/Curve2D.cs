@@ -37,7 +37,7 @@ namespace GalbeRel.Osdm
                     GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqCurve2DType2D(getPartner(), out value);
                     if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in Curve2D.get_Type2D");
+                        Module1.RaiseOsdmError(result, "Error in Curve2D.get_Type2D");
                     }
                     GC.KeepAlive(this);
                     return value;

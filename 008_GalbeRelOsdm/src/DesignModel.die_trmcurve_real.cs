@@ -54,7 +54,7 @@ namespace GalbeRel.Osdm {
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveInqParameterization(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedCurve.InqParameterization");
+                Module1.RaiseOsdmError(result, "Error in TrimmedCurve.InqParameterization");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -70,7 +70,7 @@ namespace GalbeRel.Osdm {
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveInqPeriod(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedCurve.InqPeriod");
+                Module1.RaiseOsdmError(result, "Error in TrimmedCurve.InqPeriod");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -88,7 +88,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveLength(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in TrimmedCurve.get_Length");
+                    Module1.RaiseOsdmError(result, "Error in TrimmedCurve.get_Length");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -107,7 +107,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveType(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in TrimmedCurve.get_Type");
+                    Module1.RaiseOsdmError(result, "Error in TrimmedCurve.get_Type");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -125,7 +125,7 @@ namespace GalbeRel.Osdm {
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedCurve.InqClosestPointOn");
+                Module1.RaiseOsdmError(result, "Error in TrimmedCurve.InqClosestPointOn");
             }
             System.GC.KeepAlive(this);
             return point;
@@ -143,7 +143,7 @@ namespace GalbeRel.Osdm {
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_CurveClosestPoint(getPartner(), x, y, z, out u, out point, out on);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedCurve.IsPointOn");
+                Module1.RaiseOsdmError(result, "Error in TrimmedCurve.IsPointOn");
             }
             System.GC.KeepAlive(this);
             return on;
@@ -170,7 +170,7 @@ namespace GalbeRel.Osdm {
             }
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedCurve.Evaluate");
+                Module1.RaiseOsdmError(result, "Error in TrimmedCurve.Evaluate");
             }
             System.GC.KeepAlive(this);
             return point;
@@ -184,7 +184,7 @@ namespace GalbeRel.Osdm {
         GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedCurveCurve(getPartner(), out item);
         if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in TrimmedCurve.InqCurve");
+            Module1.RaiseOsdmError(result, "Error in TrimmedCurve.InqCurve");
         }
         System.GC.KeepAlive(this);
         return UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Curve;

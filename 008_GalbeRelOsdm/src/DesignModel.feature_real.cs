@@ -60,7 +60,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqFeatureName(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Feature.get_Name");
+                    Module1.RaiseOsdmError(result, "Error in Feature.get_Name");
                 }
                 System.GC.KeepAlive(this);
                 return value;

@@ -50,7 +50,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqConeAxis(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Cone.get_Axis");
+                    Module1.RaiseOsdmError(result, "Error in Cone.get_Axis");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -69,7 +69,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqConeHalfAngle(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Cone.get_HalfAngle");
+                    Module1.RaiseOsdmError(result, "Error in Cone.get_HalfAngle");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -88,7 +88,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqConeOrigin(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Cone.get_Origin");
+                    Module1.RaiseOsdmError(result, "Error in Cone.get_Origin");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -107,7 +107,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqConeParams(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Cone.get_Params");
+                    Module1.RaiseOsdmError(result, "Error in Cone.get_Params");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -126,7 +126,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqConeRadius(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Cone.get_Radius");
+                    Module1.RaiseOsdmError(result, "Error in Cone.get_Radius");
                 }
                 System.GC.KeepAlive(this);
                 return value;

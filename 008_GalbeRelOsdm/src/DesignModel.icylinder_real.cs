@@ -51,7 +51,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqCylinderAxis(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Cylinder.get_Axis");
+                    Module1.RaiseOsdmError(result, "Error in Cylinder.get_Axis");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -70,7 +70,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqCylinderOrigin(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Cylinder.get_Origin");
+                    Module1.RaiseOsdmError(result, "Error in Cylinder.get_Origin");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -89,7 +89,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqCylinderParams(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Cylinder.get_Params");
+                    Module1.RaiseOsdmError(result, "Error in Cylinder.get_Params");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -108,7 +108,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqCylinderRadius(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Cylinder.get_Radius");
+                    Module1.RaiseOsdmError(result, "Error in Cylinder.get_Radius");
                 }
                 System.GC.KeepAlive(this);
                 return value;

@@ -50,7 +50,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseCenter(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Ellipse.get_Center");
+                    Module1.RaiseOsdmError(result, "Error in Ellipse.get_Center");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -69,7 +69,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseMajorAxis(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Ellipse.get_MajorAxis");
+                    Module1.RaiseOsdmError(result, "Error in Ellipse.get_MajorAxis");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -88,7 +88,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseMajorRadius(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Ellipse.get_MajorRadius");
+                    Module1.RaiseOsdmError(result, "Error in Ellipse.get_MajorRadius");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -107,7 +107,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseMinorAxis(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Ellipse.get_MinorAxis");
+                    Module1.RaiseOsdmError(result, "Error in Ellipse.get_MinorAxis");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -126,7 +126,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseMinorRadius(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Ellipse.get_MinorRadius");
+                    Module1.RaiseOsdmError(result, "Error in Ellipse.get_MinorRadius");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -145,7 +145,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseNormal(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Ellipse.get_Normal");
+                    Module1.RaiseOsdmError(result, "Error in Ellipse.get_Normal");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -164,7 +164,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqEllipseParams(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Ellipse.get_Params");
+                    Module1.RaiseOsdmError(result, "Error in Ellipse.get_Params");
                 }
                 System.GC.KeepAlive(this);
                 return value;

@@ -49,7 +49,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DDirection(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Line2D.get_Direction");
+                    Module1.RaiseOsdmError(result, "Error in Line2D.get_Direction");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -68,7 +68,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DDirection2D(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Line2D.get_Direction2D");
+                    Module1.RaiseOsdmError(result, "Error in Line2D.get_Direction2D");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -87,7 +87,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DOrigin(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Line2D.get_Origin");
+                    Module1.RaiseOsdmError(result, "Error in Line2D.get_Origin");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -106,7 +106,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DOrigin2D(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Line2D.get_Origin2D");
+                    Module1.RaiseOsdmError(result, "Error in Line2D.get_Origin2D");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -125,7 +125,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DParams(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Line2D.get_Params");
+                    Module1.RaiseOsdmError(result, "Error in Line2D.get_Params");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -144,7 +144,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLine2DParams2D(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Line2D.get_Params2D");
+                    Module1.RaiseOsdmError(result, "Error in Line2D.get_Params2D");
                 }
                 System.GC.KeepAlive(this);
                 return value;

@@ -49,7 +49,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLineDirection(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Line.get_Direction");
+                    Module1.RaiseOsdmError(result, "Error in Line.get_Direction");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -68,7 +68,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLineOrigin(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Line.get_Origin");
+                    Module1.RaiseOsdmError(result, "Error in Line.get_Origin");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -87,7 +87,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLineParams(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Line.get_Params");
+                    Module1.RaiseOsdmError(result, "Error in Line.get_Params");
                 }
                 System.GC.KeepAlive(this);
                 return value;

@@ -56,7 +56,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLoop2DType2D(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Loop2D.get_Type2D");
+                    Module1.RaiseOsdmError(result, "Error in Loop2D.get_Type2D");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -70,7 +70,7 @@ namespace GalbeRel.Osdm {
         GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqLoop2DPlanarProfile(getPartner(), out item);
         if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in Loop2D.InqPlanarProfile");
+            Module1.RaiseOsdmError(result, "Error in Loop2D.InqPlanarProfile");
         }
         System.GC.KeepAlive(this);
         return UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as PlanarProfile;

@@ -54,7 +54,7 @@ namespace GalbeRel.Osdm {
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqParamDomain(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedSurface.InqParamDomain");
+                Module1.RaiseOsdmError(result, "Error in TrimmedSurface.InqParamDomain");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -70,7 +70,7 @@ namespace GalbeRel.Osdm {
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqParamProperties(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedSurface.InqParamProperties");
+                Module1.RaiseOsdmError(result, "Error in TrimmedSurface.InqParamProperties");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -86,7 +86,7 @@ namespace GalbeRel.Osdm {
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceInqPeriod(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedSurface.InqPeriod");
+                Module1.RaiseOsdmError(result, "Error in TrimmedSurface.InqPeriod");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -104,7 +104,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceType(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in TrimmedSurface.get_Type");
+                    Module1.RaiseOsdmError(result, "Error in TrimmedSurface.get_Type");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -122,7 +122,7 @@ namespace GalbeRel.Osdm {
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedSurface.InqClosestPointOn");
+                Module1.RaiseOsdmError(result, "Error in TrimmedSurface.InqClosestPointOn");
             }
             System.GC.KeepAlive(this);
             return point;
@@ -140,7 +140,7 @@ namespace GalbeRel.Osdm {
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedSurface.IsPointOn");
+                Module1.RaiseOsdmError(result, "Error in TrimmedSurface.IsPointOn");
             }
             System.GC.KeepAlive(this);
             return on;
@@ -168,7 +168,7 @@ namespace GalbeRel.Osdm {
             }
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in TrimmedSurface.Evaluate");
+                Module1.RaiseOsdmError(result, "Error in TrimmedSurface.Evaluate");
             }
             System.GC.KeepAlive(this);
             return point;
@@ -182,7 +182,7 @@ namespace GalbeRel.Osdm {
         GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTrimmedSurfaceSurface(getPartner(), out item);
         if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in TrimmedSurface.InqSurface");
+            Module1.RaiseOsdmError(result, "Error in TrimmedSurface.InqSurface");
         }
         System.GC.KeepAlive(this);
         return UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Surface;

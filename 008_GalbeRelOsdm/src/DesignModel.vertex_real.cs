@@ -86,7 +86,7 @@ namespace GalbeRel.Osdm {
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqVertexInqPoint(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in Vertex.InqPoint");
+                Module1.RaiseOsdmError(result, "Error in Vertex.InqPoint");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -104,7 +104,7 @@ namespace GalbeRel.Osdm {
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqVertexResolution(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Vertex.get_Resolution");
+                    Module1.RaiseOsdmError(result, "Error in Vertex.get_Resolution");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -118,7 +118,7 @@ namespace GalbeRel.Osdm {
         GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqVertexEdges(getPartner(), out items);
         if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in Vertex.InqEdges");
+            Module1.RaiseOsdmError(result, "Error in Vertex.InqEdges");
         }
         Edge[] wrapped = new Edge[items.Length];
         for (int i = 0; i < items.Length; i++)

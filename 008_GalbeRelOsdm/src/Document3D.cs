@@ -43,14 +43,14 @@ namespace GalbeRel.Osdm
 		static unsafe void init()
 		{
 			GalbeRel.Osdm.UniqueBase.virtual_ctor cons = new GalbeRel.Osdm.UniqueBase.virtual_ctor(create);
-			Module1.axx(OsdmMgr.getInstance().add_object_vctor(cons));
+			Module1.set_Document3D_constructor(OsdmMgr.getInstance().add_object_vctor(cons));
 
             try
             {
              }
              catch (System.Exception ) // MaxMem-Exception
              {
-                Module1.aer("Exception while initializing Document3D events.");
+                Module1.RaiseLastOsdmError("Exception while initializing Document3D events.");
              }
 
 		}
@@ -106,7 +106,7 @@ namespace GalbeRel.Osdm
 		unsafe public new ViewportArray InqViewports()
 		{
 			// A null native result gives null rather than an empty array.
-			GalbeRel.Internal.CAPI_VIEWPORT_ARRAY* viewports = Module1.axy(getPartner());
+			GalbeRel.Internal.CAPI_VIEWPORT_ARRAY* viewports = Module1.CAPI_InqDocumentViewports(getPartner());
 			if (viewports==null)
 			{
 				GC.KeepAlive(this);
@@ -114,8 +114,8 @@ namespace GalbeRel.Osdm
 			}
 			// The wrapper is built before the native array is released and deleted, so it must not
 			// rely on that native memory afterwards.
-			ViewportArray vpArray = Module1.aeu(viewports);
-			Module1.axt (viewports);
+			ViewportArray vpArray = Module1.WrapViewportArray(viewports);
+			Module1.CAPI_ReleaseViewportArray (viewports);
 			Module1.delete (viewports );
 			// Keeps this object alive until the native calls on its partner have returned.
 			GC.KeepAlive(this);
@@ -134,7 +134,7 @@ namespace GalbeRel.Osdm
 		{
 			get
 			{
-				GalbeRel.Internal.CAPI_VIEWPORT* vp = Module1.axz(getPartner());
+				GalbeRel.Internal.CAPI_VIEWPORT* vp = Module1.CAPI_InqDocumentActiveViewport(getPartner());
 				Viewport res = null;
 				if (vp != null)
 				{
@@ -177,7 +177,7 @@ namespace GalbeRel.Osdm
 			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqDocument3DRootComponent(getPartner(), out item);
 			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Document3D.InqRootComponent");
+				Module1.RaiseOsdmError(result, "Error in Document3D.InqRootComponent");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as Component;
@@ -191,7 +191,7 @@ namespace GalbeRel.Osdm
 			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_Document3DCreateSelectionItem(getPartner(), pathString, null, out item);
 			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Document3D.CreateSelectionItem");
+				Module1.RaiseOsdmError(result, "Error in Document3D.CreateSelectionItem");
 			}
 			SelectionItem wrapped = item == IntPtr.Zero ? null : new SelectionItem((GalbeRel.Internal.CAPI_SELECTION_ITEM*)item);
 			GC.KeepAlive(this);
@@ -205,7 +205,7 @@ namespace GalbeRel.Osdm
 			GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_Document3DCreateSelectionItem(getPartner(), pathString, selectableEntity == null ? null : ((Base)selectableEntity).getPartner(), out item);
 			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Document3D.CreateSelectionItem");
+				Module1.RaiseOsdmError(result, "Error in Document3D.CreateSelectionItem");
 			}
 			SelectionItem wrapped = item == IntPtr.Zero ? null : new SelectionItem((GalbeRel.Internal.CAPI_SELECTION_ITEM*)item);
 			GC.KeepAlive(this);

@@ -118,7 +118,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqEdgeInqNativeCurveType(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Edge.InqNativeCurveType");
+					Module1.RaiseOsdmError(result, "Error in Edge.InqNativeCurveType");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -134,7 +134,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqEdgeIsWire(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Edge.IsWire");
+					Module1.RaiseOsdmError(result, "Error in Edge.IsWire");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -151,7 +151,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqEdgeLength(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Edge.get_Length");
+						Module1.RaiseOsdmError(result, "Error in Edge.get_Length");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -170,7 +170,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqEdgeResolution(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Edge.get_Resolution");
+						Module1.RaiseOsdmError(result, "Error in Edge.get_Resolution");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -184,7 +184,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqEdgeWire(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Edge.InqWire");
+				Module1.RaiseOsdmError(result, "Error in Edge.InqWire");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Wire;
@@ -196,7 +196,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqEdgeStartVertex(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Edge.InqStartVertex");
+				Module1.RaiseOsdmError(result, "Error in Edge.InqStartVertex");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Vertex;
@@ -208,7 +208,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqEdgeEndVertex(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Edge.InqEndVertex");
+				Module1.RaiseOsdmError(result, "Error in Edge.InqEndVertex");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Vertex;
@@ -220,7 +220,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqEdgeCoEdge(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Edge.InqCoEdge");
+				Module1.RaiseOsdmError(result, "Error in Edge.InqCoEdge");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as CoEdge;
@@ -236,7 +236,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqEdgeBoundingBox(getPartner(), out item);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Edge.BoundingBox");
+					Module1.RaiseOsdmError(result, "Error in Edge.BoundingBox");
 				}
 				Box3D wrapped = item == IntPtr.Zero ? null : new Box3D((CAPI_BOX3D*)item);
 				GC.KeepAlive(this);
@@ -251,7 +251,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqEdgeTrimmedCurve(getPartner(), representation, out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Edge.InqTrimmedCurve");
+				Module1.RaiseOsdmError(result, "Error in Edge.InqTrimmedCurve");
 			}
 			TrimmedCurve wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as TrimmedCurve;
 			GC.KeepAlive(this);

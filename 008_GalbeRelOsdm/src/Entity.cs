@@ -28,9 +28,9 @@ namespace GalbeRel.Osdm
 			GalbeRel.Internal.CAPI_ENTITY* ptr = (GalbeRel.Internal.CAPI_ENTITY*)base.getPartner();
 			// A partner that is present but inactive is reported as an error before the pointer is
 			// returned.
-			if (!global::Module1.arw(ptr))
+			if (!global::Module1.CAPI_IsEntityActive(ptr))
 			{
-				global::Module1.aeq((CAPI_RESULT)5, "Trying to access inactive entity.");
+				global::Module1.RaiseOsdmError((CAPI_RESULT)5, "Trying to access inactive entity.");
 			}
 			System.GC.KeepAlive((object)this);
 			return ptr;
@@ -64,7 +64,7 @@ namespace GalbeRel.Osdm
 			{
 				GalbeRel.Internal.CAPI_ENTITY* partner = getPartner();
 				// The native buffer is copied into a managed string and then freed here.
-				char* ptr = global::Module1.ary(partner);
+				char* ptr = global::Module1.CAPI_InqEntityUniqueID(partner);
 				string result = new string(ptr);
 				global::Module1.free((void*)ptr);
 				System.GC.KeepAlive((object)this);
@@ -86,7 +86,7 @@ namespace GalbeRel.Osdm
 			GalbeRel.Internal.CAPI_ENTITY* partner = getPartner();
 			// The string is copied into unmanaged memory and freed right after the native call.
 			IntPtr intPtr = Marshal.StringToHGlobalUni(otherID);
-			GalbeRel.Internal.CAPI_ENTITY.UniqueIDMatch num = global::Module1.arz(partner, (char*)intPtr.ToPointer());
+			GalbeRel.Internal.CAPI_ENTITY.UniqueIDMatch num = global::Module1.CAPI_CompareEntityUniqueID(partner, (char*)intPtr.ToPointer());
 			Marshal.FreeHGlobal(intPtr);
 			System.GC.KeepAlive((object)this);
 			// Only a native result of 1 counts as equal; every other value means not equal.
@@ -161,12 +161,12 @@ namespace GalbeRel.Osdm
 			}
 			GalbeRel.Internal.CAPI_ENTITY* partner = getPartner();
 			IntPtr intPtr = Marshal.StringToHGlobalUni(attribName);
-			GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.asd(partner, (char*)intPtr.ToPointer());
+			GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_RemoveEntityAttribute(partner, (char*)intPtr.ToPointer());
 			Marshal.FreeHGlobal(intPtr);
 			// Any nonzero native result is raised as an error.
 			if (cAPI_RESULT != 0)
 			{
-				global::Module1.aeq(cAPI_RESULT, "Attribute could not be removed from entity.");
+				global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute could not be removed from entity.");
 			}
 			System.GC.KeepAlive((object)this);
 		}
@@ -182,7 +182,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqEntityModified(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Entity.get_Modified");
+						Module1.RaiseOsdmError(result, "Error in Entity.get_Modified");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -193,10 +193,10 @@ namespace GalbeRel.Osdm
 			{
 				// The description says only true is valid; that is left for the native side to
 				// check.
-				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.asg(getPartner(), value);
+				GalbeRel.Internal.CAPI_RESULT cAPI_RESULT = global::Module1.CAPI_SetEntityModified(getPartner(), value);
 				if (cAPI_RESULT != 0)
 				{
-					global::Module1.aeq(cAPI_RESULT, "Could not set entity's modified state to " + value);
+					global::Module1.RaiseOsdmError(cAPI_RESULT, "Could not set entity's modified state to " + value);
 				}
 				System.GC.KeepAlive((object)this);
 			}
@@ -213,7 +213,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqEntityModifiable(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Entity.get_Modifiable");
+						Module1.RaiseOsdmError(result, "Error in Entity.get_Modifiable");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -227,7 +227,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqEntityAttributes(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Entity.InqAttributes");
+				Module1.RaiseOsdmError(result, "Error in Entity.InqAttributes");
 			}
 			Attribute[] wrapped = new Attribute[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -246,7 +246,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqEntityAttribute(getPartner(), attribName, out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Entity.InqAttribute");
+				Module1.RaiseOsdmError(result, "Error in Entity.InqAttribute");
 			}
 			GalbeRel.Osdm.Attribute wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as GalbeRel.Osdm.Attribute;
 			GC.KeepAlive(this);
@@ -260,7 +260,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_EntityAddAttribute(getPartner(), attribName, true, out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Entity.AddAttribute");
+				Module1.RaiseOsdmError(result, "Error in Entity.AddAttribute");
 			}
 			GalbeRel.Osdm.Attribute wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as GalbeRel.Osdm.Attribute;
 			GC.KeepAlive(this);
@@ -274,7 +274,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_EntityAddAttribute(getPartner(), attribName, false, out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Entity.AddTransientAttribute");
+				Module1.RaiseOsdmError(result, "Error in Entity.AddTransientAttribute");
 			}
 			GalbeRel.Osdm.Attribute wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as GalbeRel.Osdm.Attribute;
 			GC.KeepAlive(this);

@@ -112,7 +112,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqFaceInqNativeSurfaceType(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Face.InqNativeSurfaceType");
+					Module1.RaiseOsdmError(result, "Error in Face.InqNativeSurfaceType");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -128,7 +128,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqFaceInqShellType(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Face.InqShellType");
+					Module1.RaiseOsdmError(result, "Error in Face.InqShellType");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -146,7 +146,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqFaceResolution(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Face.get_Resolution");
+						Module1.RaiseOsdmError(result, "Error in Face.get_Resolution");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -165,7 +165,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqFaceSurfaceSense(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Face.get_SurfaceSense");
+						Module1.RaiseOsdmError(result, "Error in Face.get_SurfaceSense");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -179,7 +179,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqFaceShell(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Face.InqShell");
+				Module1.RaiseOsdmError(result, "Error in Face.InqShell");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Shell;
@@ -191,7 +191,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqFaceLoops(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Face.InqLoops");
+				Module1.RaiseOsdmError(result, "Error in Face.InqLoops");
 			}
 			Loop[] wrapped = new Loop[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -208,7 +208,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqFaceTesselation(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Face.InqTesselation");
+				Module1.RaiseOsdmError(result, "Error in Face.InqTesselation");
 			}
 			GC.KeepAlive(this);
 			return item == IntPtr.Zero ? null : new Tesselation((CAPI_TESSELATION*)item);
@@ -224,7 +224,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqFaceBoundingBox(getPartner(), out item);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Face.BoundingBox");
+					Module1.RaiseOsdmError(result, "Error in Face.BoundingBox");
 				}
 				Box3D wrapped = item == IntPtr.Zero ? null : new Box3D((CAPI_BOX3D*)item);
 				GC.KeepAlive(this);
@@ -239,7 +239,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqFaceTrimmedSurface(getPartner(), representation, out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Face.InqTrimmedSurface");
+				Module1.RaiseOsdmError(result, "Error in Face.InqTrimmedSurface");
 			}
 			TrimmedSurface wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as TrimmedSurface;
 			GC.KeepAlive(this);

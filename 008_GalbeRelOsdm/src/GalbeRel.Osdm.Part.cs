@@ -83,7 +83,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPartColor(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Part.get_Color");
+                    Module1.RaiseOsdmError(result, "Error in Part.get_Color");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -102,7 +102,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPartDensity(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Part.get_Density");
+                    Module1.RaiseOsdmError(result, "Error in Part.get_Density");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -116,7 +116,7 @@ namespace GalbeRel.Osdm
         CAPI_RESULT result = Module1.CAPI_InqPartBody(getPartner(), out item);
         if (result != CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in Part.InqBody");
+            Module1.RaiseOsdmError(result, "Error in Part.InqBody");
         }
         GC.KeepAlive(this);
         return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Body;
@@ -128,7 +128,7 @@ namespace GalbeRel.Osdm
         CAPI_RESULT result = Module1.CAPI_InqPartSheetMetalPart(getPartner(), out item);
         if (result != CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in Part.InqSheetMetalPart");
+            Module1.RaiseOsdmError(result, "Error in Part.InqSheetMetalPart");
         }
         GC.KeepAlive(this);
         return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as SheetMetalPart;

@@ -88,7 +88,7 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlanarProfileCheckProfile(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in PlanarProfile.CheckProfile");
+                Module1.RaiseOsdmError(result, "Error in PlanarProfile.CheckProfile");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -106,7 +106,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlanarProfileResolution(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in PlanarProfile.get_Resolution");
+                    Module1.RaiseOsdmError(result, "Error in PlanarProfile.get_Resolution");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -120,7 +120,7 @@ namespace GalbeRel.Osdm
         CAPI_RESULT result = Module1.CAPI_InqPlanarProfileLoops2D(getPartner(), out items);
         if (result != CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in PlanarProfile.InqLoops2D");
+            Module1.RaiseOsdmError(result, "Error in PlanarProfile.InqLoops2D");
         }
         Loop2D[] wrapped = new Loop2D[items.Length];
         for (int i = 0; i < items.Length; i++)
@@ -139,7 +139,7 @@ namespace GalbeRel.Osdm
       CAPI_RESULT result = Module1.CAPI_InqPlanarProfileEdges2D(getPartner(), geo_type, out items);
       if (result != CAPI_RESULT.CAPI_SUCCESS)
       {
-        Module1.aeq(result, "Error in PlanarProfile.InqEdges2D");
+        Module1.RaiseOsdmError(result, "Error in PlanarProfile.InqEdges2D");
       }
       Edge2D[] wrapped = new Edge2D[items.Length];
       for (int i = 0; i < items.Length; i++)

@@ -61,7 +61,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlaneNormal(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Plane.get_Normal");
+                    Module1.RaiseOsdmError(result, "Error in Plane.get_Normal");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -80,7 +80,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlaneOrigin(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Plane.get_Origin");
+                    Module1.RaiseOsdmError(result, "Error in Plane.get_Origin");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -99,7 +99,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlaneParams(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Plane.get_Params");
+                    Module1.RaiseOsdmError(result, "Error in Plane.get_Params");
                 }
                 System.GC.KeepAlive(this);
                 return value;

@@ -101,7 +101,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureBendAngle(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in SheetMetalBendFeature.get_BendAngle");
+                    Module1.RaiseOsdmError(result, "Error in SheetMetalBendFeature.get_BendAngle");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -120,7 +120,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureInnerRadius(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in SheetMetalBendFeature.get_InnerRadius");
+                    Module1.RaiseOsdmError(result, "Error in SheetMetalBendFeature.get_InnerRadius");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -137,7 +137,7 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureIsFolded(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in SheetMetalBendFeature.IsFolded");
+                Module1.RaiseOsdmError(result, "Error in SheetMetalBendFeature.IsFolded");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -155,7 +155,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureOuterRadius(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in SheetMetalBendFeature.get_OuterRadius");
+                    Module1.RaiseOsdmError(result, "Error in SheetMetalBendFeature.get_OuterRadius");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -174,7 +174,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureProcessType(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in SheetMetalBendFeature.get_ProcessType");
+                    Module1.RaiseOsdmError(result, "Error in SheetMetalBendFeature.get_ProcessType");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -188,7 +188,7 @@ namespace GalbeRel.Osdm
         CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureInnerFaces(getPartner(), out items);
         if (result != CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in SheetMetalBendFeature.InqInnerFaces");
+            Module1.RaiseOsdmError(result, "Error in SheetMetalBendFeature.InqInnerFaces");
         }
         Face[] wrapped = new Face[items.Length];
         for (int i = 0; i < items.Length; i++)
@@ -205,7 +205,7 @@ namespace GalbeRel.Osdm
         CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureInnerFacesNeighbours(getPartner(), out items);
         if (result != CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in SheetMetalBendFeature.InqInnerFacesNeighbours");
+            Module1.RaiseOsdmError(result, "Error in SheetMetalBendFeature.InqInnerFacesNeighbours");
         }
         Face[] wrapped = new Face[items.Length];
         for (int i = 0; i < items.Length; i++)
@@ -222,7 +222,7 @@ namespace GalbeRel.Osdm
         CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureOuterFaces(getPartner(), out items);
         if (result != CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in SheetMetalBendFeature.InqOuterFaces");
+            Module1.RaiseOsdmError(result, "Error in SheetMetalBendFeature.InqOuterFaces");
         }
         Face[] wrapped = new Face[items.Length];
         for (int i = 0; i < items.Length; i++)
@@ -239,7 +239,7 @@ namespace GalbeRel.Osdm
         CAPI_RESULT result = Module1.CAPI_InqSheetMetalBendFeatureOuterFacesNeighbours(getPartner(), out items);
         if (result != CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in SheetMetalBendFeature.InqOuterFacesNeighbours");
+            Module1.RaiseOsdmError(result, "Error in SheetMetalBendFeature.InqOuterFacesNeighbours");
         }
         Face[] wrapped = new Face[items.Length];
         for (int i = 0; i < items.Length; i++)

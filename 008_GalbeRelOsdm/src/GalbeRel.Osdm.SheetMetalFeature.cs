@@ -79,7 +79,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatureToolKey(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in SheetMetalFeature.get_ToolKey");
+                    Module1.RaiseOsdmError(result, "Error in SheetMetalFeature.get_ToolKey");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -93,7 +93,7 @@ namespace GalbeRel.Osdm
         CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatureReferencedFaces(getPartner(), out items);
         if (result != CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in SheetMetalFeature.InqReferencedFaces");
+            Module1.RaiseOsdmError(result, "Error in SheetMetalFeature.InqReferencedFaces");
         }
         Face[] wrapped = new Face[items.Length];
         for (int i = 0; i < items.Length; i++)
@@ -110,7 +110,7 @@ namespace GalbeRel.Osdm
         CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatureTopFace(getPartner(), out item);
         if (result != CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in SheetMetalFeature.InqTopFace");
+            Module1.RaiseOsdmError(result, "Error in SheetMetalFeature.InqTopFace");
         }
         GC.KeepAlive(this);
         return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Face;

@@ -73,7 +73,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalPartMaterialKey(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in SheetMetalPart.get_MaterialKey");
+                    Module1.RaiseOsdmError(result, "Error in SheetMetalPart.get_MaterialKey");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -92,7 +92,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalPartThickness(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in SheetMetalPart.get_Thickness");
+                    Module1.RaiseOsdmError(result, "Error in SheetMetalPart.get_Thickness");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -106,7 +106,7 @@ namespace GalbeRel.Osdm
         GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalFeatures(getPartner(), featureType, face, box, out features);
         if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in SheetMetalPart." + what);
+            Module1.RaiseOsdmError(result, "Error in SheetMetalPart." + what);
         }
         SheetMetalFeature[] wrapped = new SheetMetalFeature[features.Length];
         for (int i = 0; i < features.Length; i++)
@@ -138,7 +138,7 @@ namespace GalbeRel.Osdm
       CAPI_RESULT result = Module1.CAPI_InqSheetMetalPartSideFaces(getPartner(), fce == null ? null : ((Base)fce).getPartner(), box == null ? null : ((Base)box).getPartner(), out items);
       if (result != CAPI_RESULT.CAPI_SUCCESS)
       {
-        Module1.aeq(result, "Error in SheetMetalPart.InqSideFaces");
+        Module1.RaiseOsdmError(result, "Error in SheetMetalPart.InqSideFaces");
       }
       Face[] wrapped = new Face[items.Length];
       for (int i = 0; i < items.Length; i++)

@@ -56,7 +56,7 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalPunchFeatureInqReferenceAngle(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in SheetMetalPunchFeature.InqReferenceAngle");
+                Module1.RaiseOsdmError(result, "Error in SheetMetalPunchFeature.InqReferenceAngle");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -72,7 +72,7 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalPunchFeatureInqReferencePoint(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in SheetMetalPunchFeature.InqReferencePoint");
+                Module1.RaiseOsdmError(result, "Error in SheetMetalPunchFeature.InqReferencePoint");
             }
             System.GC.KeepAlive(this);
             return value;

@@ -64,7 +64,7 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalReliefFeatureIsNoRelief(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in SheetMetalReliefFeature.IsNoRelief");
+                Module1.RaiseOsdmError(result, "Error in SheetMetalReliefFeature.IsNoRelief");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -82,7 +82,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalReliefFeatureType(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in SheetMetalReliefFeature.get_Type");
+                    Module1.RaiseOsdmError(result, "Error in SheetMetalReliefFeature.get_Type");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -96,7 +96,7 @@ namespace GalbeRel.Osdm
         CAPI_RESULT result = Module1.CAPI_InqSheetMetalReliefFeatureReferencedEdges(getPartner(), out items);
         if (result != CAPI_RESULT.CAPI_SUCCESS)
         {
-            Module1.aeq(result, "Error in SheetMetalReliefFeature.InqReferencedEdges");
+            Module1.RaiseOsdmError(result, "Error in SheetMetalReliefFeature.InqReferencedEdges");
         }
         Edge[] wrapped = new Edge[items.Length];
         for (int i = 0; i < items.Length; i++)

@@ -56,7 +56,7 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalStampFeatureInqReferenceAngle(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in SheetMetalStampFeature.InqReferenceAngle");
+                Module1.RaiseOsdmError(result, "Error in SheetMetalStampFeature.InqReferenceAngle");
             }
             System.GC.KeepAlive(this);
             return value;
@@ -72,7 +72,7 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSheetMetalStampFeatureInqReferencePoint(getPartner(), out value);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in SheetMetalStampFeature.InqReferencePoint");
+                Module1.RaiseOsdmError(result, "Error in SheetMetalStampFeature.InqReferencePoint");
             }
             System.GC.KeepAlive(this);
             return value;

@@ -62,7 +62,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSphereCenter(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Sphere.get_Center");
+                    Module1.RaiseOsdmError(result, "Error in Sphere.get_Center");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -81,7 +81,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSphereParams(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Sphere.get_Params");
+                    Module1.RaiseOsdmError(result, "Error in Sphere.get_Params");
                 }
                 System.GC.KeepAlive(this);
                 return value;
@@ -100,7 +100,7 @@ namespace GalbeRel.Osdm
                 GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSphereRadius(getPartner(), out value);
                 if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                 {
-                    Module1.aeq(result, "Error in Sphere.get_Radius");
+                    Module1.RaiseOsdmError(result, "Error in Sphere.get_Radius");
                 }
                 System.GC.KeepAlive(this);
                 return value;

@@ -92,7 +92,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqLoopResolution(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Loop.get_Resolution");
+						Module1.RaiseOsdmError(result, "Error in Loop.get_Resolution");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -111,7 +111,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqLoopType(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Loop.get_Type");
+						Module1.RaiseOsdmError(result, "Error in Loop.get_Type");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -127,7 +127,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_LoopIsPointIn(getPartner(), x, y, z, out inside);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Loop.IsPointIn");
+				Module1.RaiseOsdmError(result, "Error in Loop.IsPointIn");
 			}
 			GC.KeepAlive(this);
 			return inside;
@@ -140,7 +140,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqLoopCoEdges(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Loop.InqCoEdges");
+				Module1.RaiseOsdmError(result, "Error in Loop.InqCoEdges");
 			}
 			CoEdge[] wrapped = new CoEdge[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -157,7 +157,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqLoopFace(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Loop.InqFace");
+				Module1.RaiseOsdmError(result, "Error in Loop.InqFace");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Face;
@@ -173,7 +173,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqLoopBoundingBox(getPartner(), out item);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Loop.BoundingBox");
+					Module1.RaiseOsdmError(result, "Error in Loop.BoundingBox");
 				}
 				Box3D wrapped = item == IntPtr.Zero ? null : new Box3D((CAPI_BOX3D*)item);
 				GC.KeepAlive(this);

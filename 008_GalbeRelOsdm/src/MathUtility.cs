@@ -173,7 +173,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_CalcClearances(getPartner(), Partners(first), TransformPartner(firstTransform), second == null ? null : Partners(second), TransformPartner(secondTransform), cap_distance, out clearances);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in GeoMathLib." + what);
+				Module1.RaiseOsdmError(result, "Error in GeoMathLib." + what);
 			}
 			GC.KeepAlive(this);
 			return clearances;

@@ -30,14 +30,14 @@ namespace GalbeRel.Osdm
 		static unsafe void init()
 		{
 			GalbeRel.Osdm.UniqueBase.virtual_ctor cons = new GalbeRel.Osdm.UniqueBase.virtual_ctor(create);
-			Module1.aya(OsdmMgr.getInstance().add_object_vctor(cons));
+			Module1.set_Modeler_constructor(OsdmMgr.getInstance().add_object_vctor(cons));
 
             try
             {
              }
              catch (System.Exception ) // MaxMem-Exception
              {
-                Module1.aer("Exception while initializing Document3D events.");
+                Module1.RaiseLastOsdmError("Exception while initializing Document3D events.");
              }
 
 		}
@@ -129,9 +129,9 @@ namespace GalbeRel.Osdm
             Transform3D myTM = tm as Transform3D;
             GalbeRel.Internal.CAPI_TRANSFORM3D* transf = myTM.getPartner();
             // A non-OK native result goes to the shared error reporter with the operation name.
-            result = Module1.ayk(mod, cur, transf);
+            result = Module1.CAPI_ModelerTransformCurve(mod, cur, transf);
             if (result != GalbeRel.Internal.CAPI_RESULT.RESULT_OK)
-                Module1.aeq(result, "Modeler.TransformCurve failed.");
+                Module1.RaiseOsdmError(result, "Modeler.TransformCurve failed.");
 
 			// Keeps this modeler alive until the native call has finished with its partner
 			// pointer.
@@ -153,9 +153,9 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_SURFACE* surf = surface.getPartner();
             Transform3D myTM = tm as Transform3D;
             GalbeRel.Internal.CAPI_TRANSFORM3D* transf = myTM.getPartner();
-            result = Module1.ayl(mod, surf, transf);
+            result = Module1.CAPI_ModelerTransformSurface(mod, surf, transf);
             if (result != GalbeRel.Internal.CAPI_RESULT.RESULT_OK)
-                Module1.aeq(result, "Modeler.TransformSurface failed.");
+                Module1.RaiseOsdmError(result, "Modeler.TransformSurface failed.");
 
 			GC.KeepAlive(this);
         }
@@ -175,9 +175,9 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_EDGE* edge = myEdge.getPartner();
             Transform3D myTM = tm as Transform3D;
             GalbeRel.Internal.CAPI_TRANSFORM3D* transf = myTM.getPartner();
-            result = Module1.aym(mod, edge, transf);
+            result = Module1.CAPI_ModelerTransformEdge(mod, edge, transf);
             if (result != GalbeRel.Internal.CAPI_RESULT.RESULT_OK)
-                Module1.aeq(result, "Modeler.TransformEdge failed.");
+                Module1.RaiseOsdmError(result, "Modeler.TransformEdge failed.");
 
 			GC.KeepAlive(this);
         }
@@ -197,9 +197,9 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_FACE* face = myFace.getPartner();
             Transform3D myTM = tm as Transform3D;
             GalbeRel.Internal.CAPI_TRANSFORM3D* transf = myTM.getPartner();
-            result = Module1.ayn(mod, face, transf);
+            result = Module1.CAPI_ModelerTransformFace(mod, face, transf);
             if (result != GalbeRel.Internal.CAPI_RESULT.RESULT_OK)
-                Module1.aeq(result, "Modeler.TransformFace failed.");
+                Module1.RaiseOsdmError(result, "Modeler.TransformFace failed.");
 
 			GC.KeepAlive(this);
         }
@@ -217,9 +217,9 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_MODELER* mod = getPartner();
             Face myFace = fc as Face;
             GalbeRel.Internal.CAPI_FACE* face = myFace.getPartner();
-            result = Module1.ayo(mod, face, dist);
+            result = Module1.CAPI_ModelerOffsetFace(mod, face, dist);
             if (result != GalbeRel.Internal.CAPI_RESULT.RESULT_OK)
-                Module1.aeq(result, "Modeler.TransformFace failed.");
+                Module1.RaiseOsdmError(result, "Modeler.TransformFace failed.");
 
 			GC.KeepAlive(this);
         }
@@ -231,7 +231,7 @@ namespace GalbeRel.Osdm
 		{
 			if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Modeler." + what);
+				Module1.RaiseOsdmError(result, "Error in Modeler." + what);
 			}
 			T wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((GalbeRel.Internal.CAPI_UNIQUE_BASE*)item) as T;
 			GC.KeepAlive(this);

@@ -47,14 +47,4 @@ internal partial class Module1
 		CAPI_RESULT last = CAPI_InqLastError();
 		RaiseOsdmError(last != CAPI_RESULT.CAPI_SUCCESS ? last : CAPI_RESULT.CAPI_INTERNAL, message);
 	}
-
-	internal static void aeq(CAPI_RESULT result, string message)
-	{
-		RaiseOsdmError(result, message);
-	}
-
-	internal static void aer(string message)
-	{
-		RaiseLastOsdmError(message);
-	}
 }

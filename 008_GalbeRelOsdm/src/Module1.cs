@@ -60,7 +60,7 @@ internal partial class Module1
 	{
 		// Cleared before the handle is stored so a half-built lock never looks initialized.
 		Module1.lockHandle = null;
-		ajf(value);
+		SetLockObject(value);
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
@@ -69,7 +69,7 @@ internal partial class Module1
 	internal static bool IsLockInitialized()
 	{
 		byte b;
-		if (ajg() != null)
+		if (GetLockObject() != null)
 		{
 			b = 1;
 		}
@@ -107,7 +107,7 @@ internal partial class Module1
 		Module1.lockRefCount = num;
 		if (num == 0)
 		{
-			ajh();
+			FreeLockObject();
 		}
 	}
 
@@ -115,14 +115,14 @@ internal partial class Module1
 	[System.Security.SecurityCritical]
 	internal static void EnterLock()
 	{
-		System.Threading.Monitor.Enter(ajg());
+		System.Threading.Monitor.Enter(GetLockObject());
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
 	internal static void ExitLock()
 	{
-		System.Threading.Monitor.Exit(ajg());
+		System.Threading.Monitor.Exit(GetLockObject());
 	}
 
 	[System.Security.SecurityCritical]
@@ -181,8 +181,8 @@ internal partial class Module1
 			// 256 bytes gives 32 pointer slots; the block stays empty with begin and end both at
 			// its start.
 			System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
-			Module1.aaa = (delegate*<void>*)(Module1.zw = (delegate*<void>*)EncodePointer(intPtr.ToPointer()));
-			Module1.zx = 32uL;
+			Module1.__onexitbegin_m = (delegate*<void>*)(Module1.__onexitend_m = (delegate*<void>*)EncodePointer(intPtr.ToPointer()));
+			Module1.__exit_list_size = 32uL;
 			return 1;
 		}
 		// A zero return signals that the exit list could not be set up.

@@ -73,7 +73,7 @@ namespace GalbeRel.Osdm
             if (capi_ent == null)
                 return null;
 
-            Module1.amn((CAPI_BASE_REFCOUNT*)capi_ent);
+            Module1.CAPI_AddReference((CAPI_BASE_REFCOUNT*)capi_ent);
             
             UniqueBase unique_owner = UniqueBase.createObject((CAPI_UNIQUE_BASE*)capi_ent);
             Object object_owner = unique_owner;

@@ -72,7 +72,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqSelectionItemObjectPath(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in SelectionItem.get_ObjectPath");
+						Module1.RaiseOsdmError(result, "Error in SelectionItem.get_ObjectPath");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -89,7 +89,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqSelectionItemGlobalTransform(getPartner(), out item);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in SelectionItem.GlobalTransform");
+					Module1.RaiseOsdmError(result, "Error in SelectionItem.GlobalTransform");
 				}
 				Transform3D wrapped = item == IntPtr.Zero ? null : new Transform3D((CAPI_TRANSFORM3D*)item);
 				GC.KeepAlive(this);
@@ -106,7 +106,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqSelectionItemReferencedComponent(getPartner(), out item);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in SelectionItem.ReferencedComponent");
+					Module1.RaiseOsdmError(result, "Error in SelectionItem.ReferencedComponent");
 				}
 				Component wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Component;
 				GC.KeepAlive(this);
@@ -123,7 +123,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqSelectionItemReferencedEntity(getPartner(), out item);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in SelectionItem.ReferencedEntity");
+					Module1.RaiseOsdmError(result, "Error in SelectionItem.ReferencedEntity");
 				}
 				Entity wrapped = item == IntPtr.Zero ? null : UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Entity;
 				GC.KeepAlive(this);

@@ -42,7 +42,7 @@ namespace GalbeRel.Osdm
             Internal.CAPI_RESULT result = Module1.CAPI_LinePlanarFaceIntersection(getPartner(), (planarface as Face).getPartner(), transform != null ? transform.getPartner() : null, x1, y1, z1, x2, y2, z2, out points);
             if (result != Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in SheetAdvisorUtilities.FindLinePlanarFaceIntersectionPoints");
+                Module1.RaiseOsdmError(result, "Error in SheetAdvisorUtilities.FindLinePlanarFaceIntersectionPoints");
             }
             GC.KeepAlive(this);
             return points;
@@ -56,7 +56,7 @@ namespace GalbeRel.Osdm
             GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqPlanarFacesHitByProfile(getPartner(), prof == null ? null : ((Base)prof).getPartner(), prof_transform == null ? null : prof_transform.getPartner(), bdy == null ? null : ((Base)bdy).getPartner(), bdy_transform == null ? null : bdy_transform.getPartner(), out items);
             if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in SheetAdvisorUtilities.InqPlanarFacesHitByProfile");
+                Module1.RaiseOsdmError(result, "Error in SheetAdvisorUtilities.InqPlanarFacesHitByProfile");
             }
             Face[] wrapped = new Face[items.Length];
             for (int i = 0; i < items.Length; i++)

@@ -89,7 +89,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqShellFaces(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Shell.InqFaces");
+				Module1.RaiseOsdmError(result, "Error in Shell.InqFaces");
 			}
 			Face[] wrapped = new Face[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -106,7 +106,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqShellBody(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Shell.InqBody");
+				Module1.RaiseOsdmError(result, "Error in Shell.InqBody");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Body;
@@ -122,7 +122,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqShellBoundingBox(getPartner(), out item);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Shell.BoundingBox");
+					Module1.RaiseOsdmError(result, "Error in Shell.BoundingBox");
 				}
 				Box3D wrapped = item == IntPtr.Zero ? null : new Box3D((CAPI_BOX3D*)item);
 				GC.KeepAlive(this);

@@ -67,7 +67,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_InqSurfaceInqPeriod(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Surface.InqPeriod");
+					Module1.RaiseOsdmError(result, "Error in Surface.InqPeriod");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -85,7 +85,7 @@ namespace GalbeRel.Osdm
 					CAPI_RESULT result = Module1.CAPI_InqSurfaceType(getPartner(), out value);
 					if (result != CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in Surface.get_Type");
+						Module1.RaiseOsdmError(result, "Error in Surface.get_Type");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -103,7 +103,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Surface.InqClosestPointOn");
+					Module1.RaiseOsdmError(result, "Error in Surface.InqClosestPointOn");
 				}
 				GC.KeepAlive(this);
 				return point;
@@ -121,7 +121,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_SurfaceClosestPoint(getPartner(), x, y, z, out u, out v, out point, out on);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Surface.IsPointOn");
+					Module1.RaiseOsdmError(result, "Error in Surface.IsPointOn");
 				}
 				GC.KeepAlive(this);
 				return on;

@@ -28,7 +28,7 @@ namespace GalbeRel.Osdm
 		static unsafe void init()
 		{
 			GalbeRel.Osdm.UniqueBase.virtual_ctor cons = new GalbeRel.Osdm.UniqueBase.virtual_ctor(create);
-			Module1.ayp(OsdmMgr.getInstance().add_object_vctor(cons));
+			Module1.set_SystemSettings_constructor(OsdmMgr.getInstance().add_object_vctor(cons));
 		}
 
 		unsafe static UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* partner)
@@ -56,7 +56,7 @@ namespace GalbeRel.Osdm
 					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserAngleFactor(getPartner(), out value);
 					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in SystemSettings.get_UserAngleFactor");
+						Module1.RaiseOsdmError(result, "Error in SystemSettings.get_UserAngleFactor");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -75,7 +75,7 @@ namespace GalbeRel.Osdm
 					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserAngleUnit(getPartner(), out value);
 					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in SystemSettings.get_UserAngleUnit");
+						Module1.RaiseOsdmError(result, "Error in SystemSettings.get_UserAngleUnit");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -94,7 +94,7 @@ namespace GalbeRel.Osdm
 					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserLengthFactor(getPartner(), out value);
 					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in SystemSettings.get_UserLengthFactor");
+						Module1.RaiseOsdmError(result, "Error in SystemSettings.get_UserLengthFactor");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -113,7 +113,7 @@ namespace GalbeRel.Osdm
 					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserLengthUnit(getPartner(), out value);
 					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in SystemSettings.get_UserLengthUnit");
+						Module1.RaiseOsdmError(result, "Error in SystemSettings.get_UserLengthUnit");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -132,7 +132,7 @@ namespace GalbeRel.Osdm
 					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserMassFactor(getPartner(), out value);
 					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in SystemSettings.get_UserMassFactor");
+						Module1.RaiseOsdmError(result, "Error in SystemSettings.get_UserMassFactor");
 					}
 					GC.KeepAlive(this);
 					return value;
@@ -151,7 +151,7 @@ namespace GalbeRel.Osdm
 					GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqSystemSettingsUserMassUnit(getPartner(), out value);
 					if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
 					{
-						Module1.aeq(result, "Error in SystemSettings.get_UserMassUnit");
+						Module1.RaiseOsdmError(result, "Error in SystemSettings.get_UserMassUnit");
 					}
 					GC.KeepAlive(this);
 					return value;

@@ -111,7 +111,7 @@ namespace GalbeRel.Osdm
                     GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTesselationNormals(getPartner(), out value);
                     if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in Tesselation.get_Normals");
+                        Module1.RaiseOsdmError(result, "Error in Tesselation.get_Normals");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -130,7 +130,7 @@ namespace GalbeRel.Osdm
                     GalbeRel.Internal.CAPI_RESULT result = Module1.CAPI_InqTesselationTriangles(getPartner(), out value);
                     if (result != GalbeRel.Internal.CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in Tesselation.get_Triangles");
+                        Module1.RaiseOsdmError(result, "Error in Tesselation.get_Triangles");
                     }
                     GC.KeepAlive(this);
                     return value;

@@ -82,7 +82,7 @@ CAPI_UNIQUE_BASE.add_object_vctor(OsdmMgr.getInstance().add_object_vctor(_vfunpt
 				CAPI_RESULT result = Module1.CAPI_InqTorusAxis(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Torus.get_Axis");
+					Module1.RaiseOsdmError(result, "Error in Torus.get_Axis");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -101,7 +101,7 @@ CAPI_UNIQUE_BASE.add_object_vctor(OsdmMgr.getInstance().add_object_vctor(_vfunpt
 				CAPI_RESULT result = Module1.CAPI_InqTorusCenter(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Torus.get_Center");
+					Module1.RaiseOsdmError(result, "Error in Torus.get_Center");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -120,7 +120,7 @@ CAPI_UNIQUE_BASE.add_object_vctor(OsdmMgr.getInstance().add_object_vctor(_vfunpt
 				CAPI_RESULT result = Module1.CAPI_InqTorusMajorRadius(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Torus.get_MajorRadius");
+					Module1.RaiseOsdmError(result, "Error in Torus.get_MajorRadius");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -139,7 +139,7 @@ CAPI_UNIQUE_BASE.add_object_vctor(OsdmMgr.getInstance().add_object_vctor(_vfunpt
 				CAPI_RESULT result = Module1.CAPI_InqTorusMinorRadius(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Torus.get_MinorRadius");
+					Module1.RaiseOsdmError(result, "Error in Torus.get_MinorRadius");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -158,7 +158,7 @@ CAPI_UNIQUE_BASE.add_object_vctor(OsdmMgr.getInstance().add_object_vctor(_vfunpt
 				CAPI_RESULT result = Module1.CAPI_InqTorusParams(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Torus.get_Params");
+					Module1.RaiseOsdmError(result, "Error in Torus.get_Params");
 				}
 				GC.KeepAlive(this);
 				return value;

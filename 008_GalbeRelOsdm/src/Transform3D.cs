@@ -48,12 +48,12 @@ namespace GalbeRel.Osdm
 			// Release memory of last inquiry.
 			//
 			if (_unmanaged_matrix != null)
-				Module1.alp(_unmanaged_matrix);
+				Module1.CAPI_FreeArrayData(_unmanaged_matrix);
 
 			//
 			// Call the inquiry function.
 			//
-			return_pointer = Module1.alf(getPartner());
+			return_pointer = Module1.CAPI_Transform3DAllocArrayData(getPartner());
 
 
 			// The returned pointer is valid only until the next inquiry or finalization. Callers
@@ -71,7 +71,7 @@ namespace GalbeRel.Osdm
 		{
 
 			if (_unmanaged_matrix != null)
-				Module1.alp(_unmanaged_matrix);
+				Module1.CAPI_FreeArrayData(_unmanaged_matrix);
 
 			// Reset to null so the same buffer is not released twice.
 			_unmanaged_matrix = null;
@@ -101,10 +101,10 @@ namespace GalbeRel.Osdm
 		public virtual unsafe void Invert()
 		{
 
-            CAPI_RESULT result = Module1.alh(getPartner());
+            CAPI_RESULT result = Module1.CAPI_Transform3DInvert(getPartner());
             if (result != CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in Transform3D.Invert");
+                Module1.RaiseOsdmError(result, "Error in Transform3D.Invert");
             }
 
             GC.KeepAlive(this);
@@ -125,7 +125,7 @@ namespace GalbeRel.Osdm
 			get
 			{
 
-                Boolean return_value = Module1.alj(getPartner());
+                Boolean return_value = Module1.CAPI_Transform3DIsIdentity(getPartner());
 
  				GC.KeepAlive(this);
 				return (return_value);
@@ -141,7 +141,7 @@ namespace GalbeRel.Osdm
 			get
 			{
 
-                Boolean return_value = Module1.alk(getPartner());
+                Boolean return_value = Module1.CAPI_Transform3DIsScaled(getPartner());
 
  				GC.KeepAlive(this);
 				return (return_value);
@@ -157,7 +157,7 @@ namespace GalbeRel.Osdm
 			get
 			{
 
-                Boolean return_value = Module1.all(getPartner());
+                Boolean return_value = Module1.CAPI_Transform3DIsTranslated(getPartner());
 
  				GC.KeepAlive(this);
 				return (return_value);
@@ -173,7 +173,7 @@ namespace GalbeRel.Osdm
 			get
 			{
 
-                Boolean return_value = Module1.alm(getPartner());
+                Boolean return_value = Module1.CAPI_Transform3DIsRotated(getPartner());
 
  				GC.KeepAlive(this);
 				return (return_value);
@@ -189,7 +189,7 @@ namespace GalbeRel.Osdm
 			get
 			{
 
-                Boolean return_value = Module1.aln(getPartner());
+                Boolean return_value = Module1.CAPI_Transform3DIsMirrored(getPartner());
 
  				GC.KeepAlive(this);
 				return (return_value);
@@ -229,7 +229,7 @@ namespace GalbeRel.Osdm
 				CAPI_RESULT result = Module1.CAPI_Transform3DInqArrayData(getPartner(), out value);
 				if (result != CAPI_RESULT.CAPI_SUCCESS)
 				{
-					Module1.aeq(result, "Error in Transform3D.InqArrayData");
+					Module1.RaiseOsdmError(result, "Error in Transform3D.InqArrayData");
 				}
 				GC.KeepAlive(this);
 				return value;
@@ -279,7 +279,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_Transform3DApplyToPoint(getPartner(), ref x, ref y, ref z);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Transform3D.ApplyToPoint");
+				Module1.RaiseOsdmError(result, "Error in Transform3D.ApplyToPoint");
 			}
 			GC.KeepAlive(this);
 		}

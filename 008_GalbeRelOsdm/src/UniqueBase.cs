@@ -51,7 +51,7 @@ namespace GalbeRel.Osdm
 				void* vctor = GalbeRel.Internal.CAPI_UNIQUE_BASE.inq_object_vctor(src);
 				if (vctor == null)
 				{
-					global::Module1.aeq(GalbeRel.Internal.CAPI_RESULT.CAPI_INTERNAL, "No wrapper class registered for this native object");
+					global::Module1.RaiseOsdmError(GalbeRel.Internal.CAPI_RESULT.CAPI_INTERNAL, "No wrapper class registered for this native object");
 				}
 				virtual_ctor ctor = (virtual_ctor)OsdmMgr.getInstance().get_object_vctor(vctor);
 				GalbeRel.Osdm.UniqueBase created = ctor(src);
@@ -82,7 +82,7 @@ namespace GalbeRel.Osdm
 		/// <summary>
 		/// Forgets this wrapper, so the native object gets a new one when it is met again.
 		/// </summary>
-		private unsafe void bal()
+		private unsafe void forgetWrapper()
 		{
 			long key = getPartnerKey();
 			lock (wrappers)
@@ -104,7 +104,7 @@ namespace GalbeRel.Osdm
 				// throws.
 				try
 				{
-					bal();
+					forgetWrapper();
 				}
 				finally
 				{

@@ -142,7 +142,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqVector3DLength(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in Vector3D.get_Length");
+                        Module1.RaiseOsdmError(result, "Error in Vector3D.get_Length");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -172,7 +172,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqVector3DX(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in Vector3D.get_X");
+                        Module1.RaiseOsdmError(result, "Error in Vector3D.get_X");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -202,7 +202,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqVector3DY(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in Vector3D.get_Y");
+                        Module1.RaiseOsdmError(result, "Error in Vector3D.get_Y");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -232,7 +232,7 @@ namespace GalbeRel.Osdm
                     CAPI_RESULT result = Module1.CAPI_InqVector3DZ(getPartner(), out value);
                     if (result != CAPI_RESULT.CAPI_SUCCESS)
                     {
-                        Module1.aeq(result, "Error in Vector3D.get_Z");
+                        Module1.RaiseOsdmError(result, "Error in Vector3D.get_Z");
                     }
                     GC.KeepAlive(this);
                     return value;
@@ -301,7 +301,7 @@ namespace GalbeRel.Osdm
                 double product;
                 CAPI_RESULT ret = Module1.CAPI_Vector3DDotProduct(this.getPartner(), (vector as Vector3D).getPartner(), out product);
                 if (ret != 0)
-                    Module1.aeq(ret, "Error in Vector3D.CalcDotProduct");
+                    Module1.RaiseOsdmError(ret, "Error in Vector3D.CalcDotProduct");
 
                 GC.KeepAlive(this);
                 return product;
@@ -316,7 +316,7 @@ namespace GalbeRel.Osdm
                 double angle;
                 CAPI_RESULT ret = Module1.CAPI_Vector3DAngle(this.getPartner(), (vector as Vector3D).getPartner(), out angle);
                 if (ret != 0)
-                    Module1.aeq(ret, "Error in Vector3D.CalcAngle");
+                    Module1.RaiseOsdmError(ret, "Error in Vector3D.CalcAngle");
 
                 GC.KeepAlive(this);
                 return angle;

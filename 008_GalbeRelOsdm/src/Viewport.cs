@@ -83,7 +83,7 @@ namespace GalbeRel.Osdm
                 bool visible;
                 CAPI_RESULT ret = CAPI_Viewport.CAPI_IsItemVisible(this.getPartner(), path, out visible);
                 if (ret != CAPI_RESULT.CAPI_SUCCESS)
-                    Module1.aeq(ret, "Error in Viewport.isItemVisible");
+                    Module1.RaiseOsdmError(ret, "Error in Viewport.isItemVisible");
 
                 GC.KeepAlive(this);
                 return visible;
@@ -96,7 +96,7 @@ namespace GalbeRel.Osdm
             CAPI_RESULT result = Module1.CAPI_InqViewportCamera(getPartner(), out item);
             if (result != CAPI_RESULT.CAPI_SUCCESS)
             {
-                Module1.aeq(result, "Error in Viewport.InqCamera");
+                Module1.RaiseOsdmError(result, "Error in Viewport.InqCamera");
             }
             GC.KeepAlive(this);
             return item == IntPtr.Zero ? null : new Camera((CAPI_CAMERA*)item);

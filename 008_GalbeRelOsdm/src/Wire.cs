@@ -73,7 +73,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqWireEdges(getPartner(), out items);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Wire.InqEdges");
+				Module1.RaiseOsdmError(result, "Error in Wire.InqEdges");
 			}
 			Edge[] wrapped = new Edge[items.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -90,7 +90,7 @@ namespace GalbeRel.Osdm
 			CAPI_RESULT result = Module1.CAPI_InqWireBody(getPartner(), out item);
 			if (result != CAPI_RESULT.CAPI_SUCCESS)
 			{
-				Module1.aeq(result, "Error in Wire.InqBody");
+				Module1.RaiseOsdmError(result, "Error in Wire.InqBody");
 			}
 			GC.KeepAlive(this);
 			return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as Body;

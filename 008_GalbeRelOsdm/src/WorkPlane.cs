@@ -89,7 +89,7 @@ CAPI_UNIQUE_BASE.add_object_vctor(OsdmMgr.getInstance().add_object_vctor(_vfunpt
 		CAPI_RESULT result = Module1.CAPI_InqWorkPlanePlanarProfile(getPartner(), out item);
 		if (result != CAPI_RESULT.CAPI_SUCCESS)
 		{
-			Module1.aeq(result, "Error in WorkPlane.InqPlanarProfile");
+			Module1.RaiseOsdmError(result, "Error in WorkPlane.InqPlanarProfile");
 		}
 		GC.KeepAlive(this);
 		return UniqueBase.createObject((CAPI_UNIQUE_BASE*)item) as PlanarProfile;

@@ -201,7 +201,7 @@ namespace GalbeRel.Internal
 
 internal partial class Module1
 {
-	internal static unsafe void ayp(void* factory) { RegisterFactory("SystemSettings", factory); }
+	internal static unsafe void set_SystemSettings_constructor(void* factory) { RegisterFactory("SystemSettings", factory); }
 }
 
 /// <summary>The design model's registrations of the factories of its native types.</summary>

@@ -17,8 +17,8 @@ namespace GalbeRel.Internal
 
 internal partial class Module1
 {
-	/// <summary>The number of components the API has wrapped (the native module's counter).</summary>
-	internal static int my;
+	/// <summary>How often a component change was signalled (the native module's counter).</summary>
+	internal static int componentChangedCount;
 
 	private static unsafe CAPI_RESULT Keep(void* entity, string name, object value)
 	{
@@ -30,22 +30,22 @@ internal partial class Module1
 
 	// ---------------- Factories of native types --------------------
 
-	internal static unsafe void aju(void* factory) { RegisterFactory("AttributeParameter", factory); }
-	internal static unsafe void ams(void* factory) { RegisterFactory("Attribute", factory); }
-	internal static unsafe void axx(void* factory) { RegisterFactory("Document3D", factory); }
-	internal static unsafe void aya(void* factory) { RegisterFactory("Modeler", factory); }
+	internal static unsafe void set_AttributeParameter_constructor(void* factory) { RegisterFactory("AttributeParameter", factory); }
+	internal static unsafe void set_Attribute_constructor(void* factory) { RegisterFactory("Attribute", factory); }
+	internal static unsafe void set_Document3D_constructor(void* factory) { RegisterFactory("Document3D", factory); }
+	internal static unsafe void set_Modeler_constructor(void* factory) { RegisterFactory("Modeler", factory); }
 
 	// ---------------- Attribute parameters --------------------
 
-	internal static unsafe CAPI_RESULT ajv(CAPI_ATTRIBUTE_PARAMETER* parameter, char* value) { return Keep(parameter, "StringValue", new string(value)); }
-	internal static unsafe CAPI_RESULT ajw(CAPI_ATTRIBUTE_PARAMETER* parameter, double value) { return Keep(parameter, "DoubleValue", value); }
-	internal static unsafe CAPI_RESULT ajx(CAPI_ATTRIBUTE_PARAMETER* parameter, int value) { return Keep(parameter, "IntegerValue", value); }
-	internal static unsafe CAPI_RESULT ajy(CAPI_ATTRIBUTE_PARAMETER* parameter, double x, double y, double z) { return Keep(parameter, "VectorValue", new[] { x, y, z }); }
+	internal static unsafe CAPI_RESULT CAPI_SetAttributeParameterStringValue(CAPI_ATTRIBUTE_PARAMETER* parameter, char* value) { return Keep(parameter, "StringValue", new string(value)); }
+	internal static unsafe CAPI_RESULT CAPI_SetAttributeParameterDoubleValue(CAPI_ATTRIBUTE_PARAMETER* parameter, double value) { return Keep(parameter, "DoubleValue", value); }
+	internal static unsafe CAPI_RESULT CAPI_SetAttributeParameterIntegerValue(CAPI_ATTRIBUTE_PARAMETER* parameter, int value) { return Keep(parameter, "IntegerValue", value); }
+	internal static unsafe CAPI_RESULT CAPI_SetAttributeParameterVectorValue(CAPI_ATTRIBUTE_PARAMETER* parameter, double x, double y, double z) { return Keep(parameter, "VectorValue", new[] { x, y, z }); }
 
 	// ---------------- Attributes --------------------
 
 	/// <summary>Deletes the attribute: its owner no longer has it.</summary>
-	internal static unsafe CAPI_RESULT amy(CAPI_ATTRIBUTE* attribute)
+	internal static unsafe CAPI_RESULT CAPI_DestroyAttribute(CAPI_ATTRIBUTE* attribute)
 	{
 		NativeObject record = NativeHeap.Get(attribute);
 		if (record == null) return Fail(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE);
@@ -59,11 +59,11 @@ internal partial class Module1
 		return CAPI_RESULT.CAPI_SUCCESS;
 	}
 
-	internal static unsafe CAPI_RESULT amz(CAPI_ATTRIBUTE* attribute, SplitBehavior value) { return Keep(attribute, "BehaviorOnSplit", (GalbeRel.Osdm.SplitBehavior)value); }
-	internal static unsafe CAPI_RESULT ana(CAPI_ATTRIBUTE* attribute, MergeBehavior value) { return Keep(attribute, "BehaviorOnMerge", (GalbeRel.Osdm.MergeBehavior)value); }
-	internal static unsafe CAPI_RESULT anb(CAPI_ATTRIBUTE* attribute, CopyBehavior value) { return Keep(attribute, "BehaviorOnCopy", (GalbeRel.Osdm.CopyBehavior)value); }
-	internal static unsafe CAPI_RESULT anc(CAPI_ATTRIBUTE* attribute, TransformBehavior value) { return Keep(attribute, "BehaviorOnTransform", (GalbeRel.Osdm.TransformBehavior)value); }
-	internal static unsafe CAPI_RESULT ane(CAPI_ATTRIBUTE* attribute, FilingBehavior value) { return Keep(attribute, "Persistence", (GalbeRel.Osdm.PersistenceBehavior)value); }
+	internal static unsafe CAPI_RESULT CAPI_SetAttributeBehaviorOnSplit(CAPI_ATTRIBUTE* attribute, SplitBehavior value) { return Keep(attribute, "BehaviorOnSplit", (GalbeRel.Osdm.SplitBehavior)value); }
+	internal static unsafe CAPI_RESULT CAPI_SetAttributeBehaviorOnMerge(CAPI_ATTRIBUTE* attribute, MergeBehavior value) { return Keep(attribute, "BehaviorOnMerge", (GalbeRel.Osdm.MergeBehavior)value); }
+	internal static unsafe CAPI_RESULT CAPI_SetAttributeBehaviorOnCopy(CAPI_ATTRIBUTE* attribute, CopyBehavior value) { return Keep(attribute, "BehaviorOnCopy", (GalbeRel.Osdm.CopyBehavior)value); }
+	internal static unsafe CAPI_RESULT CAPI_SetAttributeBehaviorOnTransform(CAPI_ATTRIBUTE* attribute, TransformBehavior value) { return Keep(attribute, "BehaviorOnTransform", (GalbeRel.Osdm.TransformBehavior)value); }
+	internal static unsafe CAPI_RESULT CAPI_SetAttributePersistence(CAPI_ATTRIBUTE* attribute, FilingBehavior value) { return Keep(attribute, "Persistence", (GalbeRel.Osdm.PersistenceBehavior)value); }
 
 	// ---------------- The modeler's changes to temporary geometry --------------------
 
@@ -102,13 +102,13 @@ internal partial class Module1
 		return CAPI_RESULT.CAPI_SUCCESS;
 	}
 
-	internal static unsafe CAPI_RESULT ayk(CAPI_MODELER* modeler, CAPI_CURVE* curve, CAPI_TRANSFORM3D* transform) { return TransformGeometry(curve, transform); }
-	internal static unsafe CAPI_RESULT ayl(CAPI_MODELER* modeler, CAPI_SURFACE* surface, CAPI_TRANSFORM3D* transform) { return TransformGeometry(surface, transform); }
-	internal static unsafe CAPI_RESULT aym(CAPI_MODELER* modeler, CAPI_EDGE* edge, CAPI_TRANSFORM3D* transform) { return TransformGeometry(edge, transform); }
-	internal static unsafe CAPI_RESULT ayn(CAPI_MODELER* modeler, CAPI_FACE* face, CAPI_TRANSFORM3D* transform) { return TransformGeometry(face, transform); }
+	internal static unsafe CAPI_RESULT CAPI_ModelerTransformCurve(CAPI_MODELER* modeler, CAPI_CURVE* curve, CAPI_TRANSFORM3D* transform) { return TransformGeometry(curve, transform); }
+	internal static unsafe CAPI_RESULT CAPI_ModelerTransformSurface(CAPI_MODELER* modeler, CAPI_SURFACE* surface, CAPI_TRANSFORM3D* transform) { return TransformGeometry(surface, transform); }
+	internal static unsafe CAPI_RESULT CAPI_ModelerTransformEdge(CAPI_MODELER* modeler, CAPI_EDGE* edge, CAPI_TRANSFORM3D* transform) { return TransformGeometry(edge, transform); }
+	internal static unsafe CAPI_RESULT CAPI_ModelerTransformFace(CAPI_MODELER* modeler, CAPI_FACE* face, CAPI_TRANSFORM3D* transform) { return TransformGeometry(face, transform); }
 
 	/// <summary>Offsets a planar face along its normal, a cylindrical one by its radius.</summary>
-	internal static unsafe CAPI_RESULT ayo(CAPI_MODELER* modeler, CAPI_FACE* face, double distance)
+	internal static unsafe CAPI_RESULT CAPI_ModelerOffsetFace(CAPI_MODELER* modeler, CAPI_FACE* face, double distance)
 	{
 		double[] p;
 		CAPI_RESULT result;

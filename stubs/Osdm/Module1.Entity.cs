@@ -42,17 +42,17 @@ internal partial class Module1
 	internal static void subscribeCOMtoCAPI(GalbeRel.Osdm.OsdmMgr.convertCOMtoCAPIDelegate callback) { COMtoCAPI = callback; }
 
 	/// <summary>Adds a reference to a native object.</summary>
-	internal static unsafe void amn(CAPI_BASE_REFCOUNT* obj)
+	internal static unsafe void CAPI_AddReference(CAPI_BASE_REFCOUNT* obj)
 	{
 		NativeObject record = NativeHeap.Get(obj);
 		if (record != null) record.References++;
 	}
 
 	/// <summary>Whether the entity's native object is still there.</summary>
-	internal static unsafe bool arw(CAPI_ENTITY* entity) { return NativeHeap.Get(entity) != null; }
+	internal static unsafe bool CAPI_IsEntityActive(CAPI_ENTITY* entity) { return NativeHeap.Get(entity) != null; }
 
 	/// <summary>The entity's unique ID, given on first asking; a copy the caller frees.</summary>
-	internal static unsafe char* ary(CAPI_ENTITY* entity)
+	internal static unsafe char* CAPI_InqEntityUniqueID(CAPI_ENTITY* entity)
 	{
 		NativeObject record = NativeHeap.Get(entity);
 		if (!record.Values.ContainsKey("UniqueID")) record.Values["UniqueID"] = Guid.NewGuid().ToString("N").ToUpperInvariant();
@@ -60,16 +60,16 @@ internal partial class Module1
 	}
 
 	/// <summary>Compares the entity's ID with another, ignoring case.</summary>
-	internal static unsafe CAPI_ENTITY.UniqueIDMatch arz(CAPI_ENTITY* entity, char* otherId)
+	internal static unsafe CAPI_ENTITY.UniqueIDMatch CAPI_CompareEntityUniqueID(CAPI_ENTITY* entity, char* otherId)
 	{
-		char* own = ary(entity);
+		char* own = CAPI_InqEntityUniqueID(entity);
 		bool equal = string.Equals(new string(own), new string(otherId), StringComparison.OrdinalIgnoreCase);
 		free(own);
 		return equal ? CAPI_ENTITY.UniqueIDMatch.IDsEqual : CAPI_ENTITY.UniqueIDMatch.IDsNotEqual;
 	}
 
 	/// <summary>Removes the attribute of that name from the entity.</summary>
-	internal static unsafe CAPI_RESULT asd(CAPI_ENTITY* entity, char* name)
+	internal static unsafe CAPI_RESULT CAPI_RemoveEntityAttribute(CAPI_ENTITY* entity, char* name)
 	{
 		NativeObject record = NativeHeap.Get(entity);
 		if (record == null) return Fail(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE);
@@ -83,10 +83,10 @@ internal partial class Module1
 		return CAPI_RESULT.CAPI_SUCCESS;
 	}
 
-	internal static unsafe CAPI_RESULT asg(CAPI_ENTITY* entity, bool modified) { return Keep(entity, "Modified", modified); }
+	internal static unsafe CAPI_RESULT CAPI_SetEntityModified(CAPI_ENTITY* entity, bool modified) { return Keep(entity, "Modified", modified); }
 
 	/// <summary>A new native array of the document's viewports.</summary>
-	internal static unsafe CAPI_VIEWPORT_ARRAY* axy(CAPI_3DDOCUMENT* document)
+	internal static unsafe CAPI_VIEWPORT_ARRAY* CAPI_InqDocumentViewports(CAPI_3DDOCUMENT* document)
 	{
 		IntPtr[] viewports;
 		if (Lead(document, "Viewports", out viewports) != CAPI_RESULT.CAPI_SUCCESS) return null;
@@ -96,12 +96,12 @@ internal partial class Module1
 	}
 
 	/// <summary>Releases the viewports the array holds.</summary>
-	internal static unsafe void axt(CAPI_VIEWPORT_ARRAY* array)
+	internal static unsafe void CAPI_ReleaseViewportArray(CAPI_VIEWPORT_ARRAY* array)
 	{
 		foreach (IntPtr viewport in (IntPtr[])NativeHeap.Get(array).Values["Items"]) NativeHeap.Release((void*)viewport);
 	}
 
-	internal static unsafe CAPI_VIEWPORT* axz(CAPI_3DDOCUMENT* document)
+	internal static unsafe CAPI_VIEWPORT* CAPI_InqDocumentActiveViewport(CAPI_3DDOCUMENT* document)
 	{
 		IntPtr viewport;
 		Lead(document, "ActiveViewport", out viewport);

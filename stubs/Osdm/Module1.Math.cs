@@ -202,7 +202,7 @@ internal partial class Module1
 	}
 
 	/// <summary>Inverts the transform in place.</summary>
-	internal static unsafe CAPI_RESULT alh(CAPI_TRANSFORM3D* transform)
+	internal static unsafe CAPI_RESULT CAPI_Transform3DInvert(CAPI_TRANSFORM3D* transform)
 	{
 		var a = NativeHeap.Get<NativeTransform>(transform);
 		if (a == null) return Fail(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE);
@@ -212,7 +212,7 @@ internal partial class Module1
 	internal static unsafe CAPI_TRANSFORM3D* CAPI_Transform3DInverse(CAPI_TRANSFORM3D* transform)
 	{
 		CAPI_TRANSFORM3D* copy = CAPI_Transform3DClone(transform);
-		if (copy != null && alh(copy) != CAPI_RESULT.CAPI_SUCCESS)
+		if (copy != null && CAPI_Transform3DInvert(copy) != CAPI_RESULT.CAPI_SUCCESS)
 		{
 			NativeHeap.Release(copy);
 			return null;
@@ -239,22 +239,22 @@ internal partial class Module1
 	private const double Epsilon = 1e-12;
 
 	/// <summary>IsIdentity, IsScaled, IsTranslated, IsRotated and IsMirrored of a transform.</summary>
-	internal static unsafe bool alj(CAPI_TRANSFORM3D* t)
+	internal static unsafe bool CAPI_Transform3DIsIdentity(CAPI_TRANSFORM3D* t)
 	{
 		return Is(t, m => { var i = Identity(); for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) if (Math.Abs(m[r, c] - i[r, c]) > Epsilon) return false; return true; });
 	}
 
-	internal static unsafe bool alk(CAPI_TRANSFORM3D* t)
+	internal static unsafe bool CAPI_Transform3DIsScaled(CAPI_TRANSFORM3D* t)
 	{
 		return Is(t, m => Math.Abs(ColumnLength(m, 0) - 1) > Epsilon || Math.Abs(ColumnLength(m, 1) - 1) > Epsilon || Math.Abs(ColumnLength(m, 2) - 1) > Epsilon);
 	}
 
-	internal static unsafe bool all(CAPI_TRANSFORM3D* t)
+	internal static unsafe bool CAPI_Transform3DIsTranslated(CAPI_TRANSFORM3D* t)
 	{
 		return Is(t, m => Math.Abs(m[0, 3]) > Epsilon || Math.Abs(m[1, 3]) > Epsilon || Math.Abs(m[2, 3]) > Epsilon);
 	}
 
-	internal static unsafe bool alm(CAPI_TRANSFORM3D* t)
+	internal static unsafe bool CAPI_Transform3DIsRotated(CAPI_TRANSFORM3D* t)
 	{
 		return Is(t, m =>
 		{
@@ -265,13 +265,13 @@ internal partial class Module1
 		});
 	}
 
-	internal static unsafe bool aln(CAPI_TRANSFORM3D* t)
+	internal static unsafe bool CAPI_Transform3DIsMirrored(CAPI_TRANSFORM3D* t)
 	{
 		return Is(t, m => Determinant3(m) < 0);
 	}
 
-	/// <summary>The matrix as 16 doubles, row by row, in memory the caller frees with alp.</summary>
-	internal static unsafe double* alf(CAPI_TRANSFORM3D* transform)
+	/// <summary>The matrix as 16 doubles, row by row, in memory the caller frees with CAPI_FreeArrayData.</summary>
+	internal static unsafe double* CAPI_Transform3DAllocArrayData(CAPI_TRANSFORM3D* transform)
 	{
 		var a = NativeHeap.Get<NativeTransform>(transform);
 		if (a == null)
@@ -287,7 +287,7 @@ internal partial class Module1
 		return values;
 	}
 
-	internal static unsafe void alp(double* values)
+	internal static unsafe void CAPI_FreeArrayData(double* values)
 	{
 		Marshal.FreeHGlobal((IntPtr)values);
 	}
@@ -410,7 +410,7 @@ internal partial class Module1
 	}
 
 	/// <summary>Scales the box about its centre.</summary>
-	internal static unsafe CAPI_RESULT akf(CAPI_BOX3D* box, double factor)
+	internal static unsafe CAPI_RESULT CAPI_Box3DResizeByFactor(CAPI_BOX3D* box, double factor)
 	{
 		return OnBox(box, b =>
 		{
@@ -424,25 +424,25 @@ internal partial class Module1
 	}
 
 	/// <summary>Moves every side outwards by value (inwards for a negative one).</summary>
-	internal static unsafe CAPI_RESULT akg(CAPI_BOX3D* box, double value)
+	internal static unsafe CAPI_RESULT CAPI_Box3DResizeByValue(CAPI_BOX3D* box, double value)
 	{
 		return OnBox(box, b => { for (int i = 0; i < 3; i++) { b.Lower[i] -= value; b.Upper[i] += value; } });
 	}
 
 	/// <summary>Extends the box to hold the other one too.</summary>
-	internal static unsafe CAPI_RESULT akh(CAPI_BOX3D* box, CAPI_BOX3D* other)
+	internal static unsafe CAPI_RESULT CAPI_Box3DUnite(CAPI_BOX3D* box, CAPI_BOX3D* other)
 	{
 		return OnBoxes(box, other, (b, o) => { for (int i = 0; i < 3; i++) { b.Lower[i] = Math.Min(b.Lower[i], o.Lower[i]); b.Upper[i] = Math.Max(b.Upper[i], o.Upper[i]); } });
 	}
 
 	/// <summary>Shrinks the box to what it has in common with the other one.</summary>
-	internal static unsafe CAPI_RESULT aki(CAPI_BOX3D* box, CAPI_BOX3D* other)
+	internal static unsafe CAPI_RESULT CAPI_Box3DIntersect(CAPI_BOX3D* box, CAPI_BOX3D* other)
 	{
 		return OnBoxes(box, other, (b, o) => { for (int i = 0; i < 3; i++) { b.Lower[i] = Math.Max(b.Lower[i], o.Lower[i]); b.Upper[i] = Math.Min(b.Upper[i], o.Upper[i]); } });
 	}
 
 	/// <summary>The box around the transformed corners of the box.</summary>
-	internal static unsafe CAPI_RESULT akp(CAPI_BOX3D* box, CAPI_TRANSFORM3D* transform)
+	internal static unsafe CAPI_RESULT CAPI_Box3DTransform(CAPI_BOX3D* box, CAPI_TRANSFORM3D* transform)
 	{
 		if (NativeHeap.Get<NativeTransform>(transform) == null) return Fail(CAPI_RESULT.CAPI_INVALID_PARAMETER);
 		return OnBox(box, b =>

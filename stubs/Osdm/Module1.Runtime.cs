@@ -15,10 +15,10 @@ namespace b
 
 internal partial class Module1
 {
-	/// <summary>The process exit list: its begin (aaa) and end (zw) cursors and its capacity (zx).</summary>
-	internal static unsafe delegate*<void>* aaa;
-	internal static unsafe delegate*<void>* zw;
-	internal static ulong zx;
+	/// <summary>The process exit list: its begin and end cursors and its capacity.</summary>
+	internal static unsafe delegate*<void>* __onexitbegin_m;
+	internal static unsafe delegate*<void>* __onexitend_m;
+	internal static ulong __exit_list_size;
 
 	/// <summary>Runs the destructor on each of count elements of size bytes, last first.</summary>
 	internal static unsafe void __ehvec_dtor(void* ptr, ulong size, ulong count, delegate*<void*, void> destructor)
@@ -30,19 +30,19 @@ internal partial class Module1
 	}
 
 	/// <summary>Builds the global lock around value.</summary>
-	internal static unsafe void ajf(object value)
+	internal static unsafe void SetLockObject(object value)
 	{
 		lockHandle = (void*)GCHandle.ToIntPtr(GCHandle.Alloc(value));
 	}
 
 	/// <summary>The global lock's object, or null when there is none.</summary>
-	internal static unsafe object ajg()
+	internal static unsafe object GetLockObject()
 	{
 		return lockHandle == null ? null : GCHandle.FromIntPtr((IntPtr)lockHandle).Target;
 	}
 
 	/// <summary>Tears the global lock down.</summary>
-	internal static unsafe void ajh()
+	internal static unsafe void FreeLockObject()
 	{
 		if (lockHandle != null)
 		{

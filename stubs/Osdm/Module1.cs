@@ -4,9 +4,9 @@ using GalbeRel.Internal;
 
 internal partial class Module1
 {
-	/// <summary>Whether the running-in-server check has run (jj) and its answer (jk, true at start).</summary>
-	internal static bool jj;
-	internal static bool jk = true;
+	/// <summary>Whether the running-in-server check has run, and its answer (true at start).</summary>
+	internal static bool runningInServerChecked;
+	internal static bool runningInServer = true;
 
 	private static CAPI_RESULT lastError = CAPI_RESULT.CAPI_SUCCESS;
 
