@@ -27,9 +27,9 @@ namespace GalbeRel.Osdm
 			global::Module1.set_Attribute_constructor(OsdmMgr.getInstance().add_object_vctor(createdFuncPtr));
 		}
 
-		private static unsafe GalbeRel.Osdm.UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* A_0)
+		private static unsafe GalbeRel.Osdm.UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* partner)
 		{
-			return new GalbeRel.Osdm.Attribute((GalbeRel.Internal.CAPI_ATTRIBUTE*)A_0);
+			return new GalbeRel.Osdm.Attribute((GalbeRel.Internal.CAPI_ATTRIBUTE*)partner);
 		}
 
 		private protected unsafe Attribute(GalbeRel.Internal.CAPI_ATTRIBUTE* partner)

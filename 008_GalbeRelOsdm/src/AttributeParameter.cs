@@ -26,9 +26,9 @@ namespace GalbeRel.Osdm
 			global::Module1.set_AttributeParameter_constructor(OsdmMgr.getInstance().add_object_vctor(createdFuncPtr));
 		}
 
-		private static unsafe GalbeRel.Osdm.UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* A_0)
+		private static unsafe GalbeRel.Osdm.UniqueBase create(GalbeRel.Internal.CAPI_UNIQUE_BASE* partner)
 		{
-			return new GalbeRel.Osdm.AttributeParameter((GalbeRel.Internal.CAPI_ATTRIBUTE_PARAMETER*)A_0);
+			return new GalbeRel.Osdm.AttributeParameter((GalbeRel.Internal.CAPI_ATTRIBUTE_PARAMETER*)partner);
 		}
 
 		private protected unsafe GalbeRel.Internal.CAPI_ATTRIBUTE_PARAMETER* getPartner()

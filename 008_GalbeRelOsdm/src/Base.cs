@@ -110,11 +110,11 @@ namespace GalbeRel.Osdm
 			return global::Module1.runningInServer;
 		}
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// Cleanup runs only on the finalizer path; an explicit dispose with true does nothing
 			// here.
-			if (!A_0)
+			if (!disposing)
 			{
 				releasePartner();
 			}

@@ -16,8 +16,8 @@ namespace GalbeRel.Osdm
 		/// <summary>
 		/// Needed so a serialized exception can be rebuilt.
 		/// </summary>
-		private protected LoadFileException(SerializationInfo A_0, StreamingContext A_1)
-			: base(A_0, A_1)
+		private protected LoadFileException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{
 		}
 

@@ -13,8 +13,8 @@ namespace GalbeRel.Osdm
 	[Description("OSDM Exception object")]
 	public class OsdmException : System.ApplicationException, System.Runtime.Serialization.ISerializable, GalbeRel.Osdm.IOsdmException
 	{
-		private protected OsdmException(SerializationInfo A_0, StreamingContext A_1)
-			: base(A_0, A_1)
+		private protected OsdmException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{
 		}
 

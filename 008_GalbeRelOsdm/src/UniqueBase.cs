@@ -96,9 +96,9 @@ namespace GalbeRel.Osdm
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (!A_0)
+			if (!disposing)
 			{
 				// The finally block makes sure base cleanup runs even when this level's cleanup
 				// throws.
@@ -115,6 +115,6 @@ namespace GalbeRel.Osdm
 		/// <summary>
 		/// Factory signature the server uses to wrap a native object in the right managed subclass.
 		/// </summary>
-		public unsafe delegate GalbeRel.Osdm.UniqueBase virtual_ctor(GalbeRel.Internal.CAPI_UNIQUE_BASE* A_0);
+		public unsafe delegate GalbeRel.Osdm.UniqueBase virtual_ctor(GalbeRel.Internal.CAPI_UNIQUE_BASE* partner);
 	}
 }

@@ -33,12 +33,12 @@ namespace GalbeRel.JobServer {
         public CheckResult RunCheck(bool checkOnly) {
             // The manager's current value is checked for the unknown marker first; an unreadable
             // heap size yields HEAP_CHECK_FAILED without prompting.
-            DesktopHeapManager harry = DesktopHeapManager.CreateInstance();
-            harry.LogState();
-            if (harry.CurrentValue == DesktopHeapManager.UNKNOWN_VALUE) {
+            DesktopHeapManager heapManager = DesktopHeapManager.CreateInstance();
+            heapManager.LogState();
+            if (heapManager.CurrentValue == DesktopHeapManager.UNKNOWN_VALUE) {
                 return CheckResult.HEAP_CHECK_FAILED;
             }
-            if (harry.Check(desiredValue)) {
+            if (heapManager.Check(desiredValue)) {
                 // Only ADVANCED mode confirms a passing check; other modes stay silent.
                 if (uiMode == UIMode.ADVANCED) {
                     MessageBox.Show(
@@ -53,17 +53,17 @@ namespace GalbeRel.JobServer {
                 if (checkOnly) {
                     return CheckResult.HEAP_SIZE_TOO_SMALL;
                 }
-                bool isWanted = IsReconfigurationWanted(harry);
+                bool isWanted = IsReconfigurationWanted(heapManager);
                 if (!isWanted) {
                     return CheckResult.HEAP_SIZE_TOO_SMALL;
                 }
                 // HEAP_RECONFIGURED is returned only when Reconfigure succeeds; the user is only
                 // informed on success.
-                bool reconfigurationResult = harry.Reconfigure(desiredValue);
+                bool reconfigurationResult = heapManager.Reconfigure(desiredValue);
                 if (!reconfigurationResult) {
                     return CheckResult.HEAP_SIZE_TOO_SMALL;
                 }
-                InformUserAboutReconfiguration(harry);
+                InformUserAboutReconfiguration(heapManager);
                 return CheckResult.HEAP_RECONFIGURED;
             }
         }

@@ -6,7 +6,7 @@ namespace vc.cppcli.attributes.ag
 	[System.AttributeUsage(System.AttributeTargets.Assembly, AllowMultiple = true)]
 	internal class CppInlineNamespaceAttribute : System.Attribute
 	{
-		public CppInlineNamespaceAttribute(string A_0)
+		public CppInlineNamespaceAttribute(string inlineNamespace)
 		{
 		}
 	}
