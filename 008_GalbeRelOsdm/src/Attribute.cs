@@ -65,7 +65,7 @@ namespace GalbeRel.Osdm
 			// Only looks the name up and never creates a definition, so an unknown name yields
 			// null.
 			GalbeRel.Osdm.AttributeDefinition result = GalbeRel.Osdm.AttributeDefinition._getDefinitionHelper(stringValue, false);
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 			return result;
 		}
 
@@ -107,7 +107,7 @@ namespace GalbeRel.Osdm
 			{
 				global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute could not be deleted.");
 			}
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 		}
 
 		public virtual unsafe GalbeRel.Osdm.MergeBehavior BehaviorOnMerge
@@ -133,7 +133,7 @@ namespace GalbeRel.Osdm
 				{
 					global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute's merge behavior could not be set.");
 				}
-				System.GC.KeepAlive((object)this);
+				System.GC.KeepAlive(this);
 			}
 		}
 
@@ -160,7 +160,7 @@ namespace GalbeRel.Osdm
 				{
 					global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute's copy behavior could not be set.");
 				}
-				System.GC.KeepAlive((object)this);
+				System.GC.KeepAlive(this);
 			}
 		}
 
@@ -187,7 +187,7 @@ namespace GalbeRel.Osdm
 				{
 					global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute's split behavior could not be set.");
 				}
-				System.GC.KeepAlive((object)this);
+				System.GC.KeepAlive(this);
 			}
 		}
 
@@ -214,7 +214,7 @@ namespace GalbeRel.Osdm
 				{
 					global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute's transform behavior could not be set.");
 				}
-				System.GC.KeepAlive((object)this);
+				System.GC.KeepAlive(this);
 			}
 		}
 
@@ -243,7 +243,7 @@ namespace GalbeRel.Osdm
 				{
 					global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute's persistence behavior could not be set.");
 				}
-				System.GC.KeepAlive((object)this);
+				System.GC.KeepAlive(this);
 			}
 		}
 

@@ -79,7 +79,7 @@ namespace GalbeRel.Osdm
 			// Duplicate names are not checked; each call appends another entry.
 			GalbeRel.Osdm.AttributeDefinition.ParameterDefinition item = new GalbeRel.Osdm.AttributeDefinition.ParameterDefinition(paramName, paramType);
 			_paramDef.Add((object)item);
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 		}
 
 		[Description("Complete an attribute definition and register it.")]
@@ -106,7 +106,7 @@ namespace GalbeRel.Osdm
 				attribute.AddParameter(((GalbeRel.Osdm.AttributeDefinition.ParameterDefinition)_paramDef[i]).paramName);
 			}
 			owner._registerSwAttribute(attribute);
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 			return attribute;
 		}
 	}

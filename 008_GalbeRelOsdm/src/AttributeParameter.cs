@@ -53,7 +53,7 @@ namespace GalbeRel.Osdm
 			{
 				global::Module1.RaiseOsdmError(cAPI_RESULT, "String value could not be set.");
 			}
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 		}
 
 		public virtual unsafe void SetDoubleValue(double value)
@@ -63,7 +63,7 @@ namespace GalbeRel.Osdm
 			{
 				global::Module1.RaiseOsdmError(cAPI_RESULT, "Double value could not be set.");
 			}
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 		}
 
 		public virtual unsafe void SetIntegerValue(int value)
@@ -73,7 +73,7 @@ namespace GalbeRel.Osdm
 			{
 				global::Module1.RaiseOsdmError(cAPI_RESULT, "Integer value could not be set.");
 			}
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 		}
 
 		public virtual unsafe void SetVectorValue(double x_val, double y_val, double z_val)
@@ -83,7 +83,7 @@ namespace GalbeRel.Osdm
 			{
 				global::Module1.RaiseOsdmError(cAPI_RESULT, "Vector value could not be set.");
 			}
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 		}
 
 		[Description("Read the value as a double-precision floating-point.")]

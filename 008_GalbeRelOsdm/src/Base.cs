@@ -75,8 +75,8 @@ namespace GalbeRel.Osdm
 			}
 			// A missing partner is reported through the error path; null is returned only if that
 			// path does not throw.
-			global::Module1.RaiseOsdmError((CAPI_RESULT)5, "NULL partner for OsdmObject");
-			System.GC.KeepAlive((object)this);
+			global::Module1.RaiseOsdmError(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE, "NULL partner for OsdmObject");
+			System.GC.KeepAlive(this);
 			return (GalbeRel.Internal.CAPI_BASE*)0L;
 		}
 		private protected unsafe void nullifyPartner()

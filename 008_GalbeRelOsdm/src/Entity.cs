@@ -30,9 +30,9 @@ namespace GalbeRel.Osdm
 			// returned.
 			if (!global::Module1.CAPI_IsEntityActive(ptr))
 			{
-				global::Module1.RaiseOsdmError((CAPI_RESULT)5, "Trying to access inactive entity.");
+				global::Module1.RaiseOsdmError(CAPI_RESULT.CAPI_ENTITY_NOT_AVAILABLE, "Trying to access inactive entity.");
 			}
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 			return ptr;
 		}
 
@@ -47,14 +47,14 @@ namespace GalbeRel.Osdm
 		{
 			_initSwAttributes();
 			_swAttributes.Add((object)attr);
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 		}
 
 		internal void _unregisterSwAttribute(GalbeRel.Osdm.Attribute attr)
 		{
 			// Does nothing when no list has been created yet.
 			_swAttributes?.Remove((object)attr);
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 		}
 
 		[Description("Entity ID")]
@@ -67,7 +67,7 @@ namespace GalbeRel.Osdm
 				char* ptr = global::Module1.CAPI_InqEntityUniqueID(partner);
 				string result = new string(ptr);
 				global::Module1.free((void*)ptr);
-				System.GC.KeepAlive((object)this);
+				System.GC.KeepAlive(this);
 				return result;
 			}
 		}
@@ -80,7 +80,7 @@ namespace GalbeRel.Osdm
 			// differ.
 			if (0 == string.Compare(uniqueID, otherID))
 			{
-				System.GC.KeepAlive((object)this);
+				System.GC.KeepAlive(this);
 				return GalbeRel.Osdm.UniqueIDMatch.IDsEqual;
 			}
 			GalbeRel.Internal.CAPI_ENTITY* partner = getPartner();
@@ -88,7 +88,7 @@ namespace GalbeRel.Osdm
 			IntPtr intPtr = Marshal.StringToHGlobalUni(otherID);
 			GalbeRel.Internal.CAPI_ENTITY.UniqueIDMatch num = global::Module1.CAPI_CompareEntityUniqueID(partner, (char*)intPtr.ToPointer());
 			Marshal.FreeHGlobal(intPtr);
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 			// Only a native result of 1 counts as equal; every other value means not equal.
 			GalbeRel.Osdm.UniqueIDMatch result = ((CAPI_ENTITY.UniqueIDMatch)1 == num) ? GalbeRel.Osdm.UniqueIDMatch.IDsEqual : GalbeRel.Osdm.UniqueIDMatch.IDsNotEqual;
 			return result;
@@ -120,7 +120,7 @@ namespace GalbeRel.Osdm
 					num++;
 				}
 			}
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 			return null;
 		}
 
@@ -168,7 +168,7 @@ namespace GalbeRel.Osdm
 			{
 				global::Module1.RaiseOsdmError(cAPI_RESULT, "Attribute could not be removed from entity.");
 			}
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 		}
 
 		[Description("Set(only true is valid) and inquire the modification state of the entity.")]
@@ -198,7 +198,7 @@ namespace GalbeRel.Osdm
 				{
 					global::Module1.RaiseOsdmError(cAPI_RESULT, "Could not set entity's modified state to " + value);
 				}
-				System.GC.KeepAlive((object)this);
+				System.GC.KeepAlive(this);
 			}
 		}
 
@@ -298,7 +298,7 @@ namespace GalbeRel.Osdm
 					}
 				}
 			}
-			System.GC.KeepAlive((object)this);
+			System.GC.KeepAlive(this);
 		}
 	}
 }
