@@ -163,9 +163,7 @@ namespace GalbeRel.JobServer.ServerManager
 		public virtual List<JobServerStatus> GetAvailableJobServers()
 		{
 			// Copied so adding discovered servers below does not change the watcher's list.
-			JobServerWatcher watcher = this.jobServerWatcher;
-			List<JobServerStatus> registeredJobServers = (watcher != null) 
-				? new List<JobServerStatus>(watcher.GetJobServerStates()) : new List<JobServerStatus>();
+			List<JobServerStatus> registeredJobServers = new List<JobServerStatus>(GetRegisteredJobServers());
 			List<JobServerStatus> discoveredJobServers = this.jobServerPool.GetJobServerStates();
 
 			foreach (JobServerStatus server in discoveredJobServers)
