@@ -47,6 +47,13 @@ namespace GalbeRel.Tests.JobServer
 			Assert.Equal(job.Guid, Assert.Single(byRef).Guid);
 			Assert.Equal(new[] { "first", "second" }, reopened.GetJobList().Select(j => j.Name).ToArray());
 
+			// A null or empty uri unsets the callback.
+			Assert.True(reopened.SetCallbackUri(job.Guid, ""));
+			Assert.Null(reopened.GetCallbackUri(job.Guid));
+			Assert.True(reopened.SetCallbackUri(job.Guid, "socket://127.0.0.1:9998"));
+			Assert.True(reopened.SetCallbackUri(job.Guid, null));
+			Assert.Null(JobDatabase.CreateInstance(dir, version, files, false).GetCallbackUri(job.Guid));
+
 			Assert.True(reopened.Delete(other.Guid, false));
 			Assert.Null(JobDatabase.CreateInstance(dir, version, files, false).GetJob(other.Guid));
 		}

@@ -136,20 +136,17 @@ namespace GalbeRel.JobServer.Persistence
         {
             lock (this)
             {
-                // A null uri is rejected; a missing job is logged and also returns false.
-                if (callbackUri != null)
+                // A null or empty uri unsets the callback; a missing job is logged and returns false.
+                Job job = GetJob(jobGuid);
+                if (job == null)
                 {
-                    Job job = GetJob(jobGuid);
-                    if (job == null)
-                    {
-                        Logger.Error("Job '" + jobGuid + "' doesn't exist");
-                    }
-                    else
-                    {
-                        jobCallbackUriTable.StoreJobCallbackUri(jobGuid, callbackUri);
-                        Save();
-                        return true;
-                    }
+                    Logger.Error("Job '" + jobGuid + "' doesn't exist");
+                }
+                else
+                {
+                    jobCallbackUriTable.StoreJobCallbackUri(jobGuid, String.IsNullOrEmpty(callbackUri) ? null : callbackUri);
+                    Save();
+                    return true;
                 }
 
                 return false;

@@ -106,14 +106,13 @@ namespace GalbeRel.JobServer.Persistence {
 
 		public bool SetCallbackUri(Guid jobGuid, string callbackUri) {
 			lock (this) {
-				if (callbackUri != null) {
-					if (GetJob(jobGuid) != null) {	// exists
-						jobCallbackUriTable.StoreJobCallbackUri(jobGuid, callbackUri);
-						Save();
-						return true;
-					}
-					Logger.Error("Job '" + jobGuid + "' doesn't exist");
+				// A null or empty uri unsets the callback.
+				if (GetJob(jobGuid) != null) {	// exists
+					jobCallbackUriTable.StoreJobCallbackUri(jobGuid, string.IsNullOrEmpty(callbackUri) ? null : callbackUri);
+					Save();
+					return true;
 				}
+				Logger.Error("Job '" + jobGuid + "' doesn't exist");
 				return false;
 			}
 		}
