@@ -154,8 +154,8 @@ namespace Creator
                         // With "true" it then receives the assembly-name parameter. With "auto" it
                         // does so only when the marker found was "model".
                         startOfBom.Value = "";
-                        if (WriteModelName.Equals("true", StringComparison.CurrentCultureIgnoreCase) ||
-                            (WriteModelName.Equals("auto", StringComparison.CurrentCultureIgnoreCase) && startOfBoMKey.Equals("model", StringComparison.CurrentCultureIgnoreCase))
+                        if (string.Equals(WriteModelName, "true", StringComparison.CurrentCultureIgnoreCase) ||
+                            (string.Equals(WriteModelName, "auto", StringComparison.CurrentCultureIgnoreCase) && startOfBoMKey.Equals("model", StringComparison.CurrentCultureIgnoreCase))
                             ) 
                             ReplaceText(startOfBom, xml.Parameters, AssemblyName);
 
@@ -176,7 +176,8 @@ namespace Creator
 
                     }
                     // Change notices are filled after the BOM on purpose. Filling them inserts
-                    // rows at row 1, which would shift the BOM row numbers computed above.
+                    // rows at the notice template row, which would shift the BOM row numbers
+                    // computed above.
                     if (endOfChange != null && endOfChange.Row > 0)
                     {
                         endOfChange.Value = "";
@@ -463,11 +464,11 @@ namespace Creator
                     if (!notice.Equals(xml.ChangeNotices.Last()))
                     {
                         //make sure there is an empty row underneath
-                        dynamic rowS = WorkSheet.Rows[1, Type.Missing];
-                        // Inserting at row 1 shifts every row down by one. The template row is
-                        // therefore re-read one row lower before it is filled.
+                        dynamic rowS = WorkSheet.Rows[repititionLine2, Type.Missing];
+                        // Inserting at the template row shifts it and the rows below down by one;
+                        // the template is copied into the new row, and the row below it is filled.
                         rowS.Insert();
-                        rowS.Copy(WorkSheet.Rows[1, Type.Missing]);
+                        rowS.Copy(WorkSheet.Rows[repititionLine2, Type.Missing]);
                         row = WorkSheet.Rows[repititionLine2 + 1, Type.Missing];
 
                     }
@@ -516,7 +517,7 @@ namespace Creator
             {
                 dynamic row = WorkSheet.Rows[headerRow, Type.Missing];
                 dynamic cell = row.Columns[upperLimit];
-                while ((cell.Value == null || cell.Value.Trim().Equals("")) && upperLimit > 1)
+                while ((cell.Value == null || cell.Value.ToString().Trim().Equals("")) && upperLimit > 1)
                 {
                     upperLimit = upperLimit - 1;
                     cell = row.Columns[upperLimit];
@@ -748,7 +749,7 @@ namespace Creator
                             // actHeight follows the image width and actWidth follows its height.
                             // Each is scaled down with the other to keep the aspect ratio. For
                             // example, a 200×100 image in a cell 80 wide and 50 high gives 50 then
-                            // 100, and then 80 then 20.
+                            // 100, and then 80 then 40.
                             float actHeight = img.Width;
                             float actWidth = img.Height;
                             if (actWidth > height)
@@ -759,7 +760,7 @@ namespace Creator
                             if (actHeight > width)
                             {
                                 actHeight = width;
-                                actWidth = (actHeight / img.Width) * actWidth;
+                                actWidth = (actHeight / img.Width) * img.Height;
                             }
                             var newImageFile = Path.ChangeExtension(imgFile, "_resized.png");
                             img.GetThumbnailImage((int)actHeight, (int)actWidth, null, IntPtr.Zero).Save(newImageFile);

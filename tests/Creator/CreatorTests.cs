@@ -11,8 +11,8 @@ namespace GalbeRel.Tests.Creator
 	public class CreatorTests
 	{
 		/// <summary>
-		/// A template as the creator expects it on sheet STK: the change notice row above its
-		/// header and the end marker, the header area, the BOM marker, the column headers and the
+		/// A template as the creator expects it on sheet STK: a title row numbered 1, the change
+		/// notice row below it above its header and the end marker, the header area, the BOM marker, the column headers and the
 		/// component row; page header and footer with placeholders.
 		/// </summary>
 		private static string Template(DirectoryInfo folder)
@@ -21,6 +21,7 @@ namespace GalbeRel.Tests.Creator
 			var sheet = book.CreateSheet("STK");
 			string[][] rows =
 			{
+				new[] { "Sheet" },
 				new[] { "%change%", "%date%" },
 				new[] { "Change", "Date" },
 				new[] { "%endofchange%" },
@@ -38,6 +39,7 @@ namespace GalbeRel.Tests.Creator
 					row.CreateCell(c).SetCellValue(rows[r][c]);
 				}
 			}
+			sheet.GetRow(0).CreateCell(1).SetCellValue(1);
 			sheet.Header.Left = "Rev.%rev%";
 			sheet.Footer.Right = "%title%";
 			string file = Path.Combine(folder.FullName, "template.xls");
@@ -78,22 +80,37 @@ namespace GalbeRel.Tests.Creator
 			string output;
 			TestSupport.RunProgram(program, "Creator.exe", out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:gearbox.xls", "-targetformat:xls", "-logdir:" + work.FullName);
 
-			ISheet sheet;
-			using (var stream = File.OpenRead(Path.Combine(target, "gearbox.xls")))
-			{
-				sheet = new HSSFWorkbook(stream).GetSheet("STK");
-			}
+			ISheet sheet = Sheet(Path.Combine(target, "gearbox.xls"));
 			// Each further notice is inserted above the template row: the last notice stands first.
-			Assert.Equal(new[] { "ECN-57", "2026-12-02" }, Row(sheet, 0));
-			Assert.Equal(new[] { "ECN-42", "2026-11-30" }, Row(sheet, 1));
-			Assert.Equal(new[] { "Change", "Date" }, Row(sheet, 2));
-			Assert.Equal(new[] { "Title", "Gearbox assembly", "2026-12-01" }, Row(sheet, 4));
-			Assert.Equal("Gearbox", Row(sheet, 5)[0]);
-			Assert.Equal(new[] { "10", "Shaft", "1", "S-1" }, Row(sheet, 7));
-			Assert.Equal(new[] { "20", "Gear", "2", "G-7" }, Row(sheet, 8));
-			Assert.Equal(new[] { "30", "Bolt", "8", "B-3" }, Row(sheet, 9));
+			Assert.Equal(new[] { "Sheet", "1" }, Row(sheet, 0));
+			Assert.Equal(new[] { "ECN-57", "2026-12-02" }, Row(sheet, 1));
+			Assert.Equal(new[] { "ECN-42", "2026-11-30" }, Row(sheet, 2));
+			Assert.Equal(new[] { "Change", "Date" }, Row(sheet, 3));
+			Assert.Equal(new[] { "Title", "Gearbox assembly", "2026-12-01" }, Row(sheet, 5));
+			Assert.Equal("Gearbox", Row(sheet, 6)[0]);
+			Assert.Equal(new[] { "10", "Shaft", "1", "S-1" }, Row(sheet, 8));
+			Assert.Equal(new[] { "20", "Gear", "2", "G-7" }, Row(sheet, 9));
+			Assert.Equal(new[] { "30", "Bolt", "8", "B-3" }, Row(sheet, 10));
 			Assert.Equal("Rev. C", sheet.Header.Left);
 			Assert.Equal("Gearbox assembly", sheet.Footer.Right);
+
+			// Without the writemodelname setting the model name is left out, and the rest is filled.
+			string config = Path.Combine(program.FullName, "Creator.exe.config");
+			File.WriteAllLines(config, File.ReadAllLines(config).Where(line => !line.Contains("writemodelname")));
+			TestSupport.RunProgram(program, "Creator.exe", out output, "-template:" + template, "-xml:" + xml, "-targetdir:" + target, "-targetfile:unnamed.xls", "-targetformat:xls", "-logdir:" + work.FullName);
+			sheet = Sheet(Path.Combine(target, "unnamed.xls"));
+			Assert.Equal(new[] { "ECN-42", "2026-11-30" }, Row(sheet, 2));
+			Assert.Equal(new[] { "Title", "Gearbox assembly", "2026-12-01" }, Row(sheet, 5));
+			Assert.Equal("", Row(sheet, 6)[0]);
+			Assert.Equal(new[] { "30", "Bolt", "8", "B-3" }, Row(sheet, 10));
+		}
+
+		private static ISheet Sheet(string file)
+		{
+			using (var stream = File.OpenRead(file))
+			{
+				return new HSSFWorkbook(stream).GetSheet("STK");
+			}
 		}
 	
 		private static string PdfText(string file)
