@@ -12,8 +12,9 @@ namespace GalbeRel.Tests.Creator
 	{
 		/// <summary>
 		/// A template as the creator expects it on sheet STK: a title row numbered 1, the change
-		/// notice row below it above its header and the end marker, the header area, the BOM marker, the column headers and the
-		/// component row; page header and footer with placeholders.
+		/// notice row below it above its header and the end marker, the header area, the BOM
+		/// marker, the column headers and the component row; page header and footer with
+		/// placeholders.
 		/// </summary>
 		private static string Template(DirectoryInfo folder)
 		{
